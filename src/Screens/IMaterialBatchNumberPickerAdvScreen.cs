@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+namespace PeltaLio.Screens
+{
+    /// <summary>
+    /// Contract of the advanced material batch picker, which also shows a bin location.
+    /// </summary>
+    public interface IMaterialBatchNumberPickerAdvScreen : IBXPPSMobilePDCScreenBase, IChooserParent
+    {
+        void ClearBatchNumberField();
+
+        void FocusOnBatchNumberField();
+
+        void FocusOnBatchQuantityField();
+
+        void SetBatchQuantityField(decimal quantity);
+
+        /// <summary>
+        /// Shows the selected quantity against the total in the given unit of measure.
+        /// </summary>
+        void UpdateQuantityFields(decimal selectedQuantity, decimal totalQuantity, string uom);
+
+        void SelectSerialBatchItem(OBNETECMobilePDCData.SerialBatchItem item);
+
+        void CloseScreen();
+
+        void DisableControlsInViewMode();
+
+        void SetListDataSource(List<OBNETECMobilePDCData.SerialBatchItem> dataSource);
+
+        /// <summary>
+        /// Needs both the material and the booking to fill the header.
+        /// </summary>
+        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial serialBatchPickerCurrentMaterial, OBNETECMobilePDCData.PDCBooking currentPDCBooking);
+
+        void SetUoMText(string mainProductUoM);
+
+        OBNETECMobilePDCData.BinLocation GetBinLocation();
+
+        void SetBinLocation(string binLocCode);
+
+        void SetQuantity(decimal qty);
+
+        /// <summary>
+        /// Add and Remove change single list entries without rebinding the list.
+        /// </summary>
+        void AddBatchNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+
+        void RemoveBatchNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+
+        /// <summary>
+        /// Lets the logic lock the bin location, for example once one is fixed.
+        /// </summary>
+        void SetBinLocationEnabled(bool enabled);
+    }
+}

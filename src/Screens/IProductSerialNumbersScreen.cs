@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+
+namespace PeltaLio.Screens
+{
+    /// <summary>
+    /// Contract of the plain product serial number screen.
+    /// </summary>
+    public interface IProductSerialNumbersScreen : IBXPPSMobilePDCScreenBase
+    {
+        void ClearSerialNumberField();
+
+        void FocusOnSerialNumberField();
+
+        /// <summary>
+        /// Completed and rejected serial counts are each shown against their totals, as ints.
+        /// </summary>
+        void UpdateQuantityFields(int completedQuantity, int totalCompletedQuantity, int rejectedQuantity, int totalRejectedQuantity, string uom);
+
+        void SelectSerialBatchItem(OBNETECMobilePDCData.PDCSerialBatch item);
+
+        void CloseScreen();
+
+        /// <summary>
+        /// Add, Remove and Refresh change single entries without rebinding the list.
+        /// </summary>
+        void AddSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+
+        void RemoveSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+
+        void RefreshSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+
+        /// <summary>
+        /// Used for view-only bookings.
+        /// </summary>
+        void DisableControlsInViewMode();
+
+        void SetListDataSource(List<OBNETECMobilePDCData.PDCSerialBatch> dataSource);
+
+        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using BXPPSMobilePDCData;
+
+namespace PeltaLio.Screens
+{
+    /// <summary>
+    /// Contract for listing workcenter journal entries.
+    /// </summary>
+    public interface IWCJListScreen : IBXPPSMobilePDCScreenBase, AppLogicBaseInterfaces.IMScreenServices, AppLogicBaseCustomization.IMScreenCustomizationServices
+    {
+		void CloseScreen();
+		/// <summary>
+		/// Hides the close button for flows where the list must not be closed from here.
+		/// </summary>
+		void HideCloseButton();
+		void SetListDataSource(List<WCJItem> dataSource);
+    }
+}
