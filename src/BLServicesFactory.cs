@@ -1,5 +1,5 @@
 using System;
-using OBNETECMobilePDCServices;
+using BXPPSMobilePDCServices;
 
 using BLServicesBaseInterfaces;
 

@@ -6,7 +6,7 @@ using AppLogicBaseInterfaces;
 using BLServicesBaseInterfaces;
 using System.Xml.Serialization;
 using System.Diagnostics;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 
 namespace PeltaLio

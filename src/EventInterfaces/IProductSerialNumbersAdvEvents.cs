@@ -14,7 +14,7 @@ namespace PeltaLio.EventInterfaces
         /// <summary>
         /// Raised when a different serial entry becomes the selected one in the list.
         /// </summary>
-        void OnSelectedSerialNumberChanged(OBNETECMobilePDCData.PDCSerialBatch serialItem);
+        void OnSelectedSerialNumberChanged(BXPPSMobilePDCData.PDCSerialBatch serialItem);
         /// <summary>
         /// All four values are passed as entered on the screen, so any of them may arrive empty.
         /// </summary>
@@ -30,7 +30,7 @@ namespace PeltaLio.EventInterfaces
         /// Returns a BinLocation for the typed text. What it returns for an unknown code is up to
         /// the implementation.
         /// </summary>
-        OBNETECMobilePDCData.BinLocation GetBinLocationByCode(string text);
+        BXPPSMobilePDCData.BinLocation GetBinLocationByCode(string text);
         /// <summary>
         /// Raised when the bin location or either user field is edited, not only when a serial
         /// number is scanned.

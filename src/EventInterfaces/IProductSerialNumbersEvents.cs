@@ -11,7 +11,7 @@ namespace PeltaLio.EventInterfaces
         void OnDonePressed();
         void OnLoad();
         void OnRejectPressed();
-        void OnSelectedSerialNumberChanged(OBNETECMobilePDCData.PDCSerialBatch serialItem);
+        void OnSelectedSerialNumberChanged(BXPPSMobilePDCData.PDCSerialBatch serialItem);
         /// <summary>
         /// This variant has no bin location or user field arguments, unlike the advanced one.
         /// </summary>

@@ -10,7 +10,7 @@ namespace PeltaLio.EventInterfaces
     {
         void OnCancelPressed();                  
         void OnDonePressed();        
-        void OnFocusedProductChanged(OBNETECMobilePDCData.PDCProduct product);        
+        void OnFocusedProductChanged(BXPPSMobilePDCData.PDCProduct product);        
         void OnLoad();
         void OnTextProductScanned(string productCode);
         void OnTimeOut();
@@ -19,16 +19,16 @@ namespace PeltaLio.EventInterfaces
         /// Passes the whole edit in one call, with good and rejected quantities kept separate along
         /// with the bin location and SSCC.
         /// </summary>
-        void OnUpdateSelectedItem(decimal quantity, decimal rejectedQuantity, OBNETECMobilePDCData.BinLocation binLocation, OBNETECMobilePDCData.SerialShippingContainer sscc);
+        void OnUpdateSelectedItem(decimal quantity, decimal rejectedQuantity, BXPPSMobilePDCData.BinLocation binLocation, BXPPSMobilePDCData.SerialShippingContainer sscc);
         /// <summary>
         /// The bool return lets the screen accept or refuse the typed code.
         /// </summary>
         bool OnBinLocationValidate(string binLocationCode);
-        OBNETECMobilePDCData.BinLocation GetBinLocationByCode(string binLocationCode);
+        BXPPSMobilePDCData.BinLocation GetBinLocationByCode(string binLocationCode);
         /// <summary>
         /// Supplies a bin location the screen can show before the user picks one.
         /// </summary>
-        OBNETECMobilePDCData.BinLocation GetDefaultBinLocation();
+        BXPPSMobilePDCData.BinLocation GetDefaultBinLocation();
         void OnBinLocationCFLClicked();
         void OnSerialBatchPressed();
         /// <summary>
@@ -39,17 +39,17 @@ namespace PeltaLio.EventInterfaces
         /// Unlike GetBinLocationByCode, this receives an already resolved BinLocation rather than
         /// raw text.
         /// </summary>
-        void OnBinLocationScanned(OBNETECMobilePDCData.BinLocation binLocation);
+        void OnBinLocationScanned(BXPPSMobilePDCData.BinLocation binLocation);
         void OnBinLocationButtonPressed();
         /// <summary>
         /// The screen passes the raw code, so the message can show what was actually scanned.
         /// </summary>
         void ShowMessageInvalidBinLocationScanned(string binLocationCode);
         void OnSSCCCFLClicked();
-        void OnSSCCScanned(OBNETECMobilePDCData.SerialShippingContainer sscc);
+        void OnSSCCScanned(BXPPSMobilePDCData.SerialShippingContainer sscc);
         /// <summary>
         /// Resolves a scanned SSCC string into the container object passed to OnSSCCScanned.
         /// </summary>
-        OBNETECMobilePDCData.SerialShippingContainer GetSSCCByCode(string sscc);
+        BXPPSMobilePDCData.SerialShippingContainer GetSSCCByCode(string sscc);
     }
 }

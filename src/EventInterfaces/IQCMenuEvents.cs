@@ -13,7 +13,7 @@ namespace PeltaLio.EventInterfaces
         void OnTimeOut();
         void OnUnload();
         void OnActivate();
-        void OnOperationSelected(OBNETECMobilePDCData.OperationToQC operationToQC);
+        void OnOperationSelected(BXPPSMobilePDCData.OperationToQC operationToQC);
         void OnReloadPressed();
         /// <summary>
         /// Takes object because the focused row's type is not fixed by this contract.

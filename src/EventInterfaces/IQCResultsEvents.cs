@@ -26,7 +26,7 @@ namespace PeltaLio.EventInterfaces
         /// <summary>
         /// Raised when the selected parameter changes, before any value is set for it.
         /// </summary>
-        void OnSelecteParameterChanged(OBNETECMobilePDCData.OperationParameter parameter);
+        void OnSelecteParameterChanged(BXPPSMobilePDCData.OperationParameter parameter);
 
         void OnTimeOut();
 

@@ -22,7 +22,7 @@ namespace PeltaLio.EventInterfaces
         /// <summary>
         /// Passes two WCJReason values: one as the reason and one as the entry type.
         /// </summary>
-        void OnDonePressed(OBNETECMobilePDCData.WCJReason reason, OBNETECMobilePDCData.WCJReason entryType, string text);
+        void OnDonePressed(BXPPSMobilePDCData.WCJReason reason, BXPPSMobilePDCData.WCJReason entryType, string text);
 
         void OnItemSelectedByChooser(string id, object item);
     }

@@ -19,7 +19,7 @@ namespace PeltaLio.EventInterfaces
 
         void OnUnload();
 
-        void OnSelectedItemChanged(OBNETECMobilePDCData.WCJItem item);
+        void OnSelectedItemChanged(BXPPSMobilePDCData.WCJItem item);
 
         void OnModifyPressed();
     }

@@ -22,7 +22,7 @@ namespace PeltaLio.EventInterfaces
         /// <summary>
         /// Done carries the ticket type together with the free text.
         /// </summary>
-        void OnDonePressed(OBNETECMobilePDCData.WCTTicketType ticketType, string text);
+        void OnDonePressed(BXPPSMobilePDCData.WCTTicketType ticketType, string text);
 
         void OnItemSelectedByChooser(string id, object item);
     }

@@ -19,7 +19,7 @@ namespace PeltaLio.EventInterfaces
 
         void OnUnload();
 
-        void OnSelectedItemChanged(OBNETECMobilePDCData.WCTItem item);
+        void OnSelectedItemChanged(BXPPSMobilePDCData.WCTItem item);
 
         void OnModifyPressed();
     }

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using BLServicesBaseInterfaces;
-using AppLogicBaseException;
 using AppLogicBaseInterfaces;
-using OBNETECMobilePDCServices;
+using BXPPSMobilePDCServices;
 using PeltaLio.Screens;
 using AppLogicBaseCustomization;
 
@@ -461,7 +460,7 @@ namespace PeltaLio.Events
 
                     // A start-job booking is processed directly; any other code opens the stop-job
                     // screen.
-                    if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.PDC_OC_START_JOB)
+                    if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.StartIdle)
                         AL.PerformPDCBookingForCurrentProduct();
                     else
                         UI.NewStopJobScreen();
@@ -499,7 +498,7 @@ namespace PeltaLio.Events
                     }
                     else
                     {
-                        if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.PDC_OC_START_JOB)
+                        if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.StartIdle)
                             AL.PerformPDCBookingForCurrentProduct();
                         else
                             UI.NewStopJobScreen();
@@ -605,7 +604,7 @@ namespace PeltaLio.Events
                         return;
                     }
 
-                    if (this.ScreenSelectedPDCBooking.PDCBookingCode != PDCPostingCodes.PDC_OC_START_JOB)
+                    if (this.ScreenSelectedPDCBooking.PDCBookingCode != PDCPostingCodes.StartIdle)
                     {
                         this.ShowErrorMessage("YouShouldPickAStartJobBooking");
                         return;

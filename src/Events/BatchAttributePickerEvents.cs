@@ -42,10 +42,10 @@ namespace PeltaLio.Events
 					case BatchAttributeTypeWMSConvertor.Date:
 						Screen.SetAttributeValue(AL.SelectedBatchAttribute.DateTimeValue, AL.SelectedBatchAttribute.WMSAttributeConvertor);
 						break;
-					case BatchAttributeTypeWMSConvertor.Double:
+					case BatchAttributeTypeWMSConvertor.Decimal:
 						Screen.SetAttributeValue(AL.SelectedBatchAttribute.DoubleValue, AL.SelectedBatchAttribute.WMSAttributeConvertor);
 						break;
-					case BatchAttributeTypeWMSConvertor.Int:
+					case BatchAttributeTypeWMSConvertor.Integer:
 						Screen.SetAttributeValue(AL.SelectedBatchAttribute.IntValue, AL.SelectedBatchAttribute.WMSAttributeConvertor);
 						break;
 					case BatchAttributeTypeWMSConvertor.String:
@@ -126,10 +126,10 @@ namespace PeltaLio.Events
 								case BatchAttributeTypeWMSConvertor.Date:
 									attr.DateTimeValue = Convert.ToDateTime(value);
 									break;
-								case BatchAttributeTypeWMSConvertor.Double:
+								case BatchAttributeTypeWMSConvertor.Decimal:
 									attr.DoubleValue = Convert.ToDouble(value);
 									break;
-								case BatchAttributeTypeWMSConvertor.Int:
+								case BatchAttributeTypeWMSConvertor.Integer:
 									attr.IntValue = Convert.ToInt32(value);
 									break;
 								case BatchAttributeTypeWMSConvertor.String:

@@ -4,8 +4,6 @@ using BXPPSMobilePDCData;
 using BLServicesBaseInterfaces;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using PeltaLio.PBLServiceReference;
-using BxServiceCommon.Data.AppLogic;
 using AppLogicBaseCustomization;
 using AppLogicBaseInterfaces;
 

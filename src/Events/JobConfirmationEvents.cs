@@ -6,7 +6,6 @@ using AppLogicBaseInterfaces;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
 using BXPPSMobilePDCData;
-using BusinessLogicServicesInterfaces;
 
 
 namespace PeltaLio.Events
@@ -186,7 +185,7 @@ namespace PeltaLio.Events
 
                     // Finishing a setup asks whether to start the job. The operation is taken off
                     // the lists here, before the question is shown.
-                    if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.JSTP)
+                    if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.CompleteSetup)
                     {
                         if (!AL.CurrentBookingIsReportCompletion)
                         {
@@ -201,7 +200,7 @@ namespace PeltaLio.Events
                             this.Screen,
                             MessageType.Info,
                             UI.TranslateText("YouHaveJustFinishedSetup"),
-                            "Yes", "No");
+                            "Yes", "No", null, null);
                     }
                     else
                     {
@@ -275,7 +274,7 @@ namespace PeltaLio.Events
                     startJobPDCBooking.Time = serverTime - serverTime.Date;
                     startJobPDCBooking.EmployeeID = AL.Employee.EmpNumber;
                     startJobPDCBooking.IsNew = true;
-                    startJobPDCBooking.PDCBookingCode = PDCPostingCodes.JSTA;
+                    startJobPDCBooking.PDCBookingCode = PDCPostingCodes.StartIdle;
 
                     startJobPDCBooking.OperationCode = stopJobPDCBooking.OperationCode;
                     startJobPDCBooking.ProductCode = stopJobPDCBooking.ProductCode;

@@ -2,7 +2,7 @@ using System;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Events
 {

@@ -1,11 +1,9 @@
 using System;
 
-using PeltaLio.Client;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using BLServicesBaseInterfaces;
 
 using AL = PeltaLio.AppLogic;
-using UI = PeltaLio.UI;
 
 namespace PeltaLio.Events
 {

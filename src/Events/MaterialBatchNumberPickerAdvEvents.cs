@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BLServicesBaseInterfaces;
 using BXPPSMobilePDCData;
-using BXPPSMobilePDCServices.PDCServiceReference;
 using PeltaLio.EventInterfaces;
-using PeltaLio.PBLServiceReference;
 using PeltaLio.Screens;
-using BxServiceCommon.Data.AppLogic;
 using AppLogicBaseCustomization;
 using AppLogicBaseInterfaces;
 
@@ -43,7 +40,7 @@ namespace PeltaLio.Events
 
                 Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial, AL.CurrentPDCBooking);
                 Screen.SetBinLocation(AL.SerialBatchPickerCurrentMaterial.BinLocationName);
-                Screen.SetBinLocationEnabled(!AL.IsTORDENIAManagedWarehouse);
+                Screen.SetBinLocationEnabled(!AL.IsPMXManagedWarehouse);
                 if (AL.CurrentPDCBookingBookingMode == BookingMode.View)
                     Screen.DisableControlsInViewMode();
             }

@@ -1,5 +1,5 @@
 using AppLogicBaseCustomization;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System;
 using System.Collections.Generic;
 using PeltaLio.Screens;
@@ -31,7 +31,7 @@ namespace PeltaLio.Events
 				Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
 				Screen.SetListDataSource(AL.SerialBatchItems, AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
 				Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial);
-				if (AL.CurrentPDCBookingBookingMode == MobilePDCAppLogic.BookingMode.View) Screen.DisableControlsInViewMode();
+				if (AL.CurrentPDCBookingBookingMode == BookingMode.View) Screen.DisableControlsInViewMode();
 			}
 			catch (Exception ex) { UI.HandleException(ex); }
 		}
@@ -46,7 +46,7 @@ namespace PeltaLio.Events
 		{
 			try
 			{
-				if (AL.CurrentPDCBookingBookingMode != MobilePDCAppLogic.BookingMode.View)
+				if (AL.CurrentPDCBookingBookingMode != BookingMode.View)
 				{
 					// Check inputs now
 					if (OnSelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity &&

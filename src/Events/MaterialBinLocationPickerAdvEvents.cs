@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AppLogicBaseCustomization;
-using AppLogicBaseImplementation;
 using AppLogicBaseInterfaces;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;

@@ -1,5 +1,5 @@
 using AppLogicBaseCustomization;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System;
 using System.Collections.Generic;
 using PeltaLio.Screens;
@@ -31,7 +31,7 @@ namespace PeltaLio.Events
 				// counted.
 				Screen.UpdateQuantityFields(AL.SerialBatchItems.Count, (int) AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
 				Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
-				if (AL.CurrentPDCBookingBookingMode == MobilePDCAppLogic.BookingMode.View) Screen.DisableControlsInViewMode();
+				if (AL.CurrentPDCBookingBookingMode == BookingMode.View) Screen.DisableControlsInViewMode();
 				Screen.SetListDataSource(AL.SerialBatchItems);
 				Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial);
 			}
@@ -96,7 +96,7 @@ namespace PeltaLio.Events
 		{
 			try
 			{
-				if (AL.CurrentPDCBookingBookingMode != MobilePDCAppLogic.BookingMode.View)
+				if (AL.CurrentPDCBookingBookingMode != BookingMode.View)
 				{
 					// Check inputs now
 					if (AL.SerialBatchPickerCurrentMaterial.Quantity != AL.SerialBatchItems.Count &&

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppLogicBaseCustomization;
-using AppLogicBaseImplementation;
 using AppLogicBaseInterfaces;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
@@ -53,7 +52,7 @@ namespace PeltaLio.Events
 				// disabled and OnDonePressed does not check serial/batch quantities either.
 				Screen.SetSerialBatchButtonEnabled(!AL.Configuration.PDCSkipMaterialSerialBatchQuantitiesScreen);
 
-				Screen.SetBinLocationEnabled(!AL.IsTORDENIAManagedWarehouse);
+				Screen.SetBinLocationEnabled(!AL.IsPMXManagedWarehouse);
 			}
 			catch (Exception ex)
 			{

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OBNETECMobilePDCData;
-using OBNETECMobilePDCServices;
+using BXPPSMobilePDCData;
+using BXPPSMobilePDCServices;
 using BLServicesBaseInterfaces;
-using AppLogicBaseException;
 using AppLogicBaseInterfaces;
 using PeltaLio.Screens;
 using AppLogicBaseCustomization;

@@ -1,10 +1,8 @@
 using System;
 
-using PeltaLio.Client;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 using AL = PeltaLio.AppLogic;
-using UI = PeltaLio.UI;
 
 namespace PeltaLio.Events
 {

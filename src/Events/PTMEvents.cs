@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using PeltaLio.Client;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 using AL = PeltaLio.AppLogic;
-using UI = PeltaLio.UI;
 
 namespace PeltaLio.Events
 {

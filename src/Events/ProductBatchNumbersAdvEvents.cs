@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AppLogicBaseCustomization;
-using BxServiceCommon.BLObjects;
 using BxServiceCommon.Data;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;

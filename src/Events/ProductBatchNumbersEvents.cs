@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
-using TransactionHeader = OBNETECMobilePDCData.TransactionHeader;
+using BXPPSMobilePDCData;
+using TransactionHeader = BXPPSMobilePDCData.TransactionHeader;
 
 namespace PeltaLio.Events
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Events
 {

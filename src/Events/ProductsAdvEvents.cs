@@ -1,6 +1,6 @@
 using AppLogicBaseCustomization;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +30,7 @@ namespace PeltaLio.Events
 			{
 				base.OnLoad();
 				Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
-				if (AL.CurrentPDCBookingBookingMode == MobilePDCAppLogic.BookingMode.View) Screen.DisableControlsInViewMode();
+				if (AL.CurrentPDCBookingBookingMode == BookingMode.View) Screen.DisableControlsInViewMode();
 				var _items = new List<PDCProduct>();
 				if (AL.CurrentPDCBooking.MainProduct != null) _items.Add(AL.CurrentPDCBooking.MainProduct);
 				// The main product is always listed first, followed by the by-products sorted by

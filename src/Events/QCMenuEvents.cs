@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;
 

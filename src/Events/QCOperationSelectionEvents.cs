@@ -1,6 +1,6 @@
 using System;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using PeltaLio.EventInterfaces;
 using System.Collections.Generic;
 

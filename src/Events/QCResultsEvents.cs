@@ -1,6 +1,6 @@
 using System;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using PeltaLio.Screens;
 using AppLogicBaseCustomization;
 using PeltaLio.EventInterfaces;

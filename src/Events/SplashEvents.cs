@@ -3,9 +3,8 @@ using System;
 
 
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using AL = PeltaLio.AppLogic;
-using UI = PeltaLio.UI;
 
 namespace PeltaLio.Events
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
 using BXPPSMobilePDCData;
-using BxServiceCommon.Data.Requests;
 
 namespace PeltaLio.Events
 {
@@ -494,7 +493,7 @@ namespace PeltaLio.Events
                         // GetNewPDCBooking makes.
                         pdcBooking.Time = serverTime.AddSeconds(-totalseconds) - serverTime.AddSeconds(-totalseconds).Date;
 						AL.CreatedPDCBookings.Add(pdcBooking);
-                        pdcBooking = GetNewPDCBooking(PDCPostingCodes.EndSetup, serverTime.AddSeconds(-Convert.ToDouble(ScannedOperation.JobTimeInSeconds)));
+                        pdcBooking = GetNewPDCBooking(PDCPostingCodes.CompleteSetup, serverTime.AddSeconds(-Convert.ToDouble(ScannedOperation.JobTimeInSeconds)));
                         
 						AL.CreatedPDCBookings.Add(pdcBooking);
                     }
@@ -700,7 +699,7 @@ AL.RunningJobsSelectedOperations.Add(ScannedOperation);
 
             AL.CreatedPDCBookings = new List<PDCBooking>();
 
-            AL.CurrentPDCBooking = AL.CreateNewPDCBooking(ScannedOperation, SelectedWorkCenter.Code, 0, 0);
+            AL.CurrentPDCBooking = AL.CreateNewPDCBooking(ScannedOperation, SelectedWorkCenter.Code, 0, 0, null, false);
 
             AL.PerformPDCBookingForCurrentProduct();
         }

@@ -128,7 +128,7 @@ namespace PeltaLio.Events
                 {
                     this.Screen.SetDurationEditable(this.AL.ExtendedTerminalConfiguration.ManualJobDuration);
                     this.Screen.SetSetupEditable(this.CurrentOperation != null && this.CurrentOperation.SetupTimeInSeconds > 0);
-                    this.Screen.SetSetupValue(this.AL.CreatedPDCBookings != null ? this.AL.CreatedPDCBookings.Count(w => w.PDCBookingCode == PDCPostingCodes.SetupStart) > 0 : false);
+                    this.Screen.SetSetupValue(this.AL.CreatedPDCBookings != null ? this.AL.CreatedPDCBookings.Count(w => w.PDCBookingCode == PDCPostingCodes.StartSetup) > 0 : false);
                 }
 
                 this.Screen.SetRejectedQuantityEditable(this.AL.ExtendedTerminalConfiguration.RejectedQuantity);
@@ -315,7 +315,7 @@ namespace PeltaLio.Events
         {
             try
             {
-                if (this.AL.CurrentPDCBookingBookingMode == BookingMode.New || this.AL.CurrentPDCBookingBookingMode == BookingMode.Stop)
+                if (this.AL.CurrentPDCBookingBookingMode == BookingMode.Partial || this.AL.CurrentPDCBookingBookingMode == BookingMode.Stop)
                 {
                     this.UI.NewMessageBoxScreen(this.Screen, MessageType.Warning, this.UI.TranslateText("ThisWillCancelAllOfYourWork"), "Yes", "No", null, null);
                 }
@@ -486,7 +486,7 @@ namespace PeltaLio.Events
             // When setup is not included, setup bookings are dropped before creating the booking
             // so they are not posted.
             if (this.AL.IsSimpleJobMode && !this.AL.IsSimpleJobSetupIncluded)
-                this.AL.CreatedPDCBookings.RemoveAll(w => w.PDCBookingCode == PDCPostingCodes.SetupStart || w.PDCBookingCode == PDCPostingCodes.CompleteSetup);
+                this.AL.CreatedPDCBookings.RemoveAll(w => w.PDCBookingCode == PDCPostingCodes.StartSetup || w.PDCBookingCode == PDCPostingCodes.CompleteSetup);
 
             this.AL.CurrentPDCBooking = this.AL.CreateNewPDCBooking(
                 this.CurrentOperation,
@@ -606,13 +606,13 @@ namespace PeltaLio.Events
             // current server time.
             foreach (var booking in this.AL.CreatedPDCBookings)
             {
-                if (booking.PDCBookingCode == PDCPostingCodes.SetupStart)
+                if (booking.PDCBookingCode == PDCPostingCodes.StartSetup)
                 {
                     booking.Date = newStartDate.Date;
                     booking.Time = newStartDate - newStartDate.Date;
                 }
 
-                if (booking.PDCBookingCode == PDCPostingCodes.CompleteSetup || booking.PDCBookingCode == PDCPostingCodes.JobStart)
+                if (booking.PDCBookingCode == PDCPostingCodes.CompleteSetup || booking.PDCBookingCode == PDCPostingCodes.StartIdle)
                 {
                     booking.Date = jobStartDatetime.Date;
                     booking.Time = jobStartDatetime - jobStartDatetime.Date;

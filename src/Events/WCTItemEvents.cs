@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Events
 {

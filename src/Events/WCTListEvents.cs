@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
-using OBNETECMobilePDCData.ReasonCodes;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Events
 {

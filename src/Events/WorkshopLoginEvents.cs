@@ -1,8 +1,7 @@
 using System;
 using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
-using OBNETECMobilePDCData;
-using OBNETECMobilePDCData.ReasonCodes;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Events
 {

@@ -13,24 +13,24 @@ namespace PeltaLio.Screens
 
         void FocusOnOperationField();
 
-        void FillOperation(OBNETECMobilePDCData.Operation operation);
+        void FillOperation(BXPPSMobilePDCData.Operation operation);
 
         void ClearEmployeeField();
 
         void FocusOnEmployeeField();
 
-        void FillEmployee(OBNETECMobilePDCData.Employee employee);
+        void FillEmployee(BXPPSMobilePDCData.Employee employee);
 
         void ClearWorkCenterField();
 
         void FocusOnWorkCenterField();
 
-        void FillWorkCenter(OBNETECMobilePDCData.WorkCenter workCenter);
+        void FillWorkCenter(BXPPSMobilePDCData.WorkCenter workCenter);
 
         /// <summary>
         /// Replaces the whole bookings list rather than adding to it.
         /// </summary>
-        void SetPDCBookingDataSource(List<OBNETECMobilePDCData.PDCBooking> pdcBookings);
+        void SetPDCBookingDataSource(List<BXPPSMobilePDCData.PDCBooking> pdcBookings);
 
         void CloseScreen();
 
@@ -52,6 +52,6 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Supplies the employees the screen can show by name.
         /// </summary>
-        void SetEmployeeNames(List<OBNETECMobilePDCData.Employee> employees);
+        void SetEmployeeNames(List<BXPPSMobilePDCData.Employee> employees);
     }
 }

@@ -1,4 +1,4 @@
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System.Collections.Generic;
 
 namespace PeltaLio.Screens

@@ -7,7 +7,7 @@ namespace PeltaLio.Screens
     /// </summary>
     public interface IByProductsScreen : IBXPPSMobilePDCScreenBase, IChooserParent
     {
-        void SelectProduct(OBNETECMobilePDCData.PDCProduct product);
+        void SelectProduct(BXPPSMobilePDCData.PDCProduct product);
         void ClearProductCodeField();
         void FocusOnProductCodeField();
         void ClearQuantityField();
@@ -16,22 +16,22 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Adds a new by-product to the booking being edited, not only to the list on screen.
         /// </summary>
-        void AddProductToPDCBooking(OBNETECMobilePDCData.PDCProduct newProduct);
+        void AddProductToPDCBooking(BXPPSMobilePDCData.PDCProduct newProduct);
         void SetProductCodeField(string productCode);
         void CloseScreen();
         void DisableControlsInViewMode();
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCProduct> dataSource);
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCProduct> dataSource);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
         /// <summary>
         /// Refreshes one product's quantity without reloading the whole list.
         /// </summary>
-        void RefreshByProductQuantity(OBNETECMobilePDCData.PDCProduct prod);
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        void RefreshByProductQuantity(BXPPSMobilePDCData.PDCProduct prod);
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
         void SetBinLocation(string binLocation);
         void SetUoMText(string uom);
         /// <summary>
         /// Returns the list currently bound to the screen, including any edits made on it.
         /// </summary>
-        List<OBNETECMobilePDCData.PDCProduct> GetListDataSource();
+        List<BXPPSMobilePDCData.PDCProduct> GetListDataSource();
     }
 }

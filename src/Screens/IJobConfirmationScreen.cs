@@ -18,6 +18,6 @@ namespace PeltaLio.Screens
         /// Shows the booking with its counts: completed and rejected quantities, the serial, batch,
         /// by-product and material counts, and whether completion was reported.
         /// </summary>
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking, decimal completedQuantity, decimal rejectedQuantity, int serialNumbersCount, int batchNumbersCount, int byProductsCount, int materialsCount, bool completionReported);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking, decimal completedQuantity, decimal rejectedQuantity, int serialNumbersCount, int batchNumbersCount, int byProductsCount, int materialsCount, bool completionReported);
     }
 }

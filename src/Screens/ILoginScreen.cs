@@ -5,9 +5,9 @@ namespace PeltaLio.Screens
     /// </summary>
     public interface ILoginScreen : IBXPPSMobilePDCScreenBase, IMessageBoxParent
     {
-        void FillEmployee(OBNETECMobilePDCData.Employee employee);
+        void FillEmployee(BXPPSMobilePDCData.Employee employee);
         void FocusOnEmployeeID();
-        void EmployeeLoggedIn(OBNETECMobilePDCData.Employee employee);
+        void EmployeeLoggedIn(BXPPSMobilePDCData.Employee employee);
         void SetMainMenuButtonEnabled(bool enabled);
         void CloseScreen();
         /// <summary>

@@ -20,22 +20,22 @@ namespace PeltaLio.Screens
         /// </summary>
         void UpdateQuantityFields(decimal selectedQuantity, decimal totalQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         void CloseScreen();
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.SerialBatchItem> dataSource);
+        void SetListDataSource(List<BXPPSMobilePDCData.SerialBatchItem> dataSource);
 
         /// <summary>
         /// Needs both the material and the booking to fill the header.
         /// </summary>
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial serialBatchPickerCurrentMaterial, OBNETECMobilePDCData.PDCBooking currentPDCBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial serialBatchPickerCurrentMaterial, BXPPSMobilePDCData.PDCBooking currentPDCBooking);
 
         void SetUoMText(string mainProductUoM);
 
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
 
         void SetBinLocation(string binLocCode);
 
@@ -44,9 +44,9 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Add and Remove change single list entries without rebinding the list.
         /// </summary>
-        void AddBatchNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void AddBatchNumberItem(BXPPSMobilePDCData.SerialBatchItem item);
 
-        void RemoveBatchNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void RemoveBatchNumberItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         /// <summary>
         /// Lets the logic lock the bin location, for example once one is fixed.

@@ -19,7 +19,7 @@ namespace PeltaLio.Screens
 
         void UpdateQuantityFields(decimal selectedQuantity, decimal totalQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         void CloseScreen();
 
@@ -29,8 +29,8 @@ namespace PeltaLio.Screens
         /// Takes the available batch items together with the batches already booked for the
         /// material.
         /// </summary>
-        void SetListDataSource(List<OBNETECMobilePDCData.SerialBatchItem> dataSource, List<OBNETECMobilePDCData.PDCSerialBatch> materialBatches);
+        void SetListDataSource(List<BXPPSMobilePDCData.SerialBatchItem> dataSource, List<BXPPSMobilePDCData.PDCSerialBatch> materialBatches);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial material);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial material);
     }
 }

@@ -16,9 +16,9 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial currentMaterial, OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
         void SetUoMText(string mainProductUoM);
 
@@ -27,19 +27,19 @@ namespace PeltaLio.Screens
         /// </summary>
         void SetBinLocation(string binLocation);
 
-        OBNETECMobilePDCData.BinLocation GetBinLocation();        
+        BXPPSMobilePDCData.BinLocation GetBinLocation();        
 
         void SetQuantityField(decimal quantity);
 
-        void SelectBinLocation(OBNETECMobilePDCData.PDCBinLocation item);
+        void SelectBinLocation(BXPPSMobilePDCData.PDCBinLocation item);
 
         void ClearBinLocationField();
 
         /// <summary>
         /// Adds or removes one bin location row without rebinding the whole list.
         /// </summary>
-        void AddBinLocationItem(OBNETECMobilePDCData.PDCBinLocation item);
+        void AddBinLocationItem(BXPPSMobilePDCData.PDCBinLocation item);
 
-        void RemoveBinLocationItem(OBNETECMobilePDCData.PDCBinLocation item);
+        void RemoveBinLocationItem(BXPPSMobilePDCData.PDCBinLocation item);
     }
 }

@@ -16,22 +16,22 @@ namespace PeltaLio.Screens
         /// </summary>
         void UpdateQuantityFields(int selectedQuantity, int totalQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         /// <summary>
         /// Adds or removes a single serial entry without rebinding the list.
         /// </summary>
-        void AddSerialNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void AddSerialNumberItem(BXPPSMobilePDCData.SerialBatchItem item);
 
-        void RemoveSerialNumberItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void RemoveSerialNumberItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         void CloseScreen();
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.SerialBatchItem> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.SerialBatchItem> serialItems);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial currentMaterial, OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
         void SetUoMText(string mainProductUoM);
     }

@@ -16,17 +16,17 @@ namespace PeltaLio.Screens
         /// </summary>
         void UpdateQuantityFields(int selectedQuantity, int totalQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.SerialBatchItem item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.SerialBatchItem item);
 
         void CloseScreen();
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.SerialBatchItem> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.SerialBatchItem> serialItems);
 
         /// <summary>
         /// Only the material fills the header. The advanced variant also takes the booking.
         /// </summary>
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCMaterial currentMaterial);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial);
     }
 }

@@ -1,4 +1,4 @@
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System.Collections.Generic;
 
 namespace PeltaLio.Screens
@@ -8,7 +8,7 @@ namespace PeltaLio.Screens
     /// </summary>
     public interface IMaterialsAdvScreen : IBXPPSMobilePDCScreenBase, IChooserParent
     {
-        void SelectItem(OBNETECMobilePDCData.PDCMaterial material);
+        void SelectItem(BXPPSMobilePDCData.PDCMaterial material);
         void ClearItemCodeField();
         void FocusOnItemCodeField();
         void ClearQuantityField();
@@ -17,7 +17,7 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Adds the material to the booking being edited, not just to the list on screen.
         /// </summary>
-        void AddMaterialToPDCBooking(OBNETECMobilePDCData.PDCMaterial newMaterial);
+        void AddMaterialToPDCBooking(BXPPSMobilePDCData.PDCMaterial newMaterial);
         void CloseScreen();
         void SetItemCodeField(string itemCode);
         void SetBinLocation(string binLocation);
@@ -25,18 +25,18 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Also takes a default bin location for the rows.
         /// </summary>
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCMaterial> dataSource, BinLocation defaultBinLocation);
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCMaterial> dataSource, BinLocation defaultBinLocation);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
         void RefreshUIFields();
         /// <summary>
         /// Refreshes one material's fields, where RefreshUIFields covers the whole screen.
         /// </summary>
-        void RefreshUIFieldsOfMaterial(OBNETECMobilePDCData.PDCMaterial material);
+        void RefreshUIFieldsOfMaterial(BXPPSMobilePDCData.PDCMaterial material);
         /// <summary>
         /// Lets the logic enable the serial/batch button only when the selected material needs it.
         /// </summary>
         void SetSerialBatchButtonEnabled(bool enabled);
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
         void SetUoMText(string uom);
         void SetQuantityField(decimal quantity);
         void SetBinLocationEnabled(bool enabled);

@@ -1,4 +1,4 @@
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 using System.Collections.Generic;
 
 namespace PeltaLio.Screens
@@ -9,7 +9,7 @@ namespace PeltaLio.Screens
     /// </summary>
     public interface IMaterialsScreen : IBXPPSMobilePDCScreenBase, IChooserParent
     {
-        void SelectItem(OBNETECMobilePDCData.PDCMaterial material);
+        void SelectItem(BXPPSMobilePDCData.PDCMaterial material);
         void ClearItemCodeField();
         void FocusOnItemCodeField();
         void ClearQuantityField();
@@ -18,20 +18,20 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Adds the material to the booking being edited.
         /// </summary>
-        void AddMaterialToPDCBooking(OBNETECMobilePDCData.PDCMaterial newMaterial);
+        void AddMaterialToPDCBooking(BXPPSMobilePDCData.PDCMaterial newMaterial);
         void CloseScreen();
         void SetItemCodeField(string itemCode);
         void SetBinLocation(string binLocation);
         void DisableControlsInViewMode();
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCMaterial> dataSource);
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCMaterial> dataSource);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
         void RefreshUIFields();
-        void RefreshUIFieldsOfMaterial(OBNETECMobilePDCData.PDCMaterial material);
+        void RefreshUIFieldsOfMaterial(BXPPSMobilePDCData.PDCMaterial material);
         /// <summary>
         /// Lets the logic enable the serial/batch button only when the selected material needs it.
         /// </summary>
         void SetSerialBatchButtonEnabled(bool enabled);
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
         void SetUoMText(string uom);
     }
 }

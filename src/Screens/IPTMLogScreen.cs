@@ -7,8 +7,8 @@ namespace PeltaLio.Screens
     /// </summary>
     public interface IPTMLogScreen : IBXPPSMobilePDCScreenBase
     {
-        void SetEmployeeField(OBNETECMobilePDCData.Employee employee);
-        void SetDataSource(List<OBNETECMobilePDCData.PTMLog> logs);
+        void SetEmployeeField(BXPPSMobilePDCData.Employee employee);
+        void SetDataSource(List<BXPPSMobilePDCData.PTMLog> logs);
         void CloseScreen();
     }
 }

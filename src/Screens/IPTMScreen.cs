@@ -1,4 +1,4 @@
-using OBNETECMobilePDCData;
+using BXPPSMobilePDCData;
 
 namespace PeltaLio.Screens
 {
@@ -10,10 +10,10 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Takes the employee together with the PTM record.
         /// </summary>
-        void SetEmployeeField(OBNETECMobilePDCData.Employee employee, OBNETECMobilePDCData.PTMRecord ptmRecord);
+        void SetEmployeeField(BXPPSMobilePDCData.Employee employee, BXPPSMobilePDCData.PTMRecord ptmRecord);
         void FocusOnEmployeeField();
         void CloseScreen(); 
-        void SetReasonField(OBNETECMobilePDCData.Reason reason);
+        void SetReasonField(BXPPSMobilePDCData.Reason reason);
         void FocusOnReasonField();
         void SetMainMenuButtonEnabled(bool enabled);
         void SetLoginTextToPasswordProtected();

@@ -13,19 +13,19 @@ namespace PeltaLio.Screens
 
         void FocusOnBatchNumberField();
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void CloseScreen();
 
-        void AddBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void AddBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
         /// <summary>
         /// Unlike the plain variant, this returns an int.
         /// </summary>
-        int RemoveBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        int RemoveBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
         /// <summary>
         /// Redraws one entry after it has been edited in place.
         /// </summary>
-        void RefreshBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void RefreshBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void ClearBatchQuantityField();
 
@@ -38,15 +38,15 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCSerialBatch> dataSource);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCSerialBatch> dataSource);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
 
         void SetUoMText(string uom);
 
-        void SetItemText(OBNETECMobilePDCData.PDCProduct product);
+        void SetItemText(BXPPSMobilePDCData.PDCProduct product);
 
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
 
         void SetBinLocation(string binLocCode);
 
@@ -56,7 +56,7 @@ namespace PeltaLio.Screens
 
         void SetQuantity(decimal qty);
 
-        OBNETECMobilePDCData.SerialShippingContainer GetSSCC();
+        BXPPSMobilePDCData.SerialShippingContainer GetSSCC();
 
         void SetSSCC(string sscc);
 
@@ -75,7 +75,7 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Fills the PMX fields from the selected operation and the product.
         /// </summary>
-        void SetPMXDefaults(OBNETECMobilePDCData.Operation selectedOperation, OBNETECMobilePDCData.PDCProduct product);
+        void SetPMXDefaults(BXPPSMobilePDCData.Operation selectedOperation, BXPPSMobilePDCData.PDCProduct product);
 
         /// <summary>
         /// Enables or disables the batch attributes part of the screen.

@@ -17,18 +17,18 @@ namespace PeltaLio.Screens
 
         void FocusOnBatchNumberField();
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void CloseScreen();
 
         /// <summary>
         /// Add, Remove and Refresh change single entries without rebinding the list.
         /// </summary>
-        void AddBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void AddBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
-        void RemoveBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void RemoveBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
-        void RefreshBatchNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void RefreshBatchNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void ClearBatchQuantityField();
 
@@ -44,8 +44,8 @@ namespace PeltaLio.Screens
         /// </summary>
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCSerialBatch> dataSource);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCSerialBatch> dataSource);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
     }
 }

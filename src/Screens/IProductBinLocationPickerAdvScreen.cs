@@ -17,30 +17,30 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
 
         /// <summary>
         /// Needs both the product and the booking to fill the header.
         /// </summary>
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCProduct currentProduct, OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCProduct currentProduct, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
         void SetUoMText(string mainProductUoM);
 
         void SetBinLocation(string binLocation);
 
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
 
         void SetQuantityField(decimal quantity);
 
-        void SelectBinLocation(OBNETECMobilePDCData.PDCBinLocation item);
+        void SelectBinLocation(BXPPSMobilePDCData.PDCBinLocation item);
 
         void ClearBinLocationField();
 
         /// <summary>
         /// Adds or removes one bin location row without rebinding the list.
         /// </summary>
-        void AddBinLocationItem(OBNETECMobilePDCData.PDCBinLocation item);
+        void AddBinLocationItem(BXPPSMobilePDCData.PDCBinLocation item);
 
-        void RemoveBinLocationItem(OBNETECMobilePDCData.PDCBinLocation item);
+        void RemoveBinLocationItem(BXPPSMobilePDCData.PDCBinLocation item);
     }
 }

@@ -19,28 +19,28 @@ namespace PeltaLio.Screens
         /// </summary>
         void UpdateQuantityFields(int completedQuantity, int totalCompletedQuantity, int rejectedQuantity, int totalRejectedQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void CloseScreen();
 
-        void AddSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void AddSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
-        void RemoveSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+        void RemoveSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch SelectedSerialItem);
 
         /// <summary>
         /// Redraws the edited entry in place.
         /// </summary>
-        void RefreshSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+        void RefreshSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch SelectedSerialItem);
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCSerialBatch> dataSource);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCSerialBatch> dataSource);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
 
         void SetUoMText(String uom);
 
-        void SetItemText(OBNETECMobilePDCData.PDCProduct product);
+        void SetItemText(BXPPSMobilePDCData.PDCProduct product);
 
         void SetBinLocation(string binLocation);
 
@@ -51,6 +51,6 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Returns the resolved bin location, while SetBinLocation takes only the code.
         /// </summary>
-        OBNETECMobilePDCData.BinLocation GetBinLocation();
+        BXPPSMobilePDCData.BinLocation GetBinLocation();
     }
 }

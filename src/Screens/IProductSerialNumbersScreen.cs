@@ -16,26 +16,26 @@ namespace PeltaLio.Screens
         /// </summary>
         void UpdateQuantityFields(int completedQuantity, int totalCompletedQuantity, int rejectedQuantity, int totalRejectedQuantity, string uom);
 
-        void SelectSerialBatchItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void SelectSerialBatchItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
         void CloseScreen();
 
         /// <summary>
         /// Add, Remove and Refresh change single entries without rebinding the list.
         /// </summary>
-        void AddSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch item);
+        void AddSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch item);
 
-        void RemoveSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+        void RemoveSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch SelectedSerialItem);
 
-        void RefreshSerialNumberItem(OBNETECMobilePDCData.PDCSerialBatch SelectedSerialItem);
+        void RefreshSerialNumberItem(BXPPSMobilePDCData.PDCSerialBatch SelectedSerialItem);
 
         /// <summary>
         /// Used for view-only bookings.
         /// </summary>
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<OBNETECMobilePDCData.PDCSerialBatch> dataSource);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCSerialBatch> dataSource);
 
-        void SetInformationTextBoxes(OBNETECMobilePDCData.PDCBooking pdcBooking);
+        void SetInformationTextBoxes(BXPPSMobilePDCData.PDCBooking pdcBooking);
     }
 }
