@@ -31,17 +31,25 @@ namespace PeltaLio.Tests
 		protected override object Invoke(MethodInfo method, object[] args)
 		{
 			string name = method.Name;
+			object value;
 			Calls.Add(new KeyValuePair<string, object[]>(name, args));
 			if (name == "Close" || name == "CloseScreen")
 				Closed = true;
+			// as a bound grid does, Add…Item and Remove…Item change the list given by SetListDataSource
+			IList list = Returns.TryGetValue("SetListDataSource", out value) ? value as IList : null;
+			if (list != null && name.StartsWith("Add") && name.EndsWith("Item"))
+				list.Add(args[0]);
+			if (list != null && name.StartsWith("Remove") && name.EndsWith("Item"))
+				list.Remove(args[0]);
+			if (name == "SetListDataSource")
+				Returns[name] = args[0];
 			if (name.StartsWith("set_"))
 			{
 				Returns[name.Substring(4)] = args[0];
 				return null;
 			}
 			string key = name.StartsWith("get_") ? name.Substring(4) : name;
-			object value;
-			if (Returns.TryGetValue(key, out value))
+			if (key != "SetListDataSource" && Returns.TryGetValue(key, out value))
 				return value;
 			if (name == "get_Id")
 				return ScreenType.Name.Substring(1);
