@@ -342,7 +342,7 @@ namespace PeltaLio.Stubs
 
 		public decimal? GetCheckedQuantityOfOperation(BLRequestContext ctx, string operationCode, QCResult result)
 		{
-			return QCJournals.Where(j => j.OperationCode == operationCode && j.Result == result).Sum(j => j.Quantity);
+			return QCJournals.Where(j => j.OperationID == operationCode && j.Result == result).Sum(j => j.Quantity);
 		}
 
 		public List<WCJItem> QueryWCJItems(BLRequestContext ctx) { return Copy(WCJItems); }
