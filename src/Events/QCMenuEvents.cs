@@ -137,7 +137,7 @@ namespace PeltaLio.Events
             {
                 if (operationToQC == null)
                 {
-                    UI.ShowErrorMessage("PleaseSelectAnOperationFirst");
+                    ShowErrorMessage("PleaseSelectAnOperationFirst");
                     return;
                 }
                 using (PDCService service = new PDCService())

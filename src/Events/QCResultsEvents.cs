@@ -65,21 +65,20 @@ namespace PeltaLio.Events
 
         public void OnActivate()
         {
-            // Three service calls fetch the already checked quantities per result for the selected
-            // operation. This block is outside the try, so service errors reach the caller.
-            using (PDCService service = new PDCService())
-            {
-                decimal checkedQuantityGood = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
-                    AL.QCSelectedOperation.Code, QCResult.Good).Value;
-                decimal checkedQuantityRejected = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
-                    AL.QCSelectedOperation.Code, QCResult.Rejected).Value;
-                decimal checkedQuantityRepairable = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
-                    AL.QCSelectedOperation.Code, QCResult.Repairable).Value;
-                Screen.SetQuantityField(checkedQuantityGood, checkedQuantityRejected, checkedQuantityRepairable);
-            }
             try
             {
-
+                // Three service calls fetch the already checked quantities per result for the
+                // selected operation.
+                using (PDCService service = new PDCService())
+                {
+                    decimal checkedQuantityGood = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
+                        AL.QCSelectedOperation.Code, QCResult.Good).Value;
+                    decimal checkedQuantityRejected = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
+                        AL.QCSelectedOperation.Code, QCResult.Rejected).Value;
+                    decimal checkedQuantityRepairable = service.Instance.GetCheckedQuantityOfOperation(BLRequestCtx,
+                        AL.QCSelectedOperation.Code, QCResult.Repairable).Value;
+                    Screen.SetQuantityField(checkedQuantityGood, checkedQuantityRejected, checkedQuantityRepairable);
+                }
             }
             catch (Exception ex)
             {
