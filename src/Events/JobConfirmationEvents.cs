@@ -183,17 +183,10 @@ namespace PeltaLio.Events
                 {
                     AL.CreatedPDCBookings.Add(AL.CurrentPDCBooking);
 
-                    // Finishing a setup asks whether to start the job. The operation is taken off
-                    // the lists here, before the question is shown.
+                    // Finishing a setup asks whether to start the job; OnFinishStopJob takes the
+                    // operation off the lists once the question is answered.
                     if (AL.CurrentPDCBooking.PDCBookingCode == PDCPostingCodes.CompleteSetup)
                     {
-                        if (!AL.CurrentBookingIsReportCompletion)
-                        {
-                            if (AL.CurrentPDCBookingBookingMode != BookingMode.Partial)
-                                AL.RunningJobsOperations.Remove(AL.RunningJobsSelectedOperations[0]);
-                            AL.RunningJobsSelectedOperations.RemoveAt(0);
-                        }
-
                         // The answer arrives later through OnStartJobPart, so nothing after this
                         // call may depend on it.
                         UI.NewMessageBoxScreen(

@@ -504,6 +504,7 @@ namespace PeltaLio.Events
                     
 					AL.CreatedPDCBookings.Add(pdcBooking);
 
+                    ScannedOperation.LastPDCBookingCode = pdcBooking.PDCBookingCode;
                     ScannedOperation.LastPDCBookingDate = pdcBooking.Date;
                     ScannedOperation.LastPDCBookingTime = pdcBooking.Time;
                     ScannedOperation.LastPDCBookingWorkCenter = SelectedWorkCenter.Code;
