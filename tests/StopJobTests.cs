@@ -191,6 +191,23 @@ namespace PeltaLio.Tests
 			Assert.Same(ui.Screen<IRunningJobsScreen>(), ui.WentBackTo.Last());
 		}
 
+		[Fact]
+		public void InterruptingTwoJobsPostsBothAfterTheSecondConfirmation()
+		{
+			TestUI ui = Running(null, "OP1", "OP2");
+			ui.Events<IRunningJobsEvents>().OnBreakSelectedJobs();
+			Stop(ui).OnDoneClick(1, 0, false, 0, null, null, false);
+			Confirmation(ui).OnDonePressed();
+			Assert.Empty(ui.Server.PDCBookings);
+			Assert.Equal("PartialJob", ui.Screen<IStopJobScreen>().Last("SetCaption"));
+			Stop(ui).OnDoneClick(2, 0, false, 0, null, null, false);
+			Confirmation(ui).OnDonePressed();
+
+			Assert.Equal(new[] { "COP1", "COP2" }, ui.Server.PDCBookings.Select(b => b.ProductionOrderOperationID));
+			Assert.All(ui.Server.PDCBookings, b => Assert.Equal(PDCPostingCodes.PartialBooking, b.PDCBookingCode));
+			Assert.True(ui.Shown("PDCBookingHasBeenCreated|2"));
+		}
+
 		[Theory]
 		[InlineData(5, typeof(IStopJobScreen))]
 		[InlineData(0, typeof(IRunningJobsScreen))]
@@ -209,6 +226,7 @@ namespace PeltaLio.Tests
 			Assert.True(ui.Shown("PDCBookingHasBeenCreated|1"));
 			Assert.Same(ui.Screens.Last(s => s.ScreenType == backTo), ui.WentBackTo.Last());
 			Assert.Empty(AppLogic.Me.CreatedPDCBookings);
+			Assert.Equal(openAfter != 0, ui.Screen<IStopJobScreen>().Of("SetTotalMinutesValue").Count > 1); // times reloaded on return
 		}
 
 		[Theory]
