@@ -71,9 +71,6 @@ namespace PeltaLio.Events
                             AL.SelectedWorkCenterJournalEntry.Date, AL.SelectedWorkCenterJournalEntry.Time);
                     }
                 }
-                // Reset after loading, so even an edited entry needs its work center rescanned or
-                // chosen before Done is accepted.
-                ScannedWorkCenter = null;
             }
             catch (Exception ex)
             {

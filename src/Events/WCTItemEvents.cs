@@ -65,10 +65,6 @@ namespace PeltaLio.Events
                                 AL.SelectedWorkCenterTicket.Time);
                     }
                 }
-
-                // Runs after the lookup above, so the edit path also ends with no work center
-                // stored and one must be scanned or chosen again before Done is accepted.
-                ScannedWorkCenter = null;
                 
             }
             catch (Exception exc)
