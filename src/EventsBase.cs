@@ -174,7 +174,7 @@ namespace PeltaLio
             foreach (var cf in pInfo.CustomFields)
             {
                 if (cf.IsProtected)
-                    AL.ProtectedFields.Add(cf.FieldName, string.IsNullOrEmpty(cf.DefaultValue) ? new object() : cf.DefaultValue);
+                    AL.ProtectedFields[cf.FieldName] = string.IsNullOrEmpty(cf.DefaultValue) ? new object() : cf.DefaultValue;
             }
         }
 
