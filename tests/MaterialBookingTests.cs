@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BXPPSMobilePDCData;
+using PeltaLio.EventInterfaces;
+using PeltaLio.Screens;
+using PeltaLio.Stubs;
+using Xunit;
+
+namespace PeltaLio.Tests
+{
+	public class MaterialBookingTests
+	{
+		static readonly Operation Op = new Operation { Code = "OP1", OperationCode = "OP1", ScannedOperationID = "S1", ProductionOrderDocEntry = 1, LastPDCBookingDate = DateTime.Today };
+
+		static SerialBatchItem Batch(string number, string warehouse, decimal available, params object[] bins)
+		{
+			var item = new SerialBatchItem { Number = number, Warehouse = warehouse, AvailableQuantity = available };
+			for (int i = 0; i < bins.Length; i += 2)
+				item.BinLocationList[(string)bins[i]] = Convert.ToDecimal(bins[i + 1]);
+			return item;
+		}
+
+		/// <summary>Logs in, creates a partial booking of OP1 with the planned materials and opens the materials screen.</summary>
+		static TestUI Begin(bool legacy, Action<InMemoryPDCServices> setup = null, bool stay = false)
+		{
+			TestUI ui = TestUI.Start(s =>
+			{
+				s.Configuration.LegacyModeEnabled = legacy;
+				s.BinLocations.Add(new BinLocation { BinLocationCode = "BIN1", InternalNumber = 11, WarehouseCode = "W1" });
+				s.BinLocations.Add(new BinLocation { BinLocationCode = "BIN2", InternalNumber = 12, WarehouseCode = "W1" });
+				s.BinLocations.Add(new BinLocation { BinLocationCode = "BIN9", InternalNumber = 19, WarehouseCode = "W2" });
+				s.PlannedMaterials["OP1"] = new List<PDCMaterial>
+				{
+					new PDCMaterial { ItemCode = "M1", WarehouseCode = "W1", PlannedQuantity = 4, MaterialType = 1 },
+					new PDCMaterial { ItemCode = "M3", WarehouseCode = "W1", PlannedQuantity = 2, MaterialType = 3 },
+					new PDCMaterial { ItemCode = "B", WarehouseCode = "W1", PlannedQuantity = 4, MaterialType = 1, IsBatch = true },
+					new PDCMaterial { ItemCode = "S", WarehouseCode = "W1", PlannedQuantity = 2, MaterialType = 1, IsSerial = true },
+				};
+				s.SerialBatchNumbers["B"] = new List<SerialBatchItem> { Batch("B1", "W1", 5, "BIN1", 3, "BIN2", 2), Batch("B2", "W1", 4, "BIN1", 4), Batch("B1", "W2", 6, "BIN9", 6) };
+				s.SerialBatchNumbers["S"] = new List<SerialBatchItem>
+				{
+					new SerialBatchItem { Number = "SN1", Warehouse = "W1", BinLocation = "BIN1", AvailableQuantity = 1 },
+					new SerialBatchItem { Number = "SN2", Warehouse = "W1", BinLocation = "BIN2", AvailableQuantity = 1 },
+					new SerialBatchItem { Number = "SN3", Warehouse = "W2", BinLocation = "BIN9", AvailableQuantity = 1 },
+				};
+				s.BinQuantities["M1|W1|BIN1"] = 3;
+				s.BinQuantities["M1|W1|BIN2"] = 5;
+				s.BinQuantities["M1|W1|BIN9"] = 5;
+				if (setup != null)
+					setup(s);
+			});
+			ui.LogIn(7);
+			AppLogic al = AppLogic.Me;
+			al.CurrentPDCBookingBookingMode = BookingMode.Partial;
+			al.CurrentPDCBookingPostingCode = PDCPostingCodes.PartialBooking;
+			al.CreatedPDCBookings = new List<PDCBooking>();
+			al.RunningJobsPostingDateTime = DateTime.Now;
+			al.RunningJobsSelectedOperations = new List<Operation> { Op };
+			al.IsPartialBookAndStay = stay;
+			al.CurrentPDCBooking = al.CreateNewPDCBooking(Op, "WC1", 5, 0, null, false);
+			al.PerformPDCBookingForMaterials();
+			return ui;
+		}
+
+		static PDCMaterial Material(string code)
+		{
+			return AppLogic.Me.CurrentPDCBooking.Materials.First(m => m.ItemCode == code);
+		}
+
+		/// <summary>Scans the item code on the legacy screen and focuses the line the screen selects, as the grid does.</summary>
+		static IMaterialsEvents PickLegacy(TestUI ui, string code)
+		{
+			var events = ui.Events<IMaterialsEvents>();
+			events.OnTextItemScanned(code);
+			events.OnFocusedMaterialChanged((PDCMaterial)ui.Screen<IMaterialsScreen>().Last("SelectItem"));
+			return events;
+		}
+
+		static IMaterialsAdvEvents PickAdv(TestUI ui, string code)
+		{
+			var events = ui.Events<IMaterialsAdvEvents>();
+			events.OnTextItemScanned(code);
+			events.OnFocusedMaterialChanged((PDCMaterial)ui.Screen<IMaterialsAdvScreen>().Last("SelectItem"));
+			return events;
+		}
+
+		static void Confirm(TestUI ui)
+		{
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+		}
+
+		[Fact]
+		public void LegacyQuantitiesAndBinsReachTheServerThroughTheConfirmation()
+		{
+			TestUI ui = Begin(true);
+			var events = PickLegacy(ui, "M1");
+			events.OnAddSelectedItem(3, null);
+			events.OnAddSelectedItem(2, null);
+			Assert.Equal(5, Material("M1").Quantity);
+			events.OnBinLocationCFLClicked();
+			Assert.Equal(3, ((System.Collections.IList)ui.Screen<ISimpleChooserScreen>().Of("SetDefaults")[0][0]).Count);
+			ui.Events<ISimpleChooserEvents>().OnDataSelected(AppLogic.Me.GetBinLocationByCode("BIN2"));
+			Assert.Equal("BIN2", ((BinLocation)ui.Screen<IMaterialsScreen>().Of("OnItemReceivedFromChooser")[0][1]).BinLocationCode);
+			events.OnUpdateSelectedItem(4, events.GetBinLocationByCode("BIN2"));
+			events.OnDonePressed();
+
+			Assert.True(ui.Opened<IJobConfirmationScreen>());
+			Confirm(ui);
+			PDCMaterial booked = ui.Server.PDCBookings.Single().Materials.First(m => m.ItemCode == "M1");
+			Assert.Equal(4, booked.Quantity);
+			Assert.Equal("BIN2", booked.BinLocationName);
+			Assert.Equal(12, booked.BinLocation);
+			Assert.Contains("Info: PDCBookingHasBeenCreated|1", ui.Messages);
+		}
+
+		[Fact]
+		public void AdvancedQuantityAndBinScansAreBookedAtOnceWithBookAndStay()
+		{
+			TestUI ui = Begin(false, null, true);
+			var events = PickAdv(ui, "m1");
+			events.OnQuantityScanned(3);
+			events.OnBinLocationScanned(events.GetBinLocationByCode("BIN1"));
+			PickAdv(ui, "M3").OnQuantityScanned(5);
+			Assert.Contains("Warning: QuantityCanNotBeChanged", ui.Messages);
+			events.OnDonePressed();
+
+			Assert.False(ui.Opened<IJobConfirmationScreen>());
+			var booked = ui.Server.PDCBookings.Single().Materials;
+			Assert.Equal(3, booked.First(m => m.ItemCode == "M1").Quantity);
+			Assert.Equal("BIN1", booked.First(m => m.ItemCode == "M1").BinLocationName);
+			Assert.Equal(0, booked.First(m => m.ItemCode == "M3").Quantity);
+			Assert.Contains("Info: PDCBookingHasBeenCreated|1", ui.Messages);
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void AnUnplannedItemIsAddedOnlyWhenAllowedAndKnown(bool legacy)
+		{
+			TestUI ui = Begin(legacy, s =>
+			{
+				s.Configuration.PDCCanInsertNewMaterialsIntoPOs = true;
+				s.Items.Add(new Item { Code = "X", Name = "Extra", DefaultWarehouseCode = "W1", UoM = "pc" });
+			});
+			ScreenRecorder screen = legacy ? ui.Screen<IMaterialsScreen>() : ui.Screen<IMaterialsAdvScreen>();
+			Action<string> scan = legacy ? (Action<string>)ui.Events<IMaterialsEvents>().OnTextItemScanned : ui.Events<IMaterialsAdvEvents>().OnTextItemScanned;
+
+			scan("X");
+			PDCMaterial added = Material("X");
+			Assert.Same(added, screen.Last("SelectItem"));
+			Assert.True(added.IsNew);
+			Assert.Equal(0, added.Quantity);
+			Assert.Equal("W1", added.WarehouseCode);
+			Assert.Equal("OP1", added.ProductionOrderOperationID);
+			scan("Y");
+			Assert.Contains("Error: InvalidItemCode|Y", ui.Messages);
+			AppLogic.Me.Configuration.PDCCanInsertNewMaterialsIntoPOs = false;
+			scan("Z");
+			Assert.Contains("Error: InvalidItemCode|Z", ui.Messages);
+			Assert.Equal(5, AppLogic.Me.CurrentPDCBooking.Materials.Count);
+		}
+	}
+}
