@@ -681,6 +681,7 @@ namespace PeltaLio
                     pdcBinLocations.Add(pdcBinLocation);
                 }
             }
+            SerialBatchPickerCurrentMaterial.BinLocations = pdcBinLocations;
         }
 
         internal void PerformPDCBookingForMaterials()

@@ -160,5 +160,97 @@ namespace PeltaLio.Tests
 			Assert.Contains("Error: InvalidItemCode|Z", ui.Messages);
 			Assert.Equal(5, AppLogic.Me.CurrentPDCBooking.Materials.Count);
 		}
+
+		[Fact]
+		public void LegacyBatchQuantitiesRewriteTheLinesAndCollectTheirBins()
+		{
+			TestUI ui = Begin(true, s => s.PlannedMaterials["OP1"][2].SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "B1", Quantity = 1, BinLocation = 11, BinLocationName = "BIN1" }));
+			PickLegacy(ui, "B").OnUpdateSelectedItem(4, null);
+			var items = (List<SerialBatchItem>)ui.Screen<IMaterialBatchNumberPickerScreen>().Last("SetListDataSource");
+			Assert.Equal(new[] { "B1|1", "B2|0" }, items.Select(b => b.Number + "|" + b.SelectedQuantity));
+			var picker = ui.Events<IMaterialBatchNumberPickerEvents>();
+			picker.OnBatchNumberScanned("B2");
+			picker.OnSelectBatchNumber((SerialBatchItem)ui.Screen<IMaterialBatchNumberPickerScreen>().Last("SelectSerialBatchItem"));
+			picker.OnAddQuantity(1);
+			picker.OnAddQuantity(1);
+			picker.OnSelectBatchNumber(items[0]);
+			picker.OnUpdateQuantity(2);
+			picker.OnProcessSelectedNumbers();
+
+			Assert.True(ui.Screen<IMaterialBatchNumberPickerScreen>().Closed);
+			PDCMaterial b = Material("B");
+			Assert.Equal(new[] { "B1|2|BIN1", "B2|2|" }, b.SerialBatchNumbers.Select(l => l.SerialBatchNumber + "|" + l.Quantity + "|" + l.BinLocationName));
+			Assert.Equal("BIN1|2|11", string.Join(",", b.BinLocations.Select(l => l.BinLocationName + "|" + l.Quantity + "|" + l.BinLocation)));
+		}
+
+		[Theory]
+		[InlineData(0, 3.0, "Error: SerialBatchQuantityError|B", false)]
+		[InlineData(0, 5.0, "Error: QuantityExceedsBookedQuantity|B", false)]
+		[InlineData(1, 5.0, "Warning: QuantityExceedsBookedQuantity|B", true)]
+		[InlineData(0, 6.0, "Error: BookedQuantityExceedsAvailableQuantity|B1", false)]
+		[InlineData(1, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B1", true)]
+		public void LegacyBatchPickerChecksTotalsAndAvailability(int permission, double picked, string message, bool closed)
+		{
+			TestUI ui = Begin(true, s => s.Configuration.PDCOverbookingPermission = permission);
+			var events = PickLegacy(ui, "B");
+			events.OnSerialBatchPressed();
+			var picker = ui.Events<IMaterialBatchNumberPickerEvents>();
+			picker.OnAddQuantity(1);
+			Assert.Contains("Error: YouShouldPickABatchNumberFirst", ui.Messages);
+			picker.OnBatchNumberScanned("B9");
+			Assert.Contains("Error: NoBatchNumberFoundForNumber|B9", ui.Messages);
+			Material("B").Quantity = 4;
+			picker.OnBatchNumberScanned("B1");
+			picker.OnSelectBatchNumber((SerialBatchItem)ui.Screen<IMaterialBatchNumberPickerScreen>().Last("SelectSerialBatchItem"));
+			picker.OnUpdateQuantity((decimal)picked);
+			picker.OnProcessSelectedNumbers();
+
+			Assert.Contains(message, ui.Messages);
+			Assert.Equal(closed, ui.Screen<IMaterialBatchNumberPickerScreen>().Closed);
+			Assert.Equal(closed ? 1 : 0, Material("B").SerialBatchNumbers.Count);
+		}
+
+		[Fact]
+		public void LegacySerialNumbersMustBeKnownAndMatchTheQuantity()
+		{
+			TestUI ui = Begin(true);
+			PickLegacy(ui, "S").OnUpdateSelectedItem(2, null);
+			var picker = ui.Events<IMaterialSerialNumberPickerEvents>();
+			picker.OnSerialNumberScanned("SN1");
+			picker.OnSerialNumberScanned("sn1");
+			picker.OnSerialNumberScanned("SN3");
+			Assert.Contains("Error: NoSerialNumberFoundForNumber|SN3", ui.Messages);
+			picker.OnProcessSelectedNumbers();
+			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
+			picker.OnSerialNumberScanned("SN2");
+			picker.OnProcessSelectedNumbers();
+
+			Assert.True(ui.Screen<IMaterialSerialNumberPickerScreen>().Closed);
+			Assert.Equal(new[] { "SN1|1|True", "SN2|1|True" }, Material("S").SerialBatchNumbers.Select(l => l.SerialBatchNumber + "|" + l.Quantity + "|" + l.IsSerial));
+			PickLegacy(ui, "S").OnSerialBatchPressed();
+			picker = ui.Events<IMaterialSerialNumberPickerEvents>();
+			picker.OnSelectSerialNumber(AppLogic.Me.SerialBatchItems[0]);
+			picker.OnDeletePressed();
+			Material("S").Quantity = 1;
+			picker.OnProcessSelectedNumbers();
+			Assert.Equal("SN2", Material("S").SerialBatchNumbers.Single().SerialBatchNumber);
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void ForcedEntryRefusesDoneWhileNumbersDoNotMatchTheQuantity(bool legacy)
+		{
+			TestUI ui = Begin(legacy, s => { s.Configuration.PDCForceEnterMaterialSerialBatchQuantities = true; s.Configuration.PDCPreFillPlannedMaterialQuantities = true; });
+			Action done = legacy ? (Action)ui.Events<IMaterialsEvents>().OnDonePressed : ui.Events<IMaterialsAdvEvents>().OnDonePressed;
+			Material("B").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "B1", Quantity = 4 });
+			done();
+			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
+			Assert.False(ui.Opened<IJobConfirmationScreen>());
+			Material("S").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "SN1", Quantity = 1 });
+			Material("S").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "SN2", Quantity = 1 });
+			done();
+			Assert.True(ui.Opened<IJobConfirmationScreen>());
+		}
 	}
 }
