@@ -252,5 +252,188 @@ namespace PeltaLio.Tests
 			done();
 			Assert.True(ui.Opened<IJobConfirmationScreen>());
 		}
+
+		static IMaterialBatchNumberPickerAdvEvents OpenAdvBatchPicker(TestUI ui, decimal quantity)
+		{
+			var events = PickAdv(ui, "B");
+			events.OnQuantityScanned(quantity);
+			events.OnSerialBatchPressed();
+			return ui.Events<IMaterialBatchNumberPickerAdvEvents>();
+		}
+
+		[Fact]
+		public void AdvancedBatchRowsWithSplitBinsRewriteTheLinesAndCollectTheirBins()
+		{
+			TestUI ui = Begin(false);
+			var picker = OpenAdvBatchPicker(ui, 4);
+			picker.OnBatchNumberScanned("B2", 1, "BIN1");
+			picker.OnBatchNumberScanned("B1", 2, "BIN1");
+			var rows = AppLogic.Me.SerialBatchItems;
+			Assert.Same(rows, ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Last("SetListDataSource"));
+			picker.OnSelectBatchNumber(rows[1]);
+			picker.OnSplitPressed();
+			picker.OnFieldValueChanged("BIN2", 0);
+			picker.OnUpdateQuantity(1);
+			Assert.Equal(new[] { "B2|BIN1|1|4", "B1|BIN1|2|3", "B1|BIN2|1|2" }, rows.Select(r => r.Number + "|" + r.BinLocation + "|" + r.SelectedQuantity + "|" + r.UI_AvailableQuantity));
+			picker.OnProcessSelectedNumbers();
+
+			Assert.True(ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Closed);
+			PDCMaterial b = Material("B");
+			Assert.Equal(new[] { "B2|BIN1|11|1", "B1|BIN1|11|2", "B1|BIN2|12|1" }, b.SerialBatchNumbers.Select(l => l.SerialBatchNumber + "|" + l.BinLocationName + "|" + l.BinLocation + "|" + l.Quantity));
+			Assert.Equal("BIN1|3,BIN2|1", string.Join(",", b.BinLocations.Select(l => l.BinLocationName + "|" + l.Quantity)));
+		}
+
+		[Theory]
+		[InlineData(0, 4.0, "Error: SerialBatchQuantityError|B", false)]
+		[InlineData(0, 6.0, "Error: QuantityExceedsBookedQuantity|B", false)]
+		[InlineData(0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
+		[InlineData(1, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B2, BIN1", true)]
+		public void AdvancedBatchPickerChecksTotalAndTheAvailableQuantityOfEachRow(int permission, double scanned, string message, bool closed)
+		{
+			TestUI ui = Begin(false, s => s.Configuration.PDCOverbookingPermission = permission);
+			var picker = OpenAdvBatchPicker(ui, 5);
+			picker.OnBatchNumberScanned("B2", (decimal)scanned, "BIN1");
+			picker.OnProcessSelectedNumbers();
+
+			Assert.Contains(message, ui.Messages);
+			Assert.Equal(closed, ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Closed);
+			Assert.Equal(closed ? 1 : 0, Material("B").SerialBatchNumbers.Count);
+		}
+
+		[Fact]
+		public void AdvancedBatchPickerKeepsOneWarehouseAndKnownBins()
+		{
+			TestUI ui = Begin(false);
+			var picker = OpenAdvBatchPicker(ui, 4);
+			picker.OnSplitPressed();
+			picker.OnDeletePressed();
+			Assert.Equal(2, ui.Messages.Count(m => m == "Error: YouShouldPickABatchNumberFirst"));
+			picker.OnBatchNumberScanned("B9", 1, null);
+			Assert.Contains("Error: NoBatchNumberFoundForNumber|B9", ui.Messages);
+			picker.OnBatchNumberScanned("B1", 2, "BIN1");
+			var rows = AppLogic.Me.SerialBatchItems;
+			Assert.Equal(new[] { "W1|BIN1", "W2|BIN9" }, rows.Select(r => r.Warehouse + "|" + r.BinLocation));
+			picker.OnProcessSelectedNumbers();
+			Assert.Contains("Error: SerialBatchNumberMustHaveSameWarehouse|B1", ui.Messages);
+			picker.OnSelectBatchNumber(rows[0]);
+			picker.OnFieldValueChanged("BINX", 0);
+			Assert.Contains("Error: BinLocationDoesNotExist|BINX", ui.Messages);
+			picker.OnFieldValueChanged("BIN9", 0);
+			Assert.Equal("BIN1", rows[0].BinLocation);
+			picker.OnSelectBatchNumber(rows[1]);
+			picker.OnDeletePressed();
+			picker.OnBatchNumberScanned("B2", 2, "BIN1");
+			picker.OnProcessSelectedNumbers();
+
+			Assert.True(ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Closed);
+			Assert.Equal(new[] { "B1", "B2" }, Material("B").SerialBatchNumbers.Select(l => l.SerialBatchNumber));
+		}
+
+		[Fact]
+		public void AdvancedSerialNumbersAreWrittenWithTheirBins()
+		{
+			TestUI ui = Begin(false);
+			var events = PickAdv(ui, "S");
+			events.OnQuantityScanned(2);
+			events.OnSerialBatchPressed();
+			var picker = ui.Events<IMaterialSerialNumberPickerAdvEvents>();
+			picker.OnSerialNumberScanned("SN1");
+			picker.OnSerialNumberScanned("SN2");
+			picker.OnSerialNumberScanned("sn1");
+			Assert.Equal(2, AppLogic.Me.SerialBatchItems.Count);
+			picker.OnProcessSelectedNumbers();
+
+			Assert.True(ui.Screen<IMaterialSerialNumberPickerAdvScreen>().Closed);
+			Assert.Equal(new[] { "SN1|BIN1|11|1", "SN2|BIN2|12|1" }, Material("S").SerialBatchNumbers.Select(l => l.SerialBatchNumber + "|" + l.BinLocationName + "|" + l.BinLocation + "|" + l.Quantity));
+		}
+
+		[Fact]
+		public void AdvancedSerialPickerNeedsTheQuantityInOneWarehouse()
+		{
+			TestUI ui = Begin(false);
+			var events = PickAdv(ui, "S");
+			events.OnQuantityScanned(2);
+			events.OnSerialBatchPressed();
+			var picker = ui.Events<IMaterialSerialNumberPickerAdvEvents>();
+			picker.OnDeletePressed();
+			Assert.Contains("Error: YouShouldPickASerialNumberFirst", ui.Messages);
+			picker.OnSerialNumberScanned("SN9");
+			Assert.Contains("Error: NoSerialNumberFoundForNumber|SN9", ui.Messages);
+			picker.OnSerialNumberScanned("SN1");
+			picker.OnSerialNumberScanned("SN3");
+			picker.OnProcessSelectedNumbers();
+			Assert.Contains("Error: SerialBatchNumberMustHaveSameWarehouse|SN3", ui.Messages);
+			picker.OnSelectSerialNumber(AppLogic.Me.SerialBatchItems[1]);
+			picker.OnDeletePressed();
+			picker.OnProcessSelectedNumbers();
+			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
+			Assert.False(ui.Screen<IMaterialSerialNumberPickerAdvScreen>().Closed);
+		}
+
+		[Fact]
+		public void ABinSplitOfAPlainMaterialIsBooked()
+		{
+			TestUI ui = Begin(false);
+			var events = PickAdv(ui, "M1");
+			events.OnQuantityScanned(4);
+			events.OnBinLocationButtonPressed();
+			var picker = ui.Events<IMaterialBinLocationPickerAdvEvents>();
+			picker.OnBinLocationScanned("BIN1", 1);
+			picker.OnBinLocationScanned("BIN2", 2);
+			picker.OnBinLocationScanned("BIN1", 2);
+			picker.OnProcessSelectedBinLocations();
+			Assert.True(ui.Screen<IMaterialBinLocationPickerAdvScreen>().Closed);
+			events.OnDonePressed();
+			Confirm(ui);
+
+			var booked = ui.Server.PDCBookings.Single().Materials.First(m => m.ItemCode == "M1");
+			Assert.Equal(new[] { "BIN1|11|2|3", "BIN2|12|2|5" }, booked.BinLocations.Select(l => l.BinLocationName + "|" + l.BinLocation + "|" + l.Quantity + "|" + l.UI_AvailableQuantity));
+		}
+
+		[Theory]
+		[InlineData(0, "BIN1:2", "Error: NonSerialBatchQuantityError|M1", false)]
+		[InlineData(0, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", false)]
+		[InlineData(1, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", true)]
+		[InlineData(0, "BIN1:2,BIN9:2", "Warning: BinLocationsMustHaveSameWarehouse|BIN9", false)]
+		[InlineData(0, "BINX:4", "Error: BinLocationDoesNotExist|BINX", false)]
+		public void ABinSplitMustMatchTheQuantityWithinStockAndOneWarehouse(int permission, string scans, string message, bool closed)
+		{
+			TestUI ui = Begin(false, s => s.Configuration.PDCOverbookingPermission = permission);
+			var events = PickAdv(ui, "M1");
+			events.OnQuantityScanned(4);
+			events.OnBinLocationButtonPressed();
+			var picker = ui.Events<IMaterialBinLocationPickerAdvEvents>();
+			foreach (string[] scan in scans.Split(',').Select(x => x.Split(':')))
+				picker.OnBinLocationScanned(scan[0], decimal.Parse(scan[1]));
+			picker.OnProcessSelectedBinLocations();
+
+			Assert.Contains(message, ui.Messages);
+			Assert.Equal(closed, ui.Screen<IMaterialBinLocationPickerAdvScreen>().Closed);
+		}
+
+		[Fact]
+		public void BinSplitRowsCanBeChangedAndDeletedAndSerialBatchItemsHaveNone()
+		{
+			TestUI ui = Begin(false);
+			PickAdv(ui, "B").OnBinLocationButtonPressed();
+			Assert.Contains("Info: ThisFunctionIsNotAvailableForSerialBatchItems", ui.Messages);
+			var events = PickAdv(ui, "M1");
+			events.OnQuantityScanned(4);
+			events.OnBinLocationButtonPressed();
+			var picker = ui.Events<IMaterialBinLocationPickerAdvEvents>();
+			picker.OnDeletePressed();
+			Assert.Contains("Error: YouShouldPickAnItemFirst", ui.Messages);
+			picker.OnBinLocationScanned("BIN1", 1);
+			picker.OnBinLocationScanned("BIN2", 1);
+			var rows = Material("M1").BinLocations;
+			picker.OnSelectBinLocation(rows[1]);
+			picker.OnQuantityChanged(4);
+			picker.OnSelectBinLocation(rows[0]);
+			picker.OnDeletePressed();
+			picker.OnProcessSelectedBinLocations();
+
+			Assert.True(ui.Screen<IMaterialBinLocationPickerAdvScreen>().Closed);
+			Assert.Equal("BIN2|4", string.Join(",", Material("M1").BinLocations.Select(l => l.BinLocationName + "|" + l.Quantity)));
+		}
 	}
 }

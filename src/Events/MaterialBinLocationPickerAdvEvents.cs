@@ -154,7 +154,7 @@ namespace PeltaLio.Events
 				BinLocation dbBinLocation = AL.GetBinLocationByCode(binLocation);
 				if (string.IsNullOrEmpty(dbBinLocation.BinLocationCode))
 				{
-					ShowErrorMessage("BinLocationDoesNotExist");
+					ShowErrorMessage("BinLocationDoesNotExist", binLocation);
 					return;
 				}
 	
