@@ -237,16 +237,23 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void ForcedEntryRefusesDoneWhileNumbersDoNotMatchTheQuantity(bool legacy)
+		[InlineData(true, 0)]
+		[InlineData(false, 1)]
+		public void ForcedEntryRefusesDoneWhileNumbersDoNotMatchTheQuantity(bool legacy, int permission)
 		{
-			TestUI ui = Begin(legacy, s => { s.Configuration.PDCForceEnterMaterialSerialBatchQuantities = true; s.Configuration.PDCPreFillPlannedMaterialQuantities = true; });
+			TestUI ui = Begin(legacy, s =>
+			{
+				s.Configuration.PDCForceEnterMaterialSerialBatchQuantities = true;
+				s.Configuration.PDCPreFillPlannedMaterialQuantities = true;
+				s.Configuration.PDCOverbookingPermission = permission;
+			});
 			Action done = legacy ? (Action)ui.Events<IMaterialsEvents>().OnDonePressed : ui.Events<IMaterialsAdvEvents>().OnDonePressed;
-			Material("B").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "B1", Quantity = 4 });
+			Material("B").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "B1", Quantity = 5 });
 			done();
-			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
+			Assert.Contains(permission == 0 ? "Error: QuantityExceedsBookedQuantity|B" : "Warning: QuantityExceedsBookedQuantity|B", ui.Messages);
+			Assert.Contains(permission == 0 ? "Error: SerialBatchQuantityError|B" : "Error: SerialBatchQuantityError|S", ui.Messages);
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
+			Material("B").SerialBatchNumbers[0].Quantity = 4;
 			Material("S").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "SN1", Quantity = 1 });
 			Material("S").SerialBatchNumbers.Add(new PDCSerialBatch { SerialBatchNumber = "SN2", Quantity = 1 });
 			done();
@@ -281,6 +288,8 @@ namespace PeltaLio.Tests
 			PDCMaterial b = Material("B");
 			Assert.Equal(new[] { "B2|BIN1|11|1", "B1|BIN1|11|2", "B1|BIN2|12|1" }, b.SerialBatchNumbers.Select(l => l.SerialBatchNumber + "|" + l.BinLocationName + "|" + l.BinLocation + "|" + l.Quantity));
 			Assert.Equal("BIN1|3,BIN2|1", string.Join(",", b.BinLocations.Select(l => l.BinLocationName + "|" + l.Quantity)));
+			ui.Events<IMaterialsAdvEvents>().OnSerialBatchPressed();
+			Assert.Equal(new[] { "B2|BIN1|1|4", "B1|BIN1|2|3", "B1|BIN2|1|2" }, AppLogic.Me.SerialBatchItems.Select(r => r.Number + "|" + r.BinLocation + "|" + r.SelectedQuantity + "|" + r.UI_AvailableQuantity));
 		}
 
 		[Theory]
@@ -434,6 +443,18 @@ namespace PeltaLio.Tests
 
 			Assert.True(ui.Screen<IMaterialBinLocationPickerAdvScreen>().Closed);
 			Assert.Equal("BIN2|4", string.Join(",", Material("M1").BinLocations.Select(l => l.BinLocationName + "|" + l.Quantity)));
+		}
+
+		[Fact]
+		public void PreFillTakesTheAvailableQuantityOfTheBinInsteadOfTheScannedOne()
+		{
+			TestUI ui = Begin(false, s => s.Configuration.PDCPreFillBinLocationAvailableQuantities = true);
+			var picker = OpenAdvBatchPicker(ui, 4);
+			picker.OnBatchNumberScanned("B2", 1, "BIN1");
+			Assert.Equal(4, AppLogic.Me.SerialBatchItems.Single().SelectedQuantity);
+			PickAdv(ui, "M1").OnBinLocationButtonPressed();
+			ui.Events<IMaterialBinLocationPickerAdvEvents>().OnBinLocationScanned("BIN1", 1);
+			Assert.Equal(3, Material("M1").BinLocations.Single().Quantity);
 		}
 	}
 }
