@@ -637,6 +637,7 @@ namespace PeltaLio
                     pdcBinLocations.Add(pdcBinLocation);
                 }
             }
+            SerialBatchPickerCurrentProduct.BinLocations = pdcBinLocations;
         }
 
         internal void CollectPDCBinLocationsForCurrentMaterial()

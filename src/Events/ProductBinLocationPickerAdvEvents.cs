@@ -144,7 +144,7 @@ namespace PeltaLio.Events
 				// so this relies on the lookup returning an object rather than null.
 				if (string.IsNullOrEmpty(dbBinLocation.BinLocationCode))
 				{
-					ShowErrorMessage("BinLocationDoesNotExist");
+					ShowErrorMessage("BinLocationDoesNotExist", binLocation);
 					return;
 				}
 

@@ -143,6 +143,7 @@ namespace PeltaLio.Events
             try
             {
                 AL.SelectedPDCSerialBatch = serialItem;
+                SelectedSerial = serialItem;
             }
             catch (Exception exc)
             {

@@ -239,7 +239,7 @@ namespace PeltaLio.Events
 			{
 				if (SelectedProduct == null)
 				{
-					ShowErrorMessage("PleaseSelectAMaterialFirst");
+					ShowErrorMessage("PleaseSelectAProductlFirst");
 					Screen.ClearProductCodeField();
 					Screen.FocusOnProductCodeField();
 				}
