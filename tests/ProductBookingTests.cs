@@ -75,5 +75,98 @@ namespace PeltaLio.Tests
 			Assert.Equal(new object[] { 3m, 1m, 0, null, sscc.SSCC }, new object[] { by.CompletedQuantity, by.RejectedQuantity, by.BinLocation, by.BinLocationName, by.SSCC });
 			Assert.Contains(ui.Server.SSCCs[""], s => s.SSCC == sscc.SSCC);
 		}
+
+		private static object Exposed(object events, string name)
+		{
+			return ((EventsBase)events).Customization_GetALObjectValues("x")[name];
+		}
+
+		/// <summary>Opens the serial/batch or bin picker of the main product from the products screen.</summary>
+		private static void PickMain(TestUI ui, bool bins = false)
+		{
+			var ev = ui.Events<IProductsAdvEvents>();
+			ev.OnFocusedProductChanged(AL.CurrentPDCBooking.MainProduct);
+			if (bins)
+				ev.OnBinLocationButtonPressed();
+			else
+				ev.OnSerialBatchPressed();
+		}
+
+		[Fact]
+		public void SerialNumbersOfTheProductAreScannedRejectedAndWrittenBack()
+		{
+			TestUI ui = Book(2, 1, main: p => p.IsSerial = true);
+			PickMain(ui);
+			var ev = ui.Events<IProductSerialNumbersAdvEvents>();
+			var screen = ui.Screen<IProductSerialNumbersAdvScreen>();
+			ev.OnSerialNumberScanned("s1", "A", "u1", null);
+			ev.OnSerialNumberScanned("S1", null, null, null);
+			ev.OnSerialNumberScanned("s2", null, null, null);
+			ev.OnSerialNumberScanned("s3", null, null, null);
+			List<PDCSerialBatch> serials = AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers;
+			Assert.Equal(new[] { "s1", "s2", "s3" }, serials.Select(s => s.SerialBatchNumber));
+			Assert.Same(serials[0], screen.Last("SelectSerialBatchItem"));
+			ev.OnSelectedSerialNumberChanged(serials[2]);
+			ev.OnRejectPressed();
+			ev.OnDonePressed();
+			Assert.True(screen.Closed);
+
+			ui.Events<IProductsAdvEvents>().OnDonePressed();
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+			var booked = ui.Server.PDCBookings.Single().MainProduct;
+			Assert.Equal(new[] { "s1|A|False", "s2||False", "s3||True" }, booked.SerialBatchNumbers.Select(s => s.SerialBatchNumber + "|" + s.BinLocationName + "|" + s.IsQuantityRejected));
+			Assert.Equal(new[] { 2m, 1m }, new[] { booked.CompletedQuantity, booked.RejectedQuantity });
+		}
+
+		[Fact]
+		public void SerialDoneWaitsForMatchingCountsAndRejectTogglesDeleteAndBinAreChecked()
+		{
+			TestUI ui = Book(1, 1, main: p => p.IsSerial = true);
+			PickMain(ui);
+			var ev = ui.Events<IProductSerialNumbersAdvEvents>();
+			var screen = ui.Screen<IProductSerialNumbersAdvScreen>();
+			ev.OnDeletePressed();
+			Assert.True(ui.Shown("Error: YouShouldPickASerialNumberFirst"));
+			ev.OnSerialNumberScanned("s1", null, null, null);
+			ev.OnSerialNumberScanned("s2", null, null, null);
+			List<PDCSerialBatch> serials = AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers;
+			ev.OnSelectedSerialNumberChanged(serials[1]);
+			Assert.Same(serials[1], Exposed(ev, "SelectedItem"));
+			ev.OnFieldValueChanged("Z", null, null);
+			Assert.True(ui.Shown("Error: BinLocationDoesNotExist|Z"));
+			ev.OnRejectPressed();
+			ev.OnRejectPressed();
+			ev.OnDonePressed();
+			Assert.True(ui.Shown("Error: SerialBatchQuantityError|P1"));
+			Assert.False(screen.Closed);
+			ev.OnDeletePressed();
+			Assert.Single(serials);
+			ev.OnSerialNumberScanned("s3", null, null, null);
+			ev.OnSelectedSerialNumberChanged(serials[1]);
+			ev.OnRejectPressed();
+			ev.OnDonePressed();
+			Assert.True(screen.Closed);
+		}
+
+		[Fact]
+		public void LegacySerialNumbersSelectARepeatInAnyCaseThenGoToTheByProducts()
+		{
+			TestUI ui = Book(2, 0, s => s.Configuration.LegacyModeEnabled = true, p => p.IsSerial = true);
+			var screen = ui.Screen<IProductSerialNumbersScreen>();
+			screen.Returns.Remove("SetListDataSource"); // the legacy screen adds to the model itself
+			var ev = ui.Events<IProductSerialNumbersEvents>();
+			ev.OnSerialNumberScanned("s1");
+			ev.OnSerialNumberScanned("S1");
+			List<PDCSerialBatch> serials = AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers;
+			Assert.Single(serials);
+			ev.OnSelectedSerialNumberChanged(serials[0]);
+			Assert.Same(serials[0], Exposed(ev, "SelectedItem"));
+			ev.OnDonePressed();
+			Assert.True(ui.Shown("Error: SerialBatchQuantityError|P1"));
+			ev.OnSerialNumberScanned("s2");
+			ev.OnDonePressed();
+			Assert.True(ui.Opened<IByProductsScreen>());
+			Assert.Equal(2, AL.CurrentPDCBooking.MainProduct.CompletedQuantity);
+		}
 	}
 }

@@ -79,9 +79,9 @@ namespace PeltaLio.Events
 
                 foreach (PDCSerialBatch item in AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers)
                 {
-                    // Matching ignores the reject flag, so a serial number can appear only once. A
-                    // repeat scan only selects the existing entry.
-                    if (item.SerialBatchNumber == serialNumber)
+                    // Matching ignores the reject flag and case, so a serial number can appear only
+                    // once. A repeat scan only selects the existing entry.
+                    if (item.SerialBatchNumber.ToUpper() == serialNumber.ToUpper())
                     {
                         Screen.SelectSerialBatchItem(item);
 
