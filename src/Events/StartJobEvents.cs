@@ -155,9 +155,10 @@ namespace PeltaLio.Events
                         else
                         {
                             // Outsourced operations are rejected unless the terminal allows them;
-                            // ScannedOperation stays set and the fields are not cleared.
+                            // the fields are not cleared, but the operation cannot be started.
                             if (AL.ExtendedTerminalConfiguration.OutsourcedOperations == false && ScannedOperation.IsOutsourced)
                             {
+                                ScannedOperation = null;
                                 ShowErrorMessage("BookingOnOutsourcedOperationIsNotAllowed", operationID);
                                 return;
                             }
@@ -192,14 +193,14 @@ namespace PeltaLio.Events
                                     if (availableWorkCenter.Code.Equals(SelectedWorkCenter.Code))
                                     {
                                         Screen.FillWorkCenterCode(SelectedWorkCenter);
-                                        break;
+                                        return;
                                     }
                                 }
 
-                                // This runs even when a match was found above, so the displayed
-                                // work centre ends up empty while SelectedWorkCenter keeps its old
-                                // value.
+                                // Not offered by the new operation: the field is emptied and the
+                                // selection dropped.
                                 Screen.EmptyWorkCenter();
+                                SelectedWorkCenter = null;
                             }
                             else
                             {
