@@ -127,9 +127,12 @@ namespace PeltaLio.Tests
 
 			Assert.Equal(new[] { "OP1", "OP2" }, ((List<Operation>)screen.Last("SetListDataSource")).Select(o => o.ScannedOperationID));
 			Assert.True((bool)screen.Last("SetStartJobButtonEnabled"));
-			events.OnOperationIDScanned("OP2");
-			Assert.Equal(new object[] { true, 1, "OP2" }, screen.Of("SelectOperation").Last());
-			events.OnOperationSelected("OP2");
+			foreach (string id in new[] { "OP1", "OP2", "OP1" })
+			{
+				events.OnOperationIDScanned(id);
+				events.OnOperationSelected(id);
+			}
+			Assert.Equal(new[] { "True 0 OP1", "True 1 OP2", "False 0 OP1" }, screen.Of("SelectOperation").Select(a => string.Join(" ", a)));
 			events.OnStopSelectedJobs();
 
 			Assert.True(ui.Opened<IStopJobScreen>());
@@ -159,12 +162,12 @@ namespace PeltaLio.Tests
 			typeof(IRunningJobsEvents).GetMethod(action).Invoke(events, null);
 			if (warning)
 			{
-				Assert.False(ui.Screens.Any(s => s.ScreenType == next));
+				Assert.DoesNotContain(ui.Screens, s => s.ScreenType == next);
 				Assert.Equal("Sure?", ui.Screen<IMessageBoxScreen>().Of("SetCaptions").Single()[1]);
 				events.OnMessageBoxAnsweredOKForUserQueryWarning(boxID);
 			}
 
-			Assert.True(ui.Screens.Any(s => s.ScreenType == next));
+			Assert.Contains(ui.Screens, s => s.ScreenType == next);
 			if (action == "OnBreakSelectedJobs")
 				Assert.Equal(BookingMode.Partial, AppLogic.Me.CurrentPDCBookingBookingMode);
 			Assert.DoesNotContain(ui.Messages, m => m.StartsWith("Exception") || m.StartsWith("Error"));
@@ -233,7 +236,25 @@ namespace PeltaLio.Tests
 			Assert.Equal(PDCPostingCodes.StartIdle, booking.PDCBookingCode);
 			Assert.Equal(new object[] { "101", "OP1", "WC1", 7 }, new object[] { booking.ProductionOrderOperationID, booking.ScannedOperationID, booking.WorkCenterCode, booking.EmployeeID });
 			Assert.Equal(new[] { "Info: PDCBookingHasBeenCreated|1" }, ui.Messages);
-			Assert.False(ui.Opened<IProductsAdvScreen>() || ui.Opened<IMaterialsAdvScreen>());
+			Assert.Same(ui.Screen<IRunningJobsScreen>(), ui.WentBackTo.Last());
+		}
+
+		[Fact]
+		public void WithThePDCSkipSettingsAPlannedProductAndMaterialGoStraightToTheConfirmation()
+		{
+			TestUI ui = Shop(s =>
+			{
+				s.Configuration.PDCSkipProductSerialBatchQuantitiesScreen = s.Configuration.PDCSkipByProductQuantitiesScreen = s.Configuration.PDCSkipMaterialQuantitiesScreen = true;
+				s.PlannedProducts["101"] = new List<PDCProduct> { new PDCProduct { ProductCode = "P", IsMainProduct = true, IsSerial = true, PlannedQuantity = 4 }, new PDCProduct { ProductCode = "BY", PlannedQuantity = 2 } };
+				s.PlannedMaterials["101"] = new List<PDCMaterial> { new PDCMaterial { ItemCode = "M", PlannedQuantity = 3 } };
+			});
+
+			StartScreen(ui, "OP1").OnStartjobPressed();
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			Assert.DoesNotContain(ui.Screens, r => r.ScreenType.Name.Contains("Product") || r.ScreenType.Name.Contains("Material"));
+			PDCBooking booking = ui.Server.PDCBookings.Single();
+			Assert.Equal(new object[] { "P", 0m, "BY", 2m, 3m }, new object[] { booking.MainProduct.ProductCode, booking.MainProduct.CompletedQuantity, booking.ByProducts.Single().ProductCode, booking.ByProducts[0].CompletedQuantity, booking.Materials.Single().Quantity });
 		}
 
 		[Theory]
@@ -321,26 +342,35 @@ namespace PeltaLio.Tests
 			Assert.Equal(before, ui.Server.PDCBookings.Count);
 		}
 
-		[Fact]
-		public void AStartQueryWarningAsksFirstAndOKGoesOnToTheConfirmation()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AStartQueryWarningAsksFirstAndOKGoesOnWithTheJobOrSetup(bool setup)
 		{
-			TestUI ui = Shop(s => s.UserQueryResponses["StartNewOperationUserQuery"] = new Response { Warning = "Overtime" });
+			TestUI ui = Shop(s => { s.Configuration.SetupBookingsEnabled = true; s.UserQueryResponses["StartNewOperationUserQuery"] = new Response { Warning = "Overtime" }; });
 			var events = StartScreen(ui, "OP1");
 
-			events.OnStartjobPressed();
+			if (setup)
+				events.OnStartSetupPressed();
+			else
+				events.OnStartjobPressed();
+			Assert.Equal("Overtime", ui.Screen<IMessageBoxScreen>().Of("SetCaptions").Single()[1]);
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
-			events.OnOKAnsweredForUserQueryWarningResponse(StartJobEvents.MSGBXID_StartNewOperation_Job);
+			events.OnOKAnsweredForUserQueryWarningResponse(setup ? StartJobEvents.MSGBXID_StartNewOperation_Setup : StartJobEvents.MSGBXID_StartNewOperation_Job);
 
-			Assert.True(ui.Opened<IJobConfirmationScreen>());
-			Assert.Equal(BookingMode.Start, AppLogic.Me.CurrentPDCBookingBookingMode);
+			Assert.Equal(!setup, ui.Opened<IJobConfirmationScreen>());
+			Assert.Equal(setup ? 1 : 0, ui.Server.PDCBookings.Count(b => b.PDCBookingCode == PDCPostingCodes.StartSetup));
 		}
 
 		// ---- job 4: start a setup ----
 
-		[Fact]
-		public void StartingASetupPostsOneStartSetupBookingAtOnce()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void StartingASetupPostsOneStartSetupBookingAtOnce(bool logoutAfterBooking)
 		{
-			TestUI ui = Shop(s => s.Configuration.SetupBookingsEnabled = true);
+			TestUI ui = Shop(s => { s.Configuration.SetupBookingsEnabled = true; s.Configuration.PDCLogoutAfterBooking = logoutAfterBooking; });
+			ui.NewLoginScreen();
 			var events = StartScreen(ui, "OP1");
 
 			events.OnStartSetupPressed();
@@ -349,7 +379,9 @@ namespace PeltaLio.Tests
 			Assert.Equal(PDCPostingCodes.StartSetup, booking.PDCBookingCode);
 			Assert.Equal(new object[] { "101", "WC1", 7 }, new object[] { booking.ProductionOrderOperationID, booking.WorkCenterCode, booking.EmployeeID });
 			Assert.Equal(new[] { "Info: PDCBookingSuccessfullyCreated" }, ui.Messages);
-			Assert.True(ui.Opened<IRunningJobsScreen>());
+			Assert.Equal(!logoutAfterBooking, ui.Opened<IRunningJobsScreen>());
+			if (logoutAfterBooking)
+				Assert.Same(ui.Screen<ILoginScreen>(), ui.WentBackTo.Single());
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
 		}
 
