@@ -305,7 +305,7 @@ namespace PeltaLio.Events
         {
             // Read before the try block so the catch block can restore this operation if
             // processing fails.
-            Operation selectedOperation = AL.RunningJobsSelectedOperations.Count > 0 ? AL.RunningJobsSelectedOperations[0] : null;
+            Operation selectedOperation = AL.RunningJobsSelectedOperations != null && AL.RunningJobsSelectedOperations.Count > 0 ? AL.RunningJobsSelectedOperations[0] : null;
             try
             {
                 if (!AL.CurrentBookingIsReportCompletion && selectedOperation != null)

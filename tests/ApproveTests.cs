@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BXPPSMobilePDCData;
+using PeltaLio.EventInterfaces;
+using PeltaLio.Screens;
+using PeltaLio.Stubs;
+using Xunit;
+
+namespace PeltaLio.Tests
+{
+	public class ApproveTests
+	{
+		// the server's day, as AppLogic reads it (server time in UTC), and a start two hours back on a whole minute
+		static readonly DateTime Today = DateTime.Now.ToUniversalTime().Date;
+		static readonly DateTime TwoHoursAgo = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerMinute * TimeSpan.TicksPerMinute).AddHours(-2);
+
+		static PDCBooking Booking(string code, string operation, string workCenter, int employee, PDCPostingCodes postingCode, decimal completed = 0, decimal rejected = 0)
+		{
+			return new PDCBooking { Code = code, ProductionOrderOperationID = operation, ScannedOperationID = operation == "OP1" ? "1001" : "1002",
+				WorkCenterCode = workCenter, EmployeeID = employee, PDCBookingCode = postingCode, Date = Today, Time = TimeSpan.FromHours(1),
+				CompletedQuantity = completed, RejectedQuantity = rejected, ProductionOrderDocEntry = operation == "OP1" ? 50 : 60, IsModifiable = true };
+		}
+
+		/// <summary>Employee 7 (an approver unless said otherwise) logs in and opens the approve screen from the start screen.</summary>
+		static TestUI OpenApprove(bool approver = true, Action<InMemoryPDCServices> more = null)
+		{
+			TestUI ui = TestUI.Start(s =>
+			{
+				s.Employees[0].CanApproveJobs = approver;
+				s.Employees.Add(new Employee { EmpNumber = 8, FirstName = "Bob", LastName = "Lee", CanUsePDCTerminal = true });
+				s.Configuration.PDCSkipByProductQuantitiesScreen = true;
+				s.Configuration.PDCSkipMaterialQuantitiesScreen = true;
+				s.WorkCenters.Add(new WorkCenter { Code = "WC1", Name = "Lathe" });
+				s.WorkCenters.Add(new WorkCenter { Code = "WC2", Name = "Mill" });
+				s.Operations.Add(new Operation { Code = "OP1", ScannedOperationID = "1001", OperationCode = "10", OperationName = "Turn", ProductionOrderDocEntry = 50, ProductionOrderDocNum = "500", MainProductCode = "P1" });
+				s.Operations.Add(new Operation { Code = "OP2", ScannedOperationID = "1002", OperationCode = "20", OperationName = "Mill", ProductionOrderDocEntry = 60, ProductionOrderDocNum = "600", MainProductCode = "P2" });
+				s.PDCBookings.Add(Booking("B1", "OP1", "WC1", 7, PDCPostingCodes.CompleteBooking, 5, 1));
+				s.PDCBookings.Add(Booking("B2", "OP2", "WC2", 8, PDCPostingCodes.CompleteBooking, 3));
+				s.PDCBookings.Add(Booking("B3", "OP1", "WC2", 8, PDCPostingCodes.StartIdle));
+				if (more != null)
+					more(s);
+			});
+			ui.LogIn(7);
+			ui.NewStartJobScreen();
+			ui.Events<IStartJobEvents>().OnApprovePressed();
+			return ui;
+		}
+
+		static IApproveEvents Approve(TestUI ui) { return ui.Events<IApproveEvents>(); }
+
+		static List<string> Listed(TestUI ui)
+		{
+			return ((List<PDCBooking>)ui.Screen<IApproveScreen>().Last("SetPDCBookingDataSource")).Select(b => b.Code).ToList();
+		}
+
+		static void Select(TestUI ui, string code)
+		{
+			var listed = (List<PDCBooking>)ui.Screen<IApproveScreen>().Last("SetPDCBookingDataSource");
+			Approve(ui).OnSelectedBookingChanged(listed.Single(b => b.Code == code));
+		}
+
+		[Fact]
+		public void TheListShowsTheBookingsOfTheFilters()
+		{
+			TestUI ui = OpenApprove();
+			Assert.Equal(new[] { "B1", "B2", "B3" }, Listed(ui));
+
+			Approve(ui).OnOperationIDScanned("1001");
+			Approve(ui).OnRefreshPDCBookings();
+			Assert.Equal(new[] { "B1", "B3" }, Listed(ui));
+
+			Approve(ui).OnWorkCenterCodeScanned("WC2");
+			Approve(ui).OnRefreshPDCBookings();
+			Assert.Equal(new[] { "B3" }, Listed(ui));
+		}
+
+		[Fact]
+		public void ModifyPassesTheChangedBookingThroughTheStopScreenToTheServer()
+		{
+			TestUI ui = OpenApprove();
+			Select(ui, "B1");
+			Approve(ui).OnModifyPressed();
+
+			Assert.Equal(new object[] { 5m, 1m }, ui.Screen<IStopJobScreen>().Of("SetValues").Last());
+			ui.Events<IStopJobEvents>().OnDoneClick(8, 2, false, 0, null, null, true);
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			PDCBooking sent = ui.Server.Approvals.Single();
+			Assert.Equal("B1", sent.Code);
+			Assert.Equal(8m, sent.CompletedQuantity);
+			Assert.Equal(2m, sent.RejectedQuantity);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+			Assert.Contains("Info: PDCBookingHasBeenModified", ui.Messages);
+		}
+
+		[Fact]
+		public void ApproveSendsTheBookingApproved()
+		{
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[0].NeedsApprove = true);
+			Select(ui, "B1");
+			Approve(ui).OnModifyPressed();
+			ui.Events<IStopJobEvents>().OnDoneClick(5, 1, false, 0, null, null, true);
+			Assert.Equal(true, ui.Screen<IJobConfirmationScreen>().Last("SetApproveButtonVisible"));
+			ui.Events<IJobConfirmationEvents>().OnApprovePressed();
+
+			Assert.True(ui.Server.Approvals.Single().ApprovalAccepted);
+			Assert.True(ui.Server.PDCBookings.Single(b => b.Code == "B1").ApprovalAccepted);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+			Assert.Contains("Info: PDCBookingHasBeenApproved", ui.Messages);
+		}
+
+		[Fact]
+		public void DetailsShowTheBookingAndWriteNothing()
+		{
+			TestUI ui = OpenApprove();
+			Select(ui, "B3");
+			Approve(ui).OnDetailsPressed();
+
+			Assert.NotEmpty(ui.Screen<IJobConfirmationScreen>().Of("DisableControlsInViewMode"));
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+			Assert.Empty(ui.Server.Approvals);
+			Assert.Equal(3, ui.Server.PDCBookings.Count);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+		}
+
+		[Fact]
+		public void CompletionOfAStartBookingIsPostedForItsEmployee()
+		{
+			TestUI ui = OpenApprove(more: s => { s.PDCBookings[2].Date = TwoHoursAgo.Date; s.PDCBookings[2].Time = TwoHoursAgo.TimeOfDay; });
+			Select(ui, "B3");
+			Approve(ui).OnCompletePressed();
+
+			Assert.Equal("CompleteJob", ui.Screen<IStopJobScreen>().Last("SetCaption"));
+			ui.Events<IStopJobEvents>().OnDoneClick(4, 0, false, 0, null, null, true);
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			PDCBooking posted = ui.Server.PDCBookings.Last();
+			Assert.Equal(4, ui.Server.PDCBookings.Count);
+			Assert.Equal(PDCPostingCodes.CompleteBooking, posted.PDCBookingCode);
+			Assert.Equal(8, posted.EmployeeID);
+			Assert.Equal("WC2", posted.WorkCenterCode);
+			Assert.InRange(posted.MachineDuration, 7200m, 7260m);
+			Assert.Contains("Info: PDCBookingHasBeenCreated|1", ui.Messages);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+		}
+	}
+}
