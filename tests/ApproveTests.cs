@@ -76,6 +76,100 @@ namespace PeltaLio.Tests
 		}
 
 		[Fact]
+		public void AnEmployeeWhoCannotApproveSeesOnlyOwnBookings()
+		{
+			TestUI ui = OpenApprove(approver: false);
+
+			Assert.Equal(false, ui.Screen<IApproveScreen>().Last("SetEmployeeFieldEditable"));
+			Assert.Equal(7, ((Employee)ui.Screen<IApproveScreen>().Last("FillEmployee")).EmpNumber);
+			Assert.Equal(new[] { "B1" }, Listed(ui));
+		}
+
+		[Theory]
+		[InlineData("Operation", "1002", "NoOperationFound")]
+		[InlineData("Employee", "8", "NoEmployeeFoundForID")]
+		[InlineData("WorkCenter", "WC1", "NoWorkCenterFoundForCode")]
+		public void AnUnknownFilterValueGivesItsMessageClearsTheFieldAndDropsTheFilter(string field, string known, string message)
+		{
+			TestUI ui = OpenApprove();
+			IApproveEvents e = Approve(ui);
+			Action<string> scan = field == "Operation" ? e.OnOperationIDScanned : field == "Employee" ? (Action<string>)e.OnEmployeeIDScanned : e.OnWorkCenterCodeScanned;
+			scan(known);
+			e.OnRefreshPDCBookings();
+			Assert.NotEqual(3, Listed(ui).Count);
+
+			scan("999");
+			e.OnRefreshPDCBookings();
+			Assert.Contains("Error: " + message + "|999", ui.Messages);
+			Assert.Equal(2, ui.Screen<IApproveScreen>().Of("Clear" + field + "Field").Count);
+			Assert.Single(ui.Screen<IApproveScreen>().Of("FocusOn" + field + "Field"));
+			Assert.Equal(new[] { "B1", "B2", "B3" }, Listed(ui));
+		}
+
+		[Fact]
+		public void TheChoosersSetTheEmployeeAndWorkCenterFilters()
+		{
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[2].WorkCenterCode = "WC1");
+			ScreenRecorder screen = ui.Screen<IApproveScreen>();
+			Action pickedAsThePlatformForwardsIt = () =>
+			{
+				object[] args = screen.Of("OnItemReceivedFromChooser").Last();
+				Approve(ui).OnItemSelectedByChooser((string)args[0], args[1]);
+				Approve(ui).OnRefreshPDCBookings();
+			};
+
+			Approve(ui).OnOpenEmployeeCFL();
+			Assert.Equal(new[] { 7, 8 }, ((List<Employee>)screen.Last("SetEmployeeNames")).Select(x => x.EmpNumber));
+			ui.Events<ISimpleChooserEvents>().OnDataSelected(ui.Server.Employees[1]);
+			pickedAsThePlatformForwardsIt();
+			Assert.Equal(8, ((Employee)screen.Last("FillEmployee")).EmpNumber);
+			Assert.Equal(new[] { "B2", "B3" }, Listed(ui));
+
+			Approve(ui).OnOpenWorkCenterCFL();
+			ui.Events<ISimpleChooserEvents>().OnDataSelected(ui.Server.WorkCenters[0]);
+			pickedAsThePlatformForwardsIt();
+			Assert.Equal("WC1", ((WorkCenter)screen.Last("FillWorkCenter")).Code);
+			Assert.Equal(new[] { "B3" }, Listed(ui));
+		}
+
+		[Fact]
+		public void DatesStatesAndProductionOrderFilterTheList()
+		{
+			TestUI ui = OpenApprove(more: s =>
+			{
+				s.PDCBookings.Add(Booking("B4", "OP2", "WC1", 7, PDCPostingCodes.CompleteBooking));
+				s.PDCBookings[3].Date = Today.AddDays(-1);
+				s.PDCBookings.Add(Booking("B5", "OP2", "WC1", 7, PDCPostingCodes.CompleteBooking));
+				s.PDCBookings[4].ApprovalAccepted = true;
+				s.PDCBookings.Add(Booking("B6", "OP2", "WC1", 7, PDCPostingCodes.CompleteBooking));
+				s.PDCBookings[5].ApprovalRejected = true;
+			});
+			IApproveEvents e = Approve(ui);
+			Assert.Equal(new[] { "B1", "B2", "B3" }, Listed(ui));
+
+			e.OnDateFromScanned(Today.AddDays(-1));
+			e.OnRefreshPDCBookings();
+			Assert.Equal(new[] { "B1", "B2", "B3", "B4" }, Listed(ui));
+
+			e.OnSetUnapprovedChecked(false);
+			e.OnSetApprovedChecked(true);
+			e.OnSetRejectedChecked(true);
+			e.OnRefreshPDCBookings();
+			Assert.Equal(new[] { "B5", "B6" }, Listed(ui));
+
+			e.OnSetUnapprovedChecked(true);
+			e.OnProductionOrderScanned("50");
+			e.OnRefreshPDCBookings();
+			Assert.Equal(new[] { "B1", "B3" }, Listed(ui));
+
+			e.OnProductionOrderScanned("5x");
+			Assert.Contains(ui.Messages, m => m.StartsWith("Exception: "));
+			e.OnProductionOrderScanned("");
+			e.OnRefreshPDCBookings();
+			Assert.Equal(6, Listed(ui).Count);
+		}
+
+		[Fact]
 		public void ModifyPassesTheChangedBookingThroughTheStopScreenToTheServer()
 		{
 			TestUI ui = OpenApprove();

@@ -24,8 +24,7 @@ namespace PeltaLio.Events
         internal DateTime ScreenDateFrom { get; set; }
         internal DateTime ScreenDateTo { get; set; }
         /// <summary>
-        /// Zero until a production order is scanned. It is never reset, so after one scan a value
-        /// stays in effect even when the field is later cleared.
+        /// Zero (no filter) until a production order is scanned and again once the field is cleared.
         /// </summary>
         internal int ScreenProductionOrder { get; set; }
 
@@ -260,10 +259,12 @@ namespace PeltaLio.Events
         {
             try
             {
-                // An empty field returns early and keeps the previously scanned order number
-                // rather than clearing it.
+                // An empty field clears the order number, which removes the filter.
                 if (string.IsNullOrEmpty(prodOrder))
+                {
+                    this.ScreenProductionOrder = 0;
                     return;
+                }
 
                 // Convert.ToInt32 throws on non-numeric or out-of-range text; the handler reports
                 // it and the previous value is kept.
