@@ -225,7 +225,10 @@ namespace PeltaLio.Tests
 			Select(ui, "B3");
 			Approve(ui).OnCompletePressed();
 
-			Assert.Equal("CompleteJob", ui.Screen<IStopJobScreen>().Last("SetCaption"));
+			ScreenRecorder stop = ui.Screen<IStopJobScreen>();
+			Assert.Equal("CompleteJob", stop.Last("SetCaption"));
+			Assert.InRange((int)stop.Last("SetTotalMinutesValue"), 120, 121);
+			Assert.Equal(new object[] { TwoHoursAgo.Date, TwoHoursAgo.TimeOfDay }, stop.Of("SetStartDatetimeText").Last());
 			ui.Events<IStopJobEvents>().OnDoneClick(4, 0, false, 0, null, null, true);
 			ui.Events<IJobConfirmationEvents>().OnDonePressed();
 
@@ -236,6 +239,162 @@ namespace PeltaLio.Tests
 			Assert.Equal("WC2", posted.WorkCenterCode);
 			Assert.InRange(posted.MachineDuration, 7200m, 7260m);
 			Assert.Contains("Info: PDCBookingHasBeenCreated|1", ui.Messages);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+			Assert.Contains(posted.Code, Listed(ui));
+		}
+		[Theory]
+		[InlineData("RunningJobs", true)]
+		[InlineData("RunningJobs", false)]
+		[InlineData("StartJob", false)]
+		public void TheApproveScreenOpensOnlyWhenTheServerCheckPasses(string from, bool passes)
+		{
+			TestUI ui = TestUI.Start(s =>
+			{
+				s.Operations.Add(new Operation { Code = "OP1", ScannedOperationID = "1001" });
+				s.RunningOperations[7] = new List<Operation>(s.Operations);
+				if (!passes)
+					s.UserQueryResponses[from == "StartJob" ? "StartNewOperationUserQuery" : "ExecuteProductionOrderOperationSelectionUserQuery"] = new Response { Error = "NotYours" };
+			});
+			ui.LogIn(7);
+			if (from == "StartJob")
+			{
+				ui.NewStartJobScreen();
+				ui.Events<IStartJobEvents>().OnApprovePressed();
+			}
+			else
+			{
+				ui.NewRunningJobsScreen();
+				ui.Events<IRunningJobsEvents>().OnApprovePressed();
+			}
+
+			Assert.Equal(passes, ui.Opened<IApproveScreen>());
+			Assert.Equal(!passes, ui.Messages.Contains("Error: NotYours"));
+		}
+
+		[Theory]
+		[InlineData("Modify", null, "YouShouldPickAPDCBookingFirst")]
+		[InlineData("Details", null, "YouShouldPickAPDCBookingFirst")]
+		[InlineData("Complete", null, "YouShouldPickAPDCBookingFirst")]
+		[InlineData("Modify", "B2", "SelectedPDCBookingIsNotModifiable")]
+		[InlineData("Complete", "B2", "SelectedPDCBookingIsNotModifiable")]
+		[InlineData("Complete", "B1", "YouShouldPickAStartJobBooking")]
+		public void ABookingActionNeedsASuitableSelection(string action, string code, string message)
+		{
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[1].IsModifiable = false);
+			if (code != null)
+				Select(ui, code);
+			IApproveEvents e = Approve(ui);
+			(action == "Modify" ? e.OnModifyPressed : action == "Details" ? (Action)e.OnDetailsPressed : e.OnCompletePressed)();
+
+			Assert.Equal(new[] { "Error: " + message }, ui.Messages);
+			Assert.False(ui.Opened<IStopJobScreen>() || ui.Opened<IJobConfirmationScreen>());
+		}
+
+		[Fact]
+		public void AModifiedStartBookingSkipsTheStopScreen()
+		{
+			TestUI ui = OpenApprove();
+			Select(ui, "B3");
+			Approve(ui).OnModifyPressed();
+			Assert.False(ui.Opened<IStopJobScreen>());
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			Assert.Equal("B3", ui.Server.Approvals.Single().Code);
+			Assert.Contains("Info: PDCBookingHasBeenModified", ui.Messages);
+		}
+
+		[Fact]
+		public void TheServerQuantityCheckBlocksOrWarnsAModification()
+		{
+			TestUI ui = OpenApprove();
+			Select(ui, "B1");
+			Approve(ui).OnModifyPressed();
+			ui.Server.UserQueryResponses["JobQuantitiesUserQuery"] = new Response { Error = "TooMany" };
+			ui.Events<IStopJobEvents>().OnDoneClick(80, 0, false, 0, null, null, true);
+			Assert.Contains("Error: TooMany", ui.Messages);
+			Assert.False(ui.Opened<IJobConfirmationScreen>());
+
+			ui.Server.UserQueryResponses["JobQuantitiesUserQuery"] = new Response { Warning = "Sure?" };
+			ui.Events<IStopJobEvents>().OnDoneClick(80, 0, false, 0, null, null, true);
+			Assert.False(ui.Opened<IJobConfirmationScreen>());
+			Assert.Equal("Sure?", ui.Screen<IMessageBoxScreen>().Of("SetCaptions").Last()[1]);
+			ui.Events<IMessageBoxEvents>().OnButtonPressed(1);
+			object[] answer = ui.Screen<IStopJobScreen>().Of("SetMessageBoxAnswer").Single();
+			Assert.Equal(1, answer[0]);
+			ui.Events<IStopJobEvents>().OnOKansweredForWarningResultedUserQuery((string)answer[1]);
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+			Assert.Equal(80m, ui.Server.Approvals.Single().CompletedQuantity);
+		}
+
+		[Fact]
+		public void AModificationScalesMaterialsAndByProductsAndKeepsTheHourBookingSetting()
+		{
+			TestUI ui = OpenApprove(more: s =>
+			{
+				s.Configuration.NoRealTimeBooking = true;
+				s.AdminInfo.QuantityDigits = 2;
+				s.PDCBookings[0].IsPmxManagedWarehouse = true;
+				s.PDCBookings[0].Materials.Add(new PDCMaterial { ItemCode = "M1", QuantityBase = 0.33333m, Quantity = 1.66665m });
+				s.PDCBookings[0].ByProducts.Add(new PDCProduct { Code = "BP1", QuantityBase = -1 });
+			});
+			Select(ui, "B1");
+			Approve(ui).OnModifyPressed();
+			ui.Events<IStopJobEvents>().OnDoneClick(8, 2, false, 0, null, null, true);
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			PDCBooking sent = ui.Server.Approvals.Single();
+			Assert.True(sent.IsPROHourPDCBooking);
+			Assert.Equal(3.33m, sent.Materials[0].Quantity);
+			Assert.Equal(10m, sent.ByProducts[0].CompletedQuantity);
+		}
+
+		[Theory]
+		[InlineData(true, true)]
+		[InlineData(true, false)]
+		[InlineData(false, true)]
+		public void ApproveAndRejectShowOnlyForAnApproverAndABookingThatNeedsIt(bool approver, bool needsApprove)
+		{
+			TestUI ui = OpenApprove(approver, s => s.PDCBookings[0].NeedsApprove = needsApprove);
+			Select(ui, "B1");
+			Approve(ui).OnModifyPressed();
+			ui.Events<IStopJobEvents>().OnDoneClick(5, 1, false, 0, null, null, true);
+
+			Assert.Equal(approver && needsApprove, ui.Screen<IJobConfirmationScreen>().Last("SetApproveButtonVisible"));
+			Assert.Equal(approver && needsApprove, ui.Screen<IJobConfirmationScreen>().Last("SetRejectButtonVisible"));
+		}
+
+		[Fact]
+		public void RejectSendsTheBookingRejected()
+		{
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[2].NeedsApprove = true);
+			Select(ui, "B3");
+			Approve(ui).OnDetailsPressed();
+			ui.Events<IJobConfirmationEvents>().OnRejectPressed();
+
+			PDCBooking sent = ui.Server.Approvals.Single();
+			Assert.True(sent.ApprovalRejected);
+			Assert.False(sent.ApprovalAccepted);
+			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
+			Assert.Contains("Info: PDCBookingHasBeenRejected", ui.Messages);
+			Assert.DoesNotContain("B3", Listed(ui));
+		}
+
+		[Fact]
+		public void DetailsOfABookingWithQuantitiesGoThroughTheStopScreenInViewMode()
+		{
+			TestUI ui = OpenApprove();
+			Select(ui, "B1");
+			Approve(ui).OnDetailsPressed();
+
+			ScreenRecorder stop = ui.Screen<IStopJobScreen>();
+			Assert.Equal("View", stop.Last("SetCaption"));
+			Assert.NotEmpty(stop.Of("DisableControlsInViewMode"));
+			Assert.Equal(new object[] { 5m, 1m }, stop.Of("SetValues").Last());
+			ui.Events<IStopJobEvents>().OnDoneClick(5, 1, false, 0, null, null, true);
+			Assert.NotEmpty(ui.Screen<IJobConfirmationScreen>().Of("DisableControlsInViewMode"));
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+
+			Assert.Empty(ui.Server.Approvals);
 			Assert.Same(ui.Screen<IApproveScreen>(), ui.WentBackTo.Last());
 		}
 	}
