@@ -222,6 +222,8 @@ namespace PeltaLio.Tests
 		public void CompletionOfAStartBookingIsPostedForItsEmployee()
 		{
 			TestUI ui = OpenApprove(more: s => { s.PDCBookings[2].Date = TwoHoursAgo.Date; s.PDCBookings[2].Time = TwoHoursAgo.TimeOfDay; });
+			Approve(ui).OnDateFromScanned(TwoHoursAgo.Date);
+			Approve(ui).OnRefreshPDCBookings();
 			Select(ui, "B3");
 			Approve(ui).OnCompletePressed();
 
@@ -243,17 +245,19 @@ namespace PeltaLio.Tests
 			Assert.Contains(posted.Code, Listed(ui));
 		}
 		[Theory]
-		[InlineData("RunningJobs", true)]
-		[InlineData("RunningJobs", false)]
-		[InlineData("StartJob", false)]
-		public void TheApproveScreenOpensOnlyWhenTheServerCheckPasses(string from, bool passes)
+		[InlineData("RunningJobs", null)]
+		[InlineData("RunningJobs", "Error")]
+		[InlineData("StartJob", "Error")]
+		[InlineData("StartJob", "Warning")]
+		public void TheApproveScreenOpensWhenTheServerCheckPassesOrItsWarningIsConfirmed(string from, string answer)
 		{
 			TestUI ui = TestUI.Start(s =>
 			{
 				s.Operations.Add(new Operation { Code = "OP1", ScannedOperationID = "1001" });
 				s.RunningOperations[7] = new List<Operation>(s.Operations);
-				if (!passes)
-					s.UserQueryResponses[from == "StartJob" ? "StartNewOperationUserQuery" : "ExecuteProductionOrderOperationSelectionUserQuery"] = new Response { Error = "NotYours" };
+				if (answer != null)
+					s.UserQueryResponses[from == "StartJob" ? "StartNewOperationUserQuery" : "ExecuteProductionOrderOperationSelectionUserQuery"] =
+						answer == "Error" ? new Response { Error = "NotYours" } : new Response { Warning = "Sure?" };
 			});
 			ui.LogIn(7);
 			if (from == "StartJob")
@@ -266,9 +270,16 @@ namespace PeltaLio.Tests
 				ui.NewRunningJobsScreen();
 				ui.Events<IRunningJobsEvents>().OnApprovePressed();
 			}
+			Assert.Equal(answer == null, ui.Opened<IApproveScreen>());
+			Assert.Equal(answer == "Error", ui.Messages.Contains("Error: NotYours"));
 
-			Assert.Equal(passes, ui.Opened<IApproveScreen>());
-			Assert.Equal(!passes, ui.Messages.Contains("Error: NotYours"));
+			if (answer == "Warning")
+			{
+				ui.Events<IMessageBoxEvents>().OnButtonPressed(1);
+				object[] ok = ui.Screen<IStartJobScreen>().Of("SetMessageBoxAnswer").Single();
+				ui.Events<IStartJobEvents>().OnOKAnsweredForUserQueryWarningResponse((string)ok[1]);
+				Assert.True(ui.Opened<IApproveScreen>());
+			}
 		}
 
 		[Theory]
@@ -327,7 +338,7 @@ namespace PeltaLio.Tests
 		}
 
 		[Fact]
-		public void AModificationScalesMaterialsAndByProductsAndKeepsTheHourBookingSetting()
+		public void AModificationScalesMaterialsAndByProductsAndSendsUserFieldsAndTheHourBookingSetting()
 		{
 			TestUI ui = OpenApprove(more: s =>
 			{
@@ -339,10 +350,12 @@ namespace PeltaLio.Tests
 			});
 			Select(ui, "B1");
 			Approve(ui).OnModifyPressed();
+			ui.Screen<IStopJobScreen>().Returns["Customization_GetFieldValues"] = new Dictionary<string, object> { { "U_Shift", "B" }, { "Note", "x" } };
 			ui.Events<IStopJobEvents>().OnDoneClick(8, 2, false, 0, null, null, true);
 			ui.Events<IJobConfirmationEvents>().OnDonePressed();
 
 			PDCBooking sent = ui.Server.Approvals.Single();
+			Assert.Equal(new[] { "U_Shift" }, sent.UserFields.Names);
 			Assert.True(sent.IsPROHourPDCBooking);
 			Assert.Equal(3.33m, sent.Materials[0].Quantity);
 			Assert.Equal(10m, sent.ByProducts[0].CompletedQuantity);
