@@ -229,6 +229,26 @@ namespace PeltaLio.Tests
 			Assert.Equal(openAfter != 0, ui.Screen<IStopJobScreen>().Of("SetTotalMinutesValue").Count > 1); // times reloaded on return
 		}
 
+		[Fact]
+		public void AJobStartedAfterABookAndStayStillGoesThroughTheConfirmation()
+		{
+			TestUI ui = Running(server =>
+			{
+				server.Configuration.IsPartialBookAndStayEnabled = true;
+				server.WorkCenters.Add(new WorkCenter { Code = "WC1" });
+				server.WorkCentersByFeature["F"] = new List<string> { "WC1" };
+				server.Operations.Add(Op("OP3", PDCPostingCodes.StartIdle));
+			}, "OP1");
+			ui.Events<IRunningJobsEvents>().OnBreakSelectedJobs();
+			Stop(ui).OnDoneClick(3, 0, true, 0, null, null, false);
+			ui.Events<IRunningJobsEvents>().OnStartButtonClicked();
+			ui.Events<IStartJobEvents>().OnOperationIDScanned("OP3");
+			ui.Events<IStartJobEvents>().OnStartjobPressed();
+
+			Assert.True(ui.Opened<IJobConfirmationScreen>());
+			Assert.Single(ui.Server.PDCBookings);
+		}
+
 		[Theory]
 		[InlineData(1, new[] { PDCPostingCodes.CompleteSetup, PDCPostingCodes.StartIdle })]
 		[InlineData(2, new[] { PDCPostingCodes.CompleteSetup })]

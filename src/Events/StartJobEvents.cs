@@ -696,6 +696,7 @@ AL.RunningJobsSelectedOperations.Add(ScannedOperation);
         private void _OnStartjobPressed()
         {
             AL.CurrentPDCBookingBookingMode = BookingMode.Start;
+            AL.IsPartialBookAndStay = false;
             AL.CurrentPDCBookingPostingCode = PDCPostingCodes.StartIdle;
             AL.RunningJobsPostingDateTime = AL.ServerTime;
 
