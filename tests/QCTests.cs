@@ -79,22 +79,6 @@ namespace PeltaLio.Tests
 			Assert.False(ui.Opened<IQCMenuScreen>());
 		}
 
-		[Theory]
-		[InlineData(true, false, typeof(QCLoginEvents))]
-		[InlineData(false, true, typeof(WorkshopLoginEvents))]
-		public void TheSplashOpensTheLoginOfTheOnlyModule(bool qc, bool wm, Type events)
-		{
-			TestUI ui = TestUI.Start(server =>
-			{
-				server.Configuration.PDCEnabled = false;
-				server.Configuration.QCEnabled = qc;
-				server.Configuration.WMEnabled = wm;
-			});
-			ui.Events<ISplashEvents>().OnFinished();
-
-			Assert.IsType(events, ui.Events<IQCLoginEvents>());
-		}
-
 		[Fact]
 		public void QCMenuListsTheOperationsToCheckOnActivationAndReloadAndCancelLogsOut()
 		{

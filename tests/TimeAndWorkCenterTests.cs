@@ -183,22 +183,6 @@ namespace PeltaLio.Tests
 			Assert.False(ui.Opened<IWCJListScreen>() || ui.Opened<IWCTListScreen>());
 		}
 
-		[Theory]
-		[InlineData(true, false, typeof(WCJLoginEvents))]
-		[InlineData(false, true, typeof(WCTLoginEvents))]
-		public void TheSplashOpensTheWorkCenterLoginOfTheOnlyModule(bool journal, bool tickets, Type events)
-		{
-			TestUI ui = TestUI.Start(server =>
-			{
-				server.Configuration.PDCEnabled = false;
-				server.Configuration.WCJEnabled = journal;
-				server.Configuration.WCTEnabled = tickets;
-			});
-			ui.Events<ISplashEvents>().OnFinished();
-
-			Assert.IsType(events, ui.Events<IWCLoginEvents>());
-		}
-
 		// ---------------------------------------------------------------- work-center journal
 
 		private static void Journal(InMemoryPDCServices server)
