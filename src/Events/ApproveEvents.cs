@@ -629,8 +629,9 @@ namespace PeltaLio.Events
                     this.ShowErrorMessage("YouShouldPickAPDCBookingFirst");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                UI.HandleException(ex);
             }
         }
     }

@@ -382,7 +382,7 @@ namespace PeltaLio.Events
                 AL.CurrentPDCBooking.ApprovalRejected = true;
                 ModifyPDCBooking();
                 UI.GoBackToScreen(CallerScreen);
-                UI.ShowInformationMessage("PDCBookingHasBeenRejected");
+                ShowInformationMessage("PDCBookingHasBeenRejected");
             }
             catch (Exception exc)
             {
