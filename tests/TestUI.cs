@@ -103,7 +103,7 @@ namespace PeltaLio.Tests
 			return ui;
 		}
 
-		/// <summary>Logs the employee in as a login behind the refused licence would, then opens the screen the test asks for.</summary>
+		/// <summary>Logs the employee in as a login behind the refused licence would; the test then opens the next screen itself.</summary>
 		public void LogIn(int empNumber)
 		{
 			AppLogic.Me.Employee = Server.GetEmployeeDetails(null, empNumber.ToString());
