@@ -432,12 +432,12 @@ namespace PeltaLio
         #endregion
 
         #region Control For Exceptions
-        public void TimeOut()
+        public void TimeOut(AppLogicBaseInterfaces.IMScreenServices loginScreen = null)
         {
             try
             {
                 // deallocate the employee
-                Logout(true);
+                Logout(true, loginScreen);
             }
             catch (Exception ex)
             {
@@ -445,7 +445,7 @@ namespace PeltaLio
             }
         }
 
-        private void Logout(bool isTimeOut)
+        private void Logout(bool isTimeOut, AppLogicBaseInterfaces.IMScreenServices loginScreen = null)
         {
             if (isTimeOut)
                 UIConnector.ShowWarningMessage(UIConnector.TranslateText("TimeExpireLogout", Employee.FirstName, Employee.LastName), null);
@@ -453,7 +453,7 @@ namespace PeltaLio
                 UIConnector.ShowInformationMessage(UIConnector.TranslateText("SuccessfullLogout", Employee.FirstName, Employee.LastName), null);
             Employee = null;
             // Remove all the screens from the screen chash
-            UIConnector.GoBackToScreen(LoginScreen);
+            UIConnector.GoBackToScreen(loginScreen ?? LoginScreen);
         }
         #endregion
 

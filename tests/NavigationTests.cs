@@ -201,6 +201,31 @@ namespace PeltaLio.Tests
 			Assert.Same(ui.Screen<IQCLoginScreen>(), ui.WentBackTo.Single());
 		}
 
+		[Theory]
+		[InlineData("WCJ")]
+		[InlineData("WCT")]
+		public void AWorkCenterTimeOutGoesBackToTheWorkCenterLogin(string module)
+		{
+			TestUI ui = StartWith(module);
+			ui.Events<ISplashEvents>().OnFinished();
+			ui.LogIn(7);
+			if (module == "WCJ")
+			{
+				ui.NewWCJListScreen();
+				ui.Events<IWCJListEvents>().OnTimeOut();
+			}
+			else
+			{
+				ui.NewWCTListScreen();
+				ui.Events<IWCTListEvents>().OnNewPressed();
+				ui.Events<IWCTItemEvents>().OnTimeOut();
+			}
+
+			Assert.Null(AppLogic.Me.Employee);
+			Assert.Equal("Warning: TimeExpireLogout|Ada|Lovelace", ui.Messages.Single());
+			Assert.Same(ui.Screen<IWCLoginScreen>(), ui.WentBackTo.Single());
+		}
+
 		private static PageCustomizationInfo Page(string screenID, string eventName = null, CustomizationEventResultType result = CustomizationEventResultType.OK)
 		{
 			var page = new PageCustomizationInfo { ScreenID = screenID };

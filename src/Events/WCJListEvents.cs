@@ -44,6 +44,11 @@ namespace PeltaLio.Events
             }
         }
 
+        public override void OnTimeOut()
+        {
+            AL.TimeOut(AL.WCLoginScreen);
+        }
+
         public void OnActivate()
         {
             try

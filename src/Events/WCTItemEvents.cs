@@ -73,6 +73,11 @@ namespace PeltaLio.Events
             }
         }
 
+        public override void OnTimeOut()
+        {
+            AL.TimeOut(AL.WCLoginScreen);
+        }
+
         public override void OnUnload()
         {
             try

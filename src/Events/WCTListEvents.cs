@@ -42,6 +42,11 @@ namespace PeltaLio.Events
             }
         }
 
+        public override void OnTimeOut()
+        {
+            AL.TimeOut(AL.WCLoginScreen);
+        }
+
         public void OnActivate()
         {
             try
