@@ -741,7 +741,7 @@ namespace PeltaLio
                     {
                         var pendingOperations = ms.Instance.GetActivePendingOperations(BLRequestCtx, Employee.EmpNumber);
                         var renewedOperations =
-                            pendingOperations.Where(o => o.OperationCode == RunningJobsSelectedOperations[0].OperationCode).
+                            pendingOperations.Where(o => o.Code == RunningJobsSelectedOperations[0].Code).
                             ToList();
                         selectedOperation = renewedOperations.Count > 0 ? renewedOperations[0] : null;
                     }

@@ -213,10 +213,10 @@ namespace PeltaLio.Tests
 		[InlineData(0, typeof(IRunningJobsScreen))]
 		public void BookAndStayPostsAtOnceAndStaysWhileQuantityIsOpen(decimal openAfter, Type backTo)
 		{
-			TestUI ui = Running(server => server.Configuration.IsPartialBookAndStayEnabled = true, "OP1");
+			TestUI ui = Running(server => server.Configuration.IsPartialBookAndStayEnabled = true, "OP2"); // OP1 shares its operation code
 			ui.Events<IRunningJobsEvents>().OnBreakSelectedJobs();
 			Assert.False(ui.Screen<IStopJobScreen>().Of("HideBookAndStay").Any());
-			ui.Server.RunningOperations[7][0].OpenQuantity = openAfter; // what the server holds after the booking
+			ui.Server.RunningOperations[7][1].OpenQuantity = openAfter; // what the server holds after the booking
 			Stop(ui).OnDoneClick(3, 0, true, 0, null, null, false);
 
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
