@@ -258,13 +258,16 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
-		[InlineData("NOPE", "Error: NoOperationFound|NOPE")]
-		[InlineData("OFF", "Error: BookingOnOperationIsNotAllowed|OFF")]
-		[InlineData("OUT", "Error: BookingOnOutsourcedOperationIsNotAllowed|OUT")]
-		public void AnOperationThatCannotBeBookedIsRefusedAtTheScan(string id, string message)
+		[InlineData("NOPE", null, "Error: NoOperationFound|NOPE")]
+		[InlineData("OFF", null, "Error: BookingOnOperationIsNotAllowed|OFF|")]
+		[InlineData("OFF", "PRESS", "Error: YouAreNotAllowedToBookOperationThisWorkCenter|OFF|PRESS")]
+		[InlineData("OP1", "PRESS", "Error: YouAreNotAllowedToBookOperationThisWorkCenter|OP1|PRESS")]
+		[InlineData("OUT", null, "Error: BookingOnOutsourcedOperationIsNotAllowed|OUT")]
+		public void AnOperationThatCannotBeBookedIsRefusedAtTheScan(string id, string terminalWorkCenter, string message)
 		{
-			TestUI ui = Shop();
+			TestUI ui = Shop(server => server.ExtendedTerminalConfiguration.WorkCenter = terminalWorkCenter);
 			var events = StartScreen(ui, "OP1");
+			ui.Messages.Clear(); // a terminal work center refuses OP1 already as the screen opens
 
 			events.OnOperationIDScanned(id);
 			events.OnStartjobPressed();

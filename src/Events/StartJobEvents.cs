@@ -144,9 +144,9 @@ namespace PeltaLio.Events
                                 // With a terminal work centre configured, the message names that
                                 // work centre; otherwise a general "not allowed" key is used.
                                 ShowErrorMessage((!string.IsNullOrEmpty(AL.ExtendedTerminalConfiguration.WorkCenter)
-                                        ? string.Format("YouAreNotAllowedToBookOperationThisWorkCenter", operationID, AL.ExtendedTerminalConfiguration.WorkCenter)
+                                        ? "YouAreNotAllowedToBookOperationThisWorkCenter"
                                         : "BookingOnOperationIsNotAllowed"),
-                                    operationID
+                                    operationID, AL.ExtendedTerminalConfiguration.WorkCenter
                                 );
                             }
                             else
@@ -256,9 +256,9 @@ namespace PeltaLio.Events
             if (workCenter == null)
             {
                 ShowErrorMessage((!string.IsNullOrEmpty(AL.ExtendedTerminalConfiguration.WorkCenter)
-                        ? string.Format("YouAreNotAllowedToBookOperationThisWorkCenter", ScannedOperation.ScannedOperationID, AL.ExtendedTerminalConfiguration.WorkCenter)
+                        ? "YouAreNotAllowedToBookOperationThisWorkCenter"
                         : "BookingOnOperationIsNotAllowed"),
-                    ScannedOperation.ScannedOperationID
+                    ScannedOperation.ScannedOperationID, AL.ExtendedTerminalConfiguration.WorkCenter
                 );
 
                 OnClearAllFields();
