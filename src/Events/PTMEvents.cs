@@ -172,7 +172,7 @@ namespace PeltaLio.Events
                                 {
                                     Action = !action,
                                     EmployeeID = AL.PTMEmployee.EmpNumber,
-                                    Date = recordtimeplusinterval,
+                                    Date = recordtimeplusinterval.Date,
                                     Time = recordtimeplusinterval - recordtimeplusinterval.Date,
                                 };
                                 service.Instance.PerfomLoginOrLogout(BLRequestCtx, pr);
