@@ -270,7 +270,7 @@ namespace PeltaLio.Stubs
 		public decimal? GetBinLocationAvailableQuantityByCode(BLRequestContext ctx, string itemCode, string warehouseCode, string binLocation)
 		{
 			decimal quantity;
-			return BinQuantities.TryGetValue(itemCode + "|" + warehouseCode + "|" + binLocation, out quantity) ? quantity : (decimal?)null;
+			return BinQuantities.TryGetValue(itemCode + "|" + warehouseCode + "|" + binLocation, out quantity) ? quantity : 0m;
 		}
 
 		public List<SerialShippingContainer> GetSSCCByStorageLocationCode(BLRequestContext ctx, string p1)

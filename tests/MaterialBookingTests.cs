@@ -401,13 +401,17 @@ namespace PeltaLio.Tests
 
 		[Theory]
 		[InlineData(0, "BIN1:2", "Error: NonSerialBatchQuantityError|M1", false)]
-		[InlineData(0, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", false)]
 		[InlineData(1, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", true)]
+		[InlineData(0, "BIN3:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN3", false)]
 		[InlineData(0, "BIN1:2,BIN9:2", "Warning: BinLocationsMustHaveSameWarehouse|BIN9", false)]
 		[InlineData(0, "BINX:4", "Error: BinLocationDoesNotExist|BINX", false)]
 		public void ABinSplitMustMatchTheQuantityWithinStockAndOneWarehouse(int permission, string scans, string message, bool closed)
 		{
-			TestUI ui = Begin(false, s => s.Configuration.PDCOverbookingPermission = permission);
+			TestUI ui = Begin(false, s =>
+			{
+				s.Configuration.PDCOverbookingPermission = permission;
+				s.BinLocations.Add(new BinLocation { BinLocationCode = "BIN3", InternalNumber = 13, WarehouseCode = "W1" }); // no stock of M1
+			});
 			var events = PickAdv(ui, "M1");
 			events.OnQuantityScanned(4);
 			events.OnBinLocationButtonPressed();
