@@ -172,11 +172,12 @@ namespace PeltaLio.Tests
 		[Fact]
 		public void ModifyPassesTheChangedBookingThroughTheStopScreenToTheServer()
 		{
-			TestUI ui = OpenApprove();
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[0].MachineDuration = 5400);
 			Select(ui, "B1");
 			Approve(ui).OnModifyPressed();
 
 			Assert.Equal(new object[] { 5m, 1m }, ui.Screen<IStopJobScreen>().Of("SetValues").Last());
+			Assert.Equal(90, ui.Screen<IStopJobScreen>().Last("SetTotalMinutesValue"));
 			ui.Events<IStopJobEvents>().OnDoneClick(8, 2, false, 0, null, null, true);
 			ui.Events<IJobConfirmationEvents>().OnDonePressed();
 
@@ -395,12 +396,13 @@ namespace PeltaLio.Tests
 		[Fact]
 		public void DetailsOfABookingWithQuantitiesGoThroughTheStopScreenInViewMode()
 		{
-			TestUI ui = OpenApprove();
+			TestUI ui = OpenApprove(more: s => s.PDCBookings[0].MachineDuration = 5400);
 			Select(ui, "B1");
 			Approve(ui).OnDetailsPressed();
 
 			ScreenRecorder stop = ui.Screen<IStopJobScreen>();
 			Assert.Equal("View", stop.Last("SetCaption"));
+			Assert.Equal(90, stop.Last("SetTotalMinutesValue"));
 			Assert.NotEmpty(stop.Of("DisableControlsInViewMode"));
 			Assert.Equal(new object[] { 5m, 1m }, stop.Of("SetValues").Last());
 			ui.Events<IStopJobEvents>().OnDoneClick(5, 1, false, 0, null, null, true);

@@ -194,7 +194,7 @@ namespace PeltaLio.Events
                     case BookingMode.Modify:
                         this.Screen.SetProductionOrderText(this.AL.CurrentPDCBooking.ProductionOrderDocNum, this.AL.CurrentPDCBooking.ProductCode, this.AL.CurrentPDCBooking.ProductName);
                         this.Screen.SetOperationText(this.AL.CurrentPDCBooking.ScannedOperationID, this.AL.CurrentPDCBooking.OperationCode, this.AL.CurrentPDCBooking.OperationName);
-                        this.Screen.SetTotalMinutesValue(Convert.ToInt32(this.AL.CurrentPDCBooking.MachineDuration));
+                        this.Screen.SetTotalMinutesValue(Convert.ToInt32(this.AL.CurrentPDCBooking.MachineDuration / 60));
                         this.Screen.SetStartDatetimeText(this.AL.CurrentPDCBooking.Date, this.AL.CurrentPDCBooking.Time);
                         this.Screen.SetValues(this.AL.CurrentPDCBooking.CompletedQuantity, this.AL.CurrentPDCBooking.RejectedQuantity);
                         this.Screen.SetCompletedValue(this.AL.CurrentPDCBooking.IsJobCompleted);
@@ -207,7 +207,7 @@ namespace PeltaLio.Events
                     case BookingMode.View:
                         this.Screen.SetProductionOrderText(this.AL.CurrentPDCBooking.ProductionOrderDocNum, this.AL.CurrentPDCBooking.ProductCode, this.AL.CurrentPDCBooking.ProductName);
                         this.Screen.SetOperationText(this.AL.CurrentPDCBooking.ScannedOperationID, this.AL.CurrentPDCBooking.OperationCode, this.AL.CurrentPDCBooking.OperationName);
-                        this.Screen.SetTotalMinutesValue(Convert.ToInt32(this.AL.CurrentPDCBooking.MachineDuration));
+                        this.Screen.SetTotalMinutesValue(Convert.ToInt32(this.AL.CurrentPDCBooking.MachineDuration / 60));
                         this.Screen.SetStartDatetimeText(this.AL.CurrentPDCBooking.Date, this.AL.CurrentPDCBooking.Time);
                         this.Screen.SetValues(this.AL.CurrentPDCBooking.CompletedQuantity, this.AL.CurrentPDCBooking.RejectedQuantity);
                         this.Screen.SetCompletedValue(this.AL.CurrentPDCBooking.IsJobCompleted);
