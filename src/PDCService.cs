@@ -15,10 +15,10 @@ namespace PeltaLio
 
 		public PDCService()
 		{
-			// Suspend comes before the service lookup, so if GetCurrentService throws, the
-			// constructor fails, Dispose never runs and the screen stays suspended.
-			AppLogic.Me.UIConnector.SuspendUI();
+			// The service is looked up before the screen is suspended: if GetCurrentService throws,
+			// the constructor fails, Dispose never runs, and the screen must not stay suspended.
 			Instance = BLServicesFactory.GetCurrentService(AppLogic.Me.BLServerCfg, AppLogic.Me.UIConnector.DemoMode);
+			AppLogic.Me.UIConnector.SuspendUI();
 		}
 
 		public void Dispose()

@@ -1,3 +1,5 @@
+using System.Linq;
+using PeltaLio.EventInterfaces;
 using PeltaLio.Screens;
 using Xunit;
 
@@ -13,6 +15,19 @@ namespace PeltaLio.Tests
 			Assert.Same(ui, AppLogic.Me.UIConnector);
 			Assert.True(AppLogic.Me.Configuration.PDCEnabled);
 			Assert.True(ui.Opened<ISplashScreen>());
+		}
+
+		[Fact]
+		public void AServerThatCannotBeReachedIsReportedAndTheScreenIsResumed()
+		{
+			TestUI ui = TestUI.Start();
+			ui.Events<ISplashEvents>().OnFinished();
+			AppLogic.Me.BLServerCfg.ServerURL = "no server";
+
+			ui.Events<ILoginEvents>().OnEmployeeIDScanned("7");
+
+			Assert.StartsWith("Exception: ", ui.Messages.Single());
+			Assert.Equal(0, ui.Suspended);
 		}
 
 		[Fact]

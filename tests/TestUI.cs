@@ -73,6 +73,22 @@ namespace PeltaLio.Tests
 		}
 	}
 
+	/// <summary>The test UI's server, failing the call that TestUI.FailOn names once.</summary>
+	public class FailingServer : DispatchProxy
+	{
+		public TestUI UI;
+
+		protected override object Invoke(MethodInfo method, object[] args)
+		{
+			if (method.Name == UI.FailOn)
+			{
+				UI.FailOn = null;
+				throw new InvalidOperationException("The server cannot be reached.");
+			}
+			return method.Invoke(UI.Server, args);
+		}
+	}
+
 	/// <summary>
 	/// The platform UI as the tests play it: hands out the server stand-in, translates a text to its key and arguments,
 	/// records messages and message boxes, and opens each screen as a ScreenRecorder with its presenter from AppLogic.
@@ -85,6 +101,10 @@ namespace PeltaLio.Tests
 		public List<IMScreenServices> WentBackTo = new List<IMScreenServices>();
 		public Action PendingMessageBoxAction;
 		public bool YesNoAnswer = true;
+		/// <summary>How many suspends of the screen are not yet resumed.</summary>
+		public int Suspended;
+		/// <summary>The name of a server call that fails once, as over a dropped connection.</summary>
+		public string FailOn;
 
 		public Version ClientVersion { get; set; } = new Version(1, 0, 0, 0);
 		public bool DemoMode { get; set; }
@@ -186,11 +206,18 @@ namespace PeltaLio.Tests
 		public void ShowYesNoMessageBox(string message, Action innerDelegate) { Messages.Add("YesNoBox: " + message); PendingMessageBoxAction = innerDelegate; }
 
 		public BLServerConfiguration GetBLServerConfiguration() { return new BLServerConfiguration { ServerURL = "http://localhost/pdc" }; }
-		public IPDCServices GetOnlineServerServices(Uri serverURL, string accessToken, string serviceContext, string contextUser, string contextPassword, string language) { return Server; }
+		public IPDCServices GetOnlineServerServices(Uri serverURL, string accessToken, string serviceContext, string contextUser, string contextPassword, string language)
+		{
+			if (FailOn == null)
+				return Server;
+			var failing = DispatchProxy.Create<IPDCServices, FailingServer>();
+			((FailingServer)(object)failing).UI = this;
+			return failing;
+		}
 		public string GetTerminalID() { return "T1"; }
 		public void PassAdminInfoAndVersionsToUI(AdminInfo adminInfo, Version serverVersion, Version clientVersion) { }
-		public void ResumeUI() { }
-		public void SuspendUI() { }
+		public void ResumeUI() { Suspended--; }
+		public void SuspendUI() { Suspended++; }
 		public void Reset() { }
 		public void SetServerNotification(IBLServerNotification serverNotification) { }
 
