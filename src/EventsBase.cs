@@ -298,7 +298,8 @@ namespace PeltaLio
                             // value.
                             return false;
                         case CustomizationEventResultType.ERROR_MB:
-                            UI.ShowErrorMessageBox(result.Message, innerDelegate);
+                            // An error blocks the action, so nothing goes on after the box closes.
+                            UI.ShowErrorMessageBox(result.Message);
                             return false;
                     }
                     return true;

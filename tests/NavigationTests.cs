@@ -259,6 +259,7 @@ namespace PeltaLio.Tests
 		[InlineData(CustomizationEventResultType.YESNO_MB, true, true, "YesNoBox: custom says")]
 		[InlineData(CustomizationEventResultType.YESNO_MB, false, false, "YesNoBox: custom says")]
 		[InlineData(CustomizationEventResultType.YESNO_MB, true, false, "YesNoBox: custom says", true)]
+		[InlineData(CustomizationEventResultType.ERROR_MB, true, false, "ErrorBox: custom says", true)]
 		public void ACustomizationEventAnswersByItsResultType(CustomizationEventResultType? result, bool yes, bool goesOn, string message, bool callback = false)
 		{
 			Action then = () => { };
@@ -271,8 +272,8 @@ namespace PeltaLio.Tests
 
 			Assert.Equal(goesOn, events.Customization_Event("LoginScreen", "OnLoginPressed", (IMScreenCustomizationServices)(object)screen, callback ? then : null));
 			Assert.Equal(message, string.Join(";", ui.Messages));
-			// with a callback the box's answer goes on through it
-			Assert.Equal(callback ? then : null, ui.PendingMessageBoxAction);
+			// with a callback the box's answer goes on through it; after an error box nothing goes on
+			Assert.Equal(callback && result != CustomizationEventResultType.ERROR_MB ? then : null, ui.PendingMessageBoxAction);
 		}
 
 		[Fact]
