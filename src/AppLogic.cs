@@ -884,10 +884,10 @@ namespace PeltaLio
                     // here. ProcessCreatedBookings may later overwrite the person duration.
                     CurrentPDCBooking.MachineDuration = Convert.ToDecimal(totalSeconds);
                     CurrentPDCBooking.PersonDuration = Convert.ToDecimal(totalSeconds);
-                    // Each read of ServerTime makes its own service call, so Date and Time here
-                    // come from separate calls. Date is taken as the UTC calendar day.
-                    CurrentPDCBooking.Date = ServerTime.Date;
-                    CurrentPDCBooking.Time = ServerTime - ServerTime.Date;
+                    // Date and Time come from the one server time read above, so they agree even
+                    // across midnight. Date is taken as the UTC calendar day.
+                    CurrentPDCBooking.Date = UTCServerDate.Date;
+                    CurrentPDCBooking.Time = UTCServerDate - UTCServerDate.Date;
                     // Selected bin location and SSCC are cleared so they are not carried into the
                     // next booking created by CreateNewPDCBooking.
                     SelectedBinLocation = null;
