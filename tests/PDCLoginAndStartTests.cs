@@ -286,6 +286,8 @@ namespace PeltaLio.Tests
 
 			events.OnWorkCenterScanned("wc9");
 			Assert.Equal("Error: NoWorkCenterFoundForCode|wc9", ui.Messages.Single());
+			events.OnStartjobPressed(); // the emptied field holds no work center to start on
+			Assert.Equal("Error: PleaseSelectAValidWorkCenterFirst", ui.Messages.Last());
 			events.OnWorkCenterScanned("wc1");
 			Assert.Equal("WC1", ((WorkCenter)screen.Last("FillWorkCenterCode")).Code);
 

@@ -339,9 +339,9 @@ namespace PeltaLio.Events
 
                         if (!found)
                         {
-                            // After a failed match, SelectedWorkCenter keeps its previous value
-                            // while the field is emptied.
+                            // After a failed match the field is emptied and the selection dropped.
                             Screen.FillWorkCenterCode(null);
+                            SelectedWorkCenter = null;
                             Screen.FocusOnWorkCenterField();
 
                             ShowErrorMessage("NoWorkCenterFoundForCode", workCenterCode);
