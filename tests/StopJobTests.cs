@@ -127,12 +127,14 @@ namespace PeltaLio.Tests
 		[Fact]
 		public void StoppingTwoJobsOpensTheSecondStopScreenAndPostsBothTogether()
 		{
-			TestUI ui = Running(null, "OP1", "OP2");
+			TestUI ui = Running(s => { s.ExtendedTerminalConfiguration.BinLocationSelectFromList = true; s.RunningOperations[7][1].IsPMXManagedWarehouse = true; }, "OP1", "OP2");
 			ui.Events<IRunningJobsEvents>().OnStopSelectedJobs();
+			Assert.Equal(true, ui.Screen<IStopJobScreen>().Last("SetBinLocationEditable"));
 			Stop(ui).OnDoneClick(1, 0, false, 0, null, null, true);
 			Confirmation(ui).OnDonePressed();
 			Assert.Empty(ui.Server.PDCBookings);
 			Assert.Equal(2, ui.Screens.Count(s => s.ScreenType == typeof(IStopJobScreen)));
+			Assert.Equal(false, ui.Screen<IStopJobScreen>().Last("SetBinLocationEditable")); // OP2's warehouse is PMX-managed
 
 			Stop(ui).OnDoneClick(2, 0, false, 0, null, null, true);
 			Confirmation(ui).OnDonePressed();

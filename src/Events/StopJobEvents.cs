@@ -109,11 +109,8 @@ namespace PeltaLio.Events
 
                 this.Screen.SetControlsPropertiesInSimpleJobMode(this.AL.IsSimpleJobMode);
                 
-                this.Screen.SetBinLocationEditable(this.AL.ExtendedTerminalConfiguration.BinLocationSelectFromList
-                    && !this.AL.IsPMXManagedWarehouse);
-                
                 // Reading CurrentOperation here sets IsPMXManagedWarehouse, which
-                // SetBinLocationEditable above already used; a null CurrentOperation throws here
+                // SetBinLocationEditable below uses; a null CurrentOperation throws here
                 // and ends up in the exception handler.
                 this.Screen.SetIsCompletedEditable(
                     !this.CurrentOperation.LastPDCBookingCode.ToString().Contains("Setup")
@@ -121,6 +118,8 @@ namespace PeltaLio.Events
                     this.AL.CurrentPDCBookingBookingMode == BookingMode.Modify
                     || this.AL.CurrentPDCBookingBookingMode == BookingMode.Stop)
                     && this.AL.ExtendedTerminalConfiguration.IsCompletedEditable);
+                this.Screen.SetBinLocationEditable(this.AL.ExtendedTerminalConfiguration.BinLocationSelectFromList
+                    && !this.AL.IsPMXManagedWarehouse);
                 this.Screen.SetCompletedValue(this.GetJobCompletedDefaultValue());
                 this.Screen.SetBinLocationValue(this.GetBinLocation());                                                                                                                                                     
                 
