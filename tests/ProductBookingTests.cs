@@ -426,6 +426,20 @@ namespace PeltaLio.Tests
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
 		}
 
+		[Theory]
+		[InlineData("quantity")]
+		[InlineData("bin")]
+		[InlineData("container")]
+		[InlineData("bin button")]
+		public void ProductsScreenAsksForAProductBeforeAQuantityBinOrContainer(string input)
+		{
+			TestUI ui = Book(5, 0);
+			var ev = ui.Events<IProductsAdvEvents>();
+			(input == "quantity" ? () => ev.OnQuantityScanned(1, 0) : input == "bin" ? () => ev.OnBinLocationScanned(ev.GetBinLocationByCode("A"))
+				: input == "container" ? () => ev.OnSSCCScanned(new SerialShippingContainer { SSCC = "X1" }) : (Action)ev.OnBinLocationButtonPressed)();
+			Assert.Equal(new[] { "Error: PleaseSelectAProductlFirst" }, ui.Messages);
+		}
+
 		[Fact]
 		public void StartingTheProductStepZeroesByProductsOrDropsSerialsOfANilBooking()
 		{

@@ -327,13 +327,13 @@ namespace PeltaLio.Events
 
 		public void OnQuantityScanned(decimal quantity, decimal rejectedQuantity)
 		{
-			OnUpdateSelectedItem(quantity, rejectedQuantity, GetBinLocationByCode(SelectedProduct.BinLocationName), GetSSCCByCode(SelectedProduct.SSCC));
+			OnUpdateSelectedItem(quantity, rejectedQuantity, GetBinLocationByCode(SelectedProduct?.BinLocationName), GetSSCCByCode(SelectedProduct?.SSCC));
 		}
 
 		public void OnBinLocationScanned(BinLocation binLocation)
 		{
 			// Scanning a bin clears the product's SSCC, because null is passed for the container.
-			OnUpdateSelectedItem(SelectedProduct.CompletedQuantity, SelectedProduct.RejectedQuantity, binLocation, null);
+			OnUpdateSelectedItem(SelectedProduct?.CompletedQuantity ?? 0, SelectedProduct?.RejectedQuantity ?? 0, binLocation, null);
 		}
 
 		public BinLocation GetDefaultBinLocation()
@@ -345,7 +345,9 @@ namespace PeltaLio.Events
 		{
 			// Bin picking per product applies only to items without serial or batch management;
 			// for those items the bins come from the picker.
-			if (!SelectedProduct.IsBatch && !SelectedProduct.IsSerial)
+			if (SelectedProduct == null)
+				ShowErrorMessage("PleaseSelectAProductlFirst");
+			else if (!SelectedProduct.IsBatch && !SelectedProduct.IsSerial)
 			{
 				AL.SerialBatchPickerCurrentProduct = SelectedProduct;
 				UI.NewProductBinLocationPickerAdvScreen();
@@ -382,7 +384,7 @@ namespace PeltaLio.Events
 		{
 			// Scanning a container clears the product's bin location, because null is passed for
 			// the bin.
-			OnUpdateSelectedItem(SelectedProduct.CompletedQuantity, SelectedProduct.RejectedQuantity, null, sscc);
+			OnUpdateSelectedItem(SelectedProduct?.CompletedQuantity ?? 0, SelectedProduct?.RejectedQuantity ?? 0, null, sscc);
 			AL.SelectedSSCC = sscc;
 		}
 
