@@ -293,6 +293,7 @@ namespace PeltaLio.Tests
 				s.Configuration.LegacyModeEnabled = true;
 				s.PlannedMaterials["OP1"] = new List<PDCMaterial> { new PDCMaterial { ItemCode = "M1", PlannedQuantity = 1 } };
 			});
+			AL.SelectedBinLocation = AL.GetBinLocationByCode("C"); // the stop screen's bin
 			var ev = ui.Events<IByProductsEvents>();
 			var screen = ui.Screen<IByProductsScreen>();
 			var products = (List<PDCProduct>)screen.Last("SetListDataSource");
@@ -305,7 +306,7 @@ namespace PeltaLio.Tests
 			ev.OnAddSelectedItem(3, ev.GetBinLocationByCode("A"));
 			ev.OnAddSelectedItem(2, ev.GetBinLocationByCode("B"));
 			Assert.Equal(new object[] { 5m, "B" }, new object[] { products[1].CompletedQuantity, products[1].BinLocationName });
-			ev.OnAddSelectedItem(-9, null);
+			ev.OnAddSelectedItem(-9, ev.GetBinLocationByCode(""));
 			Assert.Equal(new object[] { 0m, null }, new object[] { products[1].CompletedQuantity, products[1].BinLocationName });
 			ev.OnUpdateSelectedItem(4, ev.GetBinLocationByCode("A"));
 			ev.OnFocusedProductChanged(products[0]);

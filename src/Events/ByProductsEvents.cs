@@ -231,9 +231,8 @@ namespace PeltaLio.Events
 
         public BinLocation GetBinLocationByCode(string binLocationCode)
         {
-            // An empty code falls back to the currently selected bin location instead of clearing
-            // it.
-            return string.IsNullOrEmpty(binLocationCode) ? AL.SelectedBinLocation : AL.GetBinLocationByCode(binLocationCode);
+            // An empty code means no bin location, so the product's bin is cleared.
+            return string.IsNullOrEmpty(binLocationCode) ? null : AL.GetBinLocationByCode(binLocationCode);
         }
 
         public void OnBinLocationCFLClicked()
