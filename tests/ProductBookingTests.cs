@@ -340,7 +340,9 @@ namespace PeltaLio.Tests
 			TestUI ui = BookBatchWithAttributes(
 				new BatchAttribute { AttributeName = "Colour", WMSAttributeCode = "COL", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.String, IsRequired = true },
 				new BatchAttribute { AttributeName = "Size", WMSAttributeCode = "SIZ", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.List,
-					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "S", Value = "Small" }, new BatchAttributeValidValue { Key = "L", Value = "Large" } } });
+					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "S", Value = "Small" }, new BatchAttributeValidValue { Key = "L", Value = "Large" } } },
+				new BatchAttribute { AttributeName = "Fit", WMSAttributeCode = "FIT", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.List,
+					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "L", Value = "Loose" } } });
 			var batches = ui.Events<IProductBatchNumbersAdvEvents>();
 			batches.OnDonePressed();
 			Assert.True(ui.Shown("Error: BatchNumberHasRequiredBatchAttributeButNotSet|L1|Colour"));
@@ -367,6 +369,9 @@ namespace PeltaLio.Tests
 			picker.OnSetSelectedItem(valid[1]);
 			ui.Screen<IBatchAttributePickerScreen>().Returns["GetAttributeValue"] = "Large";
 			picker.OnSetPressed();
+			ev.OnSetSelectedItem(attributes[2]);
+			ev.OnSetValuePressed();
+			ui.Events<IBatchAttributePickerEvents>().OnSetPressed(); // set with nothing picked: Size's pick must not reach Fit
 			ev.OnDonePressed();
 			Assert.True(ui.Screen<IBatchAttributesScreen>().Closed);
 			batches.OnDonePressed();
@@ -375,7 +380,7 @@ namespace PeltaLio.Tests
 			ui.Events<IProductsAdvEvents>().OnDonePressed();
 			ui.Events<IJobConfirmationEvents>().OnDonePressed();
 			var booked = ui.Server.PDCBookings.Single().MainProduct.SerialBatchNumbers.Single().BatchAttributes;
-			Assert.Equal(new[] { "COL:red:red:L1", "SIZ:Large:Large:L1" }, booked.Select(a => string.Join(":", a.WMSAttributeCode, a.StringValue, a.UI_DisplayedAttributeValue, a.SerialBatchNumber)));
+			Assert.Equal(new[] { "COL:red:red:L1", "SIZ:Large:Large:L1", "FIT:::L1" }, booked.Select(a => string.Join(":", a.WMSAttributeCode, a.StringValue, a.UI_DisplayedAttributeValue, a.SerialBatchNumber)));
 		}
 
 		[Theory]

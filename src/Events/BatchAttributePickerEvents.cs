@@ -23,6 +23,8 @@ namespace PeltaLio.Events
 			try
 			{
 				base.OnLoad();
+				// A list item picked for an earlier attribute is not this attribute's pick.
+				AL.SelectedBatchAttributeValidValue = null;
 
 				// The screen state is set before any field is filled, so the fields follow the
 				// current booking's mode.
@@ -170,8 +172,8 @@ namespace PeltaLio.Events
 
 		public void OnSetSelectedItem(BatchAttributeValidValue batchAttributeValidValue)
 		{
-			// Remembered here and read later by OnSetPressed; it is not cleared when the screen
-			// closes.
+			// Remembered here and read later by OnSetPressed; OnLoad clears it when the picker
+			// opens, not when it closes.
 			AL.SelectedBatchAttributeValidValue = batchAttributeValidValue;
 		}
 	}
