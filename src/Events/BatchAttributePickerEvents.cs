@@ -120,9 +120,6 @@ namespace PeltaLio.Events
 					{
 						if (attr.WMSAttributeCode == AL.SelectedBatchAttribute.WMSAttributeCode)
 						{
-							// The displayed text is set before conversion; if a Convert call
-							// throws, this text has already changed while the typed value has not.
-							attr.UI_DisplayedAttributeValue = Convert.ToString(value);
 							switch (attr.WMSAttributeConvertor)
 							{
 								case BatchAttributeTypeWMSConvertor.Date:
@@ -159,6 +156,9 @@ namespace PeltaLio.Events
 								default:
 									break;
 							}
+							// The displayed text is set after conversion, so a value that does not
+							// convert changes neither.
+							attr.UI_DisplayedAttributeValue = Convert.ToString(value);
 						}
 					}
 				}
