@@ -363,7 +363,7 @@ namespace PeltaLio.Events
                 return;
             }
 
-            CreateNewBatchItemLine(SelectedBatch.SerialBatchNumber, 0.0M, null, SelectedBatch.UserField1Value, SelectedBatch.UserField2Value, null, null, DateTime.MinValue);
+            CreateNewBatchItemLine(SelectedBatch.SerialBatchNumber, 0.0M, AL.SerialBatchPickerCurrentProduct.BinLocationName, SelectedBatch.UserField1Value, SelectedBatch.UserField2Value, null, null, DateTime.MinValue);
         }
 
         public void OnRejectedPressed()
