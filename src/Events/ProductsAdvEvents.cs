@@ -157,8 +157,8 @@ namespace PeltaLio.Events
 						return;
 					}
 
-					// ByProducts is enumerated without a null check here, unlike in OnLoad.
-					foreach (PDCProduct _byProduct in AL.CurrentPDCBooking.ByProducts)
+					// A booking without a by-product list has none to match, as in OnLoad.
+					foreach (PDCProduct _byProduct in AL.CurrentPDCBooking.ByProducts ?? new List<PDCProduct>())
 					{
 						if (_byProduct.ProductCode.ToUpper() == productCode.ToUpper())
 						{
