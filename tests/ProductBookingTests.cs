@@ -293,6 +293,7 @@ namespace PeltaLio.Tests
 				s.Configuration.LegacyModeEnabled = true;
 				s.PlannedMaterials["OP1"] = new List<PDCMaterial> { new PDCMaterial { ItemCode = "M1", PlannedQuantity = 1 } };
 			});
+			AL.SelectedBinLocation = AL.GetBinLocationByCode("C"); // the stop screen's bin
 			var ev = ui.Events<IByProductsEvents>();
 			var screen = ui.Screen<IByProductsScreen>();
 			var products = (List<PDCProduct>)screen.Last("SetListDataSource");
@@ -305,7 +306,7 @@ namespace PeltaLio.Tests
 			ev.OnAddSelectedItem(3, ev.GetBinLocationByCode("A"));
 			ev.OnAddSelectedItem(2, ev.GetBinLocationByCode("B"));
 			Assert.Equal(new object[] { 5m, "B" }, new object[] { products[1].CompletedQuantity, products[1].BinLocationName });
-			ev.OnAddSelectedItem(-9, null);
+			ev.OnAddSelectedItem(-9, ev.GetBinLocationByCode(""));
 			Assert.Equal(new object[] { 0m, null }, new object[] { products[1].CompletedQuantity, products[1].BinLocationName });
 			ev.OnUpdateSelectedItem(4, ev.GetBinLocationByCode("A"));
 			ev.OnFocusedProductChanged(products[0]);
@@ -339,7 +340,9 @@ namespace PeltaLio.Tests
 			TestUI ui = BookBatchWithAttributes(
 				new BatchAttribute { AttributeName = "Colour", WMSAttributeCode = "COL", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.String, IsRequired = true },
 				new BatchAttribute { AttributeName = "Size", WMSAttributeCode = "SIZ", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.List,
-					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "S", Value = "Small" }, new BatchAttributeValidValue { Key = "L", Value = "Large" } } });
+					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "S", Value = "Small" }, new BatchAttributeValidValue { Key = "L", Value = "Large" } } },
+				new BatchAttribute { AttributeName = "Fit", WMSAttributeCode = "FIT", WMSAttributeConvertor = BatchAttributeTypeWMSConvertor.List,
+					ValidValues = new List<BatchAttributeValidValue> { new BatchAttributeValidValue { Key = "L", Value = "Loose" } } });
 			var batches = ui.Events<IProductBatchNumbersAdvEvents>();
 			batches.OnDonePressed();
 			Assert.True(ui.Shown("Error: BatchNumberHasRequiredBatchAttributeButNotSet|L1|Colour"));
@@ -366,6 +369,9 @@ namespace PeltaLio.Tests
 			picker.OnSetSelectedItem(valid[1]);
 			ui.Screen<IBatchAttributePickerScreen>().Returns["GetAttributeValue"] = "Large";
 			picker.OnSetPressed();
+			ev.OnSetSelectedItem(attributes[2]);
+			ev.OnSetValuePressed();
+			ui.Events<IBatchAttributePickerEvents>().OnSetPressed(); // set with nothing picked: Size's pick must not reach Fit
 			ev.OnDonePressed();
 			Assert.True(ui.Screen<IBatchAttributesScreen>().Closed);
 			batches.OnDonePressed();
@@ -374,7 +380,7 @@ namespace PeltaLio.Tests
 			ui.Events<IProductsAdvEvents>().OnDonePressed();
 			ui.Events<IJobConfirmationEvents>().OnDonePressed();
 			var booked = ui.Server.PDCBookings.Single().MainProduct.SerialBatchNumbers.Single().BatchAttributes;
-			Assert.Equal(new[] { "COL:red:red:L1", "SIZ:Large:Large:L1" }, booked.Select(a => string.Join(":", a.WMSAttributeCode, a.StringValue, a.UI_DisplayedAttributeValue, a.SerialBatchNumber)));
+			Assert.Equal(new[] { "COL:red:red:L1", "SIZ:Large:Large:L1", "FIT:::L1" }, booked.Select(a => string.Join(":", a.WMSAttributeCode, a.StringValue, a.UI_DisplayedAttributeValue, a.SerialBatchNumber)));
 		}
 
 		[Theory]
@@ -424,6 +430,20 @@ namespace PeltaLio.Tests
 			ev.OnDonePressed();
 			Assert.True(ui.Shown("Error: SerialBatchQuantityError|P1"));
 			Assert.False(ui.Opened<IJobConfirmationScreen>());
+		}
+
+		[Theory]
+		[InlineData("quantity")]
+		[InlineData("bin")]
+		[InlineData("container")]
+		[InlineData("bin button")]
+		public void ProductsScreenAsksForAProductBeforeAQuantityBinOrContainer(string input)
+		{
+			TestUI ui = Book(5, 0);
+			var ev = ui.Events<IProductsAdvEvents>();
+			(input == "quantity" ? () => ev.OnQuantityScanned(1, 0) : input == "bin" ? () => ev.OnBinLocationScanned(ev.GetBinLocationByCode("A"))
+				: input == "container" ? () => ev.OnSSCCScanned(new SerialShippingContainer { SSCC = "X1" }) : (Action)ev.OnBinLocationButtonPressed)();
+			Assert.Equal(new[] { "Error: PleaseSelectAProductlFirst" }, ui.Messages);
 		}
 
 		[Fact]

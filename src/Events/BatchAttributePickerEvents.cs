@@ -23,6 +23,8 @@ namespace PeltaLio.Events
 			try
 			{
 				base.OnLoad();
+				// A list item picked for an earlier attribute is not this attribute's pick.
+				AL.SelectedBatchAttributeValidValue = null;
 
 				// The screen state is set before any field is filled, so the fields follow the
 				// current booking's mode.
@@ -118,9 +120,6 @@ namespace PeltaLio.Events
 					{
 						if (attr.WMSAttributeCode == AL.SelectedBatchAttribute.WMSAttributeCode)
 						{
-							// The displayed text is set before conversion; if a Convert call
-							// throws, this text has already changed while the typed value has not.
-							attr.UI_DisplayedAttributeValue = Convert.ToString(value);
 							switch (attr.WMSAttributeConvertor)
 							{
 								case BatchAttributeTypeWMSConvertor.Date:
@@ -157,6 +156,9 @@ namespace PeltaLio.Events
 								default:
 									break;
 							}
+							// The displayed text is set after conversion, so a value that does not
+							// convert changes neither.
+							attr.UI_DisplayedAttributeValue = Convert.ToString(value);
 						}
 					}
 				}
@@ -170,8 +172,8 @@ namespace PeltaLio.Events
 
 		public void OnSetSelectedItem(BatchAttributeValidValue batchAttributeValidValue)
 		{
-			// Remembered here and read later by OnSetPressed; it is not cleared when the screen
-			// closes.
+			// Remembered here and read later by OnSetPressed; OnLoad clears it when the picker
+			// opens, not when it closes.
 			AL.SelectedBatchAttributeValidValue = batchAttributeValidValue;
 		}
 	}
