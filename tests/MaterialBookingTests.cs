@@ -134,6 +134,23 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
+		[InlineData("quantity")]
+		[InlineData("bin")]
+		[InlineData("bin button")]
+		public void AdvancedScansAndTheBinButtonAskForAMaterialFirst(string action)
+		{
+			TestUI ui = Begin(false);
+			var events = ui.Events<IMaterialsAdvEvents>();
+			if (action == "quantity")
+				events.OnQuantityScanned(3);
+			else if (action == "bin")
+				events.OnBinLocationScanned(events.GetBinLocationByCode("BIN1"));
+			else
+				events.OnBinLocationButtonPressed();
+			Assert.Equal(new[] { "Error: PleaseSelectAMaterialFirst" }, ui.Messages);
+		}
+
+		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
 		public void AnUnplannedItemIsAddedOnlyWhenAllowedAndKnown(bool legacy)

@@ -455,20 +455,22 @@ namespace PeltaLio.Events
 
 		public void OnQuantityScanned(decimal quantity)
 		{
-			// Throws if no material is selected; the exception is not caught in this path.
-			OnUpdateSelectedItem(quantity, GetBinLocationByCode(SelectedMaterial.BinLocationName));
+			// With no material selected, RefreshSelectedItem asks for one.
+			OnUpdateSelectedItem(quantity, GetBinLocationByCode(SelectedMaterial?.BinLocationName));
 		}
 
 		public void OnBinLocationScanned(BinLocation binLocation)
 		{
-			OnUpdateSelectedItem(SelectedMaterial.Quantity, binLocation);
+			OnUpdateSelectedItem(SelectedMaterial?.Quantity ?? 0, binLocation);
 		}
 
 		public void OnBinLocationButtonPressed()
 		{
 			// Serial and batch materials carry bins per number, so only plain materials use the
 			// bin picker.
-			if (!SelectedMaterial.IsBatch && !SelectedMaterial.IsSerial)
+			if (SelectedMaterial == null)
+				ShowErrorMessage("PleaseSelectAMaterialFirst");
+			else if (!SelectedMaterial.IsBatch && !SelectedMaterial.IsSerial)
 			{
 				AL.SerialBatchPickerCurrentMaterial = SelectedMaterial;
 				UI.NewMaterialBinLocationPickerAdvScreen();
