@@ -310,20 +310,22 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
-		[InlineData(0, 4.0, "Error: SerialBatchQuantityError|B", false)]
-		[InlineData(0, 6.0, "Error: QuantityExceedsBookedQuantity|B", false)]
-		[InlineData(0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
-		[InlineData(1, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B2, BIN1", true)]
-		public void AdvancedBatchPickerChecksTotalAndTheAvailableQuantityOfEachRow(int permission, double scanned, string message, bool closed)
+		[InlineData(0, 5.0, 4.0, "Error: SerialBatchQuantityError|B", false)]
+		[InlineData(0, 5.0, 6.0, "Error: QuantityExceedsBookedQuantity|B", false)]
+		[InlineData(0, 5.0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
+		[InlineData(1, 5.0, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B2, BIN1", true)]
+		[InlineData(0, 0.0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
+		public void AdvancedBatchPickerChecksTotalAndTheAvailableQuantityOfEachRow(int permission, double booked, double scanned, string message, bool closed)
 		{
 			TestUI ui = Begin(false, s => s.Configuration.PDCOverbookingPermission = permission);
-			var picker = OpenAdvBatchPicker(ui, 5);
+			var picker = OpenAdvBatchPicker(ui, (decimal)booked);
 			picker.OnBatchNumberScanned("B2", (decimal)scanned, "BIN1");
 			picker.OnProcessSelectedNumbers();
 
 			Assert.Contains(message, ui.Messages);
 			Assert.Equal(closed, ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Closed);
 			Assert.Equal(closed ? 1 : 0, Material("B").SerialBatchNumbers.Count);
+			Assert.Equal((decimal)booked, Material("B").Quantity);
 		}
 
 		[Fact]

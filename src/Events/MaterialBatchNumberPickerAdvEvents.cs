@@ -93,11 +93,6 @@ namespace PeltaLio.Events
                         }
                     }
 
-                    // With nothing booked, the booked quantity becomes the picked total, e.g.
-                    // picks of 3 and 4 book 7.
-                    if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
-                        AL.SerialBatchPickerCurrentMaterial.Quantity = OnSelectedBatchItemsQuantity;
-
                     // The material's batch list is rebuilt from the current selection, so rows
                     // left at zero quantity drop out of the booking.
                     var selectedBatchNumeberList = new List<PDCSerialBatch>();
@@ -157,6 +152,11 @@ namespace PeltaLio.Events
                             }
                         }
                     }
+
+                    // With nothing booked, the booked quantity becomes the picked total, e.g.
+                    // picks of 3 and 4 book 7.
+                    if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
+                        AL.SerialBatchPickerCurrentMaterial.Quantity = OnSelectedBatchItemsQuantity;
 
                     // Replaced only after every check has passed, so an early return leaves the
                     // previous booking as it was.
