@@ -391,11 +391,17 @@ namespace PeltaLio.Tests
 			picker.OnSerialNumberScanned("SN3");
 			picker.OnProcessSelectedNumbers();
 			Assert.Contains("Error: SerialBatchNumberMustHaveSameWarehouse|SN3", ui.Messages);
+			Assert.Empty(Material("S").SerialBatchNumbers);
 			picker.OnSelectSerialNumber(AppLogic.Me.SerialBatchItems[1]);
 			picker.OnDeletePressed();
 			picker.OnProcessSelectedNumbers();
 			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
 			Assert.False(ui.Screen<IMaterialSerialNumberPickerAdvScreen>().Closed);
+			events.OnQuantityScanned(0);
+			picker.OnSerialNumberScanned("SN3");
+			picker.OnProcessSelectedNumbers();
+			Assert.Equal(0, Material("S").Quantity);
+			Assert.Empty(Material("S").SerialBatchNumbers);
 		}
 
 		[Fact]

@@ -142,9 +142,6 @@ namespace PeltaLio.Events
                         return;
                     }
 
-                    if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
-                        AL.SerialBatchPickerCurrentMaterial.Quantity = AL.SerialBatchItems.Count;
-
                     // Starts by assuming every existing number was deleted; each one still present
                     // in the scan is then struck off this list.
                     var deletedSerials = new System.Collections.Generic.List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
@@ -160,12 +157,13 @@ namespace PeltaLio.Events
                     string warehouse = null;
 
                     // All scanned serials must share one warehouse; the first mismatch is selected
-                    // and aborts before anything is removed, though entries added earlier in this
-                    // loop stay on the material.
+                    // and aborts before anything is removed, and entries added earlier in this
+                    // loop are taken off again.
                     foreach (var sbItem in AL.SerialBatchItems)
                     {
                         if (warehouse != null && warehouse != sbItem.Warehouse)
                         {
+                            AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.RemoveAll(s => !existingNows.ContainsKey(s.SerialBatchNumber));
                             Screen.SelectSerialBatchItem(sbItem);
                             ShowErrorMessage("SerialBatchNumberMustHaveSameWarehouse", sbItem.Number);
                             return;
@@ -199,6 +197,9 @@ namespace PeltaLio.Events
                             });
                         }
                     }
+
+                    if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
+                        AL.SerialBatchPickerCurrentMaterial.Quantity = AL.SerialBatchItems.Count;
 
                     // Removal runs after the loop so the collection is not changed while it is
                     // being matched.
