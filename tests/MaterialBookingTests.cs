@@ -427,7 +427,7 @@ namespace PeltaLio.Tests
 		[Theory]
 		[InlineData(0, "BIN1:2", "Error: NonSerialBatchQuantityError|M1", false)]
 		[InlineData(1, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", true)]
-		[InlineData(0, "BIN3:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN3", false)]
+		[InlineData(0, "BIN3:4", "Error: BookedQuantityExceedsAvailableQuantity|BIN3", false)]
 		[InlineData(0, "BIN1:2,BIN9:2", "Warning: BinLocationsMustHaveSameWarehouse|BIN9", false)]
 		[InlineData(0, "BINX:4", "Error: BinLocationDoesNotExist|BINX", false)]
 		public void ABinSplitMustMatchTheQuantityWithinStockAndOneWarehouse(int permission, string scans, string message, bool closed)

@@ -107,7 +107,7 @@ namespace PeltaLio.Events
 						}
 						else if (AL.Configuration.PDCOverbookingPermission == 0)
 						{
-							ShowWarningMessage("BookedQuantityExceedsAvailableQuantity", binLocation.BinLocationName);
+							ShowErrorMessage("BookedQuantityExceedsAvailableQuantity", binLocation.BinLocationName);
 							return;
 						}
 					}
