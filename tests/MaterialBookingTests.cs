@@ -134,6 +134,23 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
+		[InlineData("quantity")]
+		[InlineData("bin")]
+		[InlineData("bin button")]
+		public void AdvancedScansAndTheBinButtonAskForAMaterialFirst(string action)
+		{
+			TestUI ui = Begin(false);
+			var events = ui.Events<IMaterialsAdvEvents>();
+			if (action == "quantity")
+				events.OnQuantityScanned(3);
+			else if (action == "bin")
+				events.OnBinLocationScanned(events.GetBinLocationByCode("BIN1"));
+			else
+				events.OnBinLocationButtonPressed();
+			Assert.Equal(new[] { "Error: PleaseSelectAMaterialFirst" }, ui.Messages);
+		}
+
+		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
 		public void AnUnplannedItemIsAddedOnlyWhenAllowedAndKnown(bool legacy)
@@ -293,20 +310,22 @@ namespace PeltaLio.Tests
 		}
 
 		[Theory]
-		[InlineData(0, 4.0, "Error: SerialBatchQuantityError|B", false)]
-		[InlineData(0, 6.0, "Error: QuantityExceedsBookedQuantity|B", false)]
-		[InlineData(0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
-		[InlineData(1, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B2, BIN1", true)]
-		public void AdvancedBatchPickerChecksTotalAndTheAvailableQuantityOfEachRow(int permission, double scanned, string message, bool closed)
+		[InlineData(0, 5.0, 4.0, "Error: SerialBatchQuantityError|B", false)]
+		[InlineData(0, 5.0, 6.0, "Error: QuantityExceedsBookedQuantity|B", false)]
+		[InlineData(0, 5.0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
+		[InlineData(1, 5.0, 6.0, "Warning: BookedQuantityExceedsAvailableQuantity|B2, BIN1", true)]
+		[InlineData(0, 0.0, 5.0, "Error: BookedQuantityExceedsAvailableQuantity|B2, BIN1", false)]
+		public void AdvancedBatchPickerChecksTotalAndTheAvailableQuantityOfEachRow(int permission, double booked, double scanned, string message, bool closed)
 		{
 			TestUI ui = Begin(false, s => s.Configuration.PDCOverbookingPermission = permission);
-			var picker = OpenAdvBatchPicker(ui, 5);
+			var picker = OpenAdvBatchPicker(ui, (decimal)booked);
 			picker.OnBatchNumberScanned("B2", (decimal)scanned, "BIN1");
 			picker.OnProcessSelectedNumbers();
 
 			Assert.Contains(message, ui.Messages);
 			Assert.Equal(closed, ui.Screen<IMaterialBatchNumberPickerAdvScreen>().Closed);
 			Assert.Equal(closed ? 1 : 0, Material("B").SerialBatchNumbers.Count);
+			Assert.Equal((decimal)booked, Material("B").Quantity);
 		}
 
 		[Fact]
@@ -372,11 +391,17 @@ namespace PeltaLio.Tests
 			picker.OnSerialNumberScanned("SN3");
 			picker.OnProcessSelectedNumbers();
 			Assert.Contains("Error: SerialBatchNumberMustHaveSameWarehouse|SN3", ui.Messages);
+			Assert.Empty(Material("S").SerialBatchNumbers);
 			picker.OnSelectSerialNumber(AppLogic.Me.SerialBatchItems[1]);
 			picker.OnDeletePressed();
 			picker.OnProcessSelectedNumbers();
 			Assert.Contains("Error: SerialBatchQuantityError|S", ui.Messages);
 			Assert.False(ui.Screen<IMaterialSerialNumberPickerAdvScreen>().Closed);
+			events.OnQuantityScanned(0);
+			picker.OnSerialNumberScanned("SN3");
+			picker.OnProcessSelectedNumbers();
+			Assert.Equal(0, Material("S").Quantity);
+			Assert.Empty(Material("S").SerialBatchNumbers);
 		}
 
 		[Fact]
@@ -402,7 +427,7 @@ namespace PeltaLio.Tests
 		[Theory]
 		[InlineData(0, "BIN1:2", "Error: NonSerialBatchQuantityError|M1", false)]
 		[InlineData(1, "BIN1:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN1", true)]
-		[InlineData(0, "BIN3:4", "Warning: BookedQuantityExceedsAvailableQuantity|BIN3", false)]
+		[InlineData(0, "BIN3:4", "Error: BookedQuantityExceedsAvailableQuantity|BIN3", false)]
 		[InlineData(0, "BIN1:2,BIN9:2", "Warning: BinLocationsMustHaveSameWarehouse|BIN9", false)]
 		[InlineData(0, "BINX:4", "Error: BinLocationDoesNotExist|BINX", false)]
 		public void ABinSplitMustMatchTheQuantityWithinStockAndOneWarehouse(int permission, string scans, string message, bool closed)
