@@ -140,6 +140,9 @@ namespace PeltaLio.Tests
 		public void PTMLogListsTheScannedEmployeesLog()
 		{
 			TestUI ui = StartPTM(server => server.PTMLogs[8] = new List<PTMLog> { new PTMLog(), new PTMLog() });
+			ui.Events<IPTMEvents>().OnEmployeeNameScanned("8");
+			ui.Events<IPTMEvents>().OnCancelPressed();
+			ui.NewPTMScreen(); // the next user opens the screen
 			IPTMEvents ptm = ui.Events<IPTMEvents>();
 
 			ptm.OnLogPressed();

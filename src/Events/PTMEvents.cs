@@ -92,6 +92,8 @@ namespace PeltaLio.Events
         public void OnCancelPressed()
         {
             try {
+                // The scanned employee is dropped, so the next user cannot book under them.
+                AL.PTMEmployee = null;
                 Screen.CloseScreen();
             } catch(Exception ex) { UI.HandleException(ex); }
         }
