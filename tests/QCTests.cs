@@ -297,7 +297,8 @@ namespace PeltaLio.Tests
 			results.OnSelecteParameterChanged(parameters[0]);
 			results.OnButtonSetValuePressed();
 			ScreenRecorder value = ui.Screen<IQCParameterValueScreen>();
-			value.Returns["GetText"] = "a";
+			value.Returns["GetText"] = "A (shown)";
+			value.Returns["GetValue"] = "a";
 			ui.Events<IQCParameterValueEvents>().OnSetNextPressed();
 
 			Assert.True(value.Closed);
@@ -315,7 +316,7 @@ namespace PeltaLio.Tests
 			ui.Events<IQCResultsEvents>().OnSelecteParameterChanged(parameters[0]);
 			ui.Events<IQCResultsEvents>().OnButtonSetValuePressed();
 			ScreenRecorder value = ui.Screen<IQCParameterValueScreen>();
-			value.Returns["GetText"] = "a";
+			value.Returns["GetValue"] = "a";
 
 			ui.Events<IQCParameterValueEvents>().OnSetNextPressed();
 

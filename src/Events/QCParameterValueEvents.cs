@@ -81,11 +81,11 @@ namespace PeltaLio.Events
         {
             try
             {
-                // The value is stored before the results list is refreshed, so the list shows the
-                // new value.
+                // The value is stored and the parameter marked processed before the results list
+                // is refreshed, so the list shows both.
                 AL.QCSelectedParameter.Value = Screen.GetValue(AL.QCSelectedParameter.Type);
-                AL.QCResultsScreen.RefreshParameter(AL.QCSelectedParameter);
                 AL.QCSelectedParameter.IsProcessed = true;
+                AL.QCResultsScreen.RefreshParameter(AL.QCSelectedParameter);
                 Screen.CloseScreen();
             }
             catch (Exception ex)
@@ -121,9 +121,8 @@ namespace PeltaLio.Events
         /// </summary>
         public void OnSetNextPressed()
         {
-            // This reads GetText, while OnModifyPressed reads GetValue, so the two buttons may
-            // store differently formatted values.
-            AL.QCSelectedParameter.Value = Screen.GetText(AL.QCSelectedParameter.Type);
+            // Read through GetValue, as OnModifyPressed does, so both buttons store the same value.
+            AL.QCSelectedParameter.Value = Screen.GetValue(AL.QCSelectedParameter.Type);
             // Marking the parameter processed before the search keeps it from being picked again
             // as the next one.
             AL.QCSelectedParameter.IsProcessed = true;
