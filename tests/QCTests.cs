@@ -214,6 +214,9 @@ namespace PeltaLio.Tests
 			selection.OnDeliveryNumberEntered("x55");
 			selection.OnOkPressed();
 			selection.OnDeliveryNumberEntered("55");
+			selection.OnItemSelectedByChooser("BusinessPartner", ui.Server.OperationSuppliers["200-2"][1]); // S2 has no delivery
+			selection.OnOkPressed();
+			selection.OnItemSelectedByChooser("BusinessPartner", ui.Server.OperationSuppliers["200-2"][0]); // S1 has delivery 55 alone
 			selection.OnOkPressed();
 
 			Assert.Equal(new[]
@@ -221,6 +224,7 @@ namespace PeltaLio.Tests
 				"Error: PleaseSelectAnOperationFirst", "Error: PleaseSelectASupplierFirst",
 				"Error: NoSupplierFoundForCodeOrSupplierIsNotAssignedToSelectedOperation|S9",
 				"Error: NoDeliveryFoundForNumberOrDeliveryDoesNotBelongToSelectedOperationOrSupplier|x55", "Error: PleaseSelectADeliveryFirst",
+				"Error: PleaseSelectADeliveryFirst",
 			}, ui.Messages);
 			Assert.Equal(55, ((Delivery)ui.Screen<IQCResultsScreen>().Last("SetDeliveryField")).DocEntry);
 		}

@@ -420,8 +420,8 @@ namespace PeltaLio.Events
         }
 
         /// <summary>
-        /// A supplier picked from the chooser does not refresh or clear the delivery, unlike a
-        /// typed supplier code. An item of another type sets the selection to null.
+        /// A supplier picked from the chooser refreshes the delivery, as a typed supplier code does.
+        /// An item of another type sets the selection to null.
         /// </summary>
         public void OnItemSelectedByChooser(string id, object item)
         {
@@ -431,6 +431,8 @@ namespace PeltaLio.Events
                 {
                     AL.QCSelectedSupplier = item as BusinessPartner;
                     Screen.FillSupplierField(item as BusinessPartner);
+                    using (PDCService pdcService = new PDCService())
+                        RefreshDeliveriesList(pdcService);
                 }
                 else if (id == SimpleChooserKind.Delivery.ToString())
                 {
