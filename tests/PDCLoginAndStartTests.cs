@@ -240,6 +240,19 @@ namespace PeltaLio.Tests
 		}
 
 		[Fact]
+		public void AJobStartThatFailedToSendIsSentOnceWhenDoneIsPressedAgain()
+		{
+			TestUI ui = Shop();
+			StartScreen(ui, "OP1").OnStartjobPressed();
+			ui.FailOn = "CreatePDCBookings";
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+			Assert.Equal("Exception: The server cannot be reached.", ui.Messages.Single());
+
+			ui.Events<IJobConfirmationEvents>().OnDonePressed();
+			Assert.Single(ui.Server.PDCBookings);
+		}
+
+		[Fact]
 		public void WithThePDCSkipSettingsAPlannedProductAndMaterialGoStraightToTheConfirmation()
 		{
 			TestUI ui = Shop(s =>

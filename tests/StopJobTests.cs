@@ -274,6 +274,22 @@ namespace PeltaLio.Tests
 		}
 
 		[Fact]
+		public void AFinishedSetupThatFailedToSendIsSentOnceWhenConfirmedAgain()
+		{
+			TestUI ui = Running(server => server.RunningOperations[7][0].LastPDCBookingCode = PDCPostingCodes.StartSetup, "OP1");
+			ui.Events<IRunningJobsEvents>().OnStopSelectedJobs();
+			Stop(ui).OnDoneClick(0, 0, false, 0, null, null, false);
+			ui.FailOn = "CreatePDCBookings";
+			Confirmation(ui).OnDonePressed();
+			Confirmation(ui).OnStartJobPart(1);
+			Assert.Equal("Exception: The server cannot be reached.", ui.Messages.Single());
+
+			Confirmation(ui).OnDonePressed();
+			Confirmation(ui).OnStartJobPart(1);
+			Assert.Equal(new[] { PDCPostingCodes.CompleteSetup, PDCPostingCodes.StartIdle }, ui.Server.PDCBookings.Select(b => b.PDCBookingCode));
+		}
+
+		[Fact]
 		public void ASetupStoppedWithAJobStopsBoth()
 		{
 			TestUI ui = Running(server => server.RunningOperations[7][0].LastPDCBookingCode = PDCPostingCodes.StartSetup, "OP1", "OP2");

@@ -223,6 +223,10 @@ namespace PeltaLio.Events
             }
             catch (Exception exc)
             {
+                // Undo the Add of a start booking that was not sent, so Done can be pressed again
+                // without the booking being queued twice.
+                if (AL.CurrentPDCBookingBookingMode == BookingMode.Start)
+                    AL.CreatedPDCBookings.Remove(AL.CurrentPDCBooking);
                 UI.HandleException(exc);
             }
         }
@@ -339,7 +343,11 @@ namespace PeltaLio.Events
                         AL.RunningJobsSelectedOperations.Add(selectedOperation);
                 }
 
-                // Undo the Add done by OnDonePressed so a retry does not send this booking twice.
+                // Undo the Add done by OnDonePressed, and the automatic start that OnStartJobPart
+                // added last for it, so a retry does not send either booking twice.
+                PDCBooking lastBooking = AL.CreatedPDCBookings.Count > 0 ? AL.CreatedPDCBookings[AL.CreatedPDCBookings.Count - 1] : null;
+                if (AL.AutoStartJobBookings != null && AL.AutoStartJobBookings.Remove(lastBooking))
+                    AL.CreatedPDCBookings.Remove(lastBooking);
                 AL.CreatedPDCBookings.Remove(AL.CurrentPDCBooking);
                 UI.HandleException(exc);
             }
