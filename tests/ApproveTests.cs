@@ -226,6 +226,9 @@ namespace PeltaLio.Tests
 			Approve(ui).OnDateFromScanned(TwoHoursAgo.Date);
 			Approve(ui).OnRefreshPDCBookings();
 			Select(ui, "B3");
+			ui.FailOn = "GetServerTime";
+			Approve(ui).OnCompletePressed();
+			Assert.Equal("Exception: The server cannot be reached.", ui.Messages.Single());
 			Approve(ui).OnCompletePressed();
 
 			ScreenRecorder stop = ui.Screen<IStopJobScreen>();
