@@ -123,7 +123,7 @@ namespace PeltaLio.Events
             {
                 // Leaving the menu logs the inspector out by clearing the shared employee.
                 AL.Employee = null;
-                ((IBXPPSMobilePDCScreenBase)Screen).Close();
+                Screen.Close();
             }
             catch (Exception ex)
             {
