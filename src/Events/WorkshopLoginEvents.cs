@@ -38,7 +38,7 @@ namespace PeltaLio.Events
                 base.OnLoad();
 
                 // The main menu button is enabled only if another terminal function is configured.
-                Screen.SetMainMenuButtonEnabled(((AL.Configuration.PTMEnabled || AL.Configuration.PDCEnabled) || AL.Configuration.QCEnabled));
+                Screen.SetMainMenuButtonEnabled(AL.Configuration.PTMEnabled || AL.Configuration.PDCEnabled || AL.Configuration.QCEnabled);
 
                 // onLoad only
                 if (AL.Configuration.LoginTextIsPasswordProtected)
