@@ -13,9 +13,9 @@ namespace PeltaLio.Screens
 		void SetWorkCenterField(WorkCenter workCenter);
 		void SetEmployeeField(Employee employee);
 		/// <summary>
-		/// Takes all three quantities so the screen shows total, accepted and rejected together.
+		/// Takes all three quantities so the screen shows good, rejected and repairable together.
 		/// </summary>
-		void SetQuantityField(decimal total, decimal ok, decimal rejected);
+		void SetQuantityField(decimal good, decimal rejected, decimal repairable);
 		void SetUIFieldsInParameters(List<OperationParameter> parameters);
 		void SetListValues(List<OperationParameter> parameters);
 		void CloseScreen();
