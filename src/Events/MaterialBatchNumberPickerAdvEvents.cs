@@ -95,7 +95,7 @@ namespace PeltaLio.Events
 
                     // The material's batch list is rebuilt from the current selection, so rows
                     // left at zero quantity drop out of the booking.
-                    var selectedBatchNumeberList = new List<PDCSerialBatch>();
+                    var selectedBatchNumberList = new List<PDCSerialBatch>();
                     string selectedWarehouse = null;
                     foreach (var serialBatchItem in AL.SerialBatchItems)
                     {
@@ -129,10 +129,10 @@ namespace PeltaLio.Events
                             // Split rows with the same batch number and bin location are merged
                             // into one entry whose quantity is their sum, e.g. 2 + 5 gives one
                             // entry of 5 + 2 = 7.
-                            if (selectedBatchNumeberList.Count(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number) == 0)
+                            if (selectedBatchNumberList.Count(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number) == 0)
                             {
                                 var binLocation = AL.GetBinLocationByCode(serialBatchItem.BinLocation);
-                                selectedBatchNumeberList.Add(new PDCSerialBatch
+                                selectedBatchNumberList.Add(new PDCSerialBatch
                                                                  {
                                                                      Code = "",
                                                                      Name = "",
@@ -147,7 +147,7 @@ namespace PeltaLio.Events
                             }
                             else
                             {
-                                var serialBatchNumber = selectedBatchNumeberList.FirstOrDefault(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number);
+                                var serialBatchNumber = selectedBatchNumberList.FirstOrDefault(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number);
                                 serialBatchNumber.Quantity += serialBatchItem.SelectedQuantity;
                             }
                         }
@@ -161,7 +161,7 @@ namespace PeltaLio.Events
                     // Replaced only after every check has passed, so an early return leaves the
                     // previous booking as it was.
                     AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Clear();
-                    AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.AddRange(selectedBatchNumeberList);
+                    AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.AddRange(selectedBatchNumberList);
                 }
 
                 // Runs in view mode too, so closing the screen always collects bin locations for
