@@ -36,7 +36,7 @@ namespace PeltaLio.Events
 
                 Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
                 Screen.SetListDataSource(AL.SerialBatchItems);
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
 
                 Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial, AL.CurrentPDCBooking);
                 Screen.SetBinLocation(AL.SerialBatchPickerCurrentMaterial.BinLocationName);
@@ -241,7 +241,7 @@ namespace PeltaLio.Events
                                 sbi.UI_AvailableQuantity = availableQuantity;
                                 sbi.UI_WholeQuantity = sbi.AvailableQuantity;
                                 // Total of this batch number in this warehouse over the rows just
-                                // fetched; RefreshTotalQuantites below recomputes it over the
+                                // fetched; RefreshTotalQuantities below recomputes it over the
                                 // whole list.
                                 sbi.UI_TotalQuantity = serialBatchItemList.Where(s => s.Warehouse == sbi.Warehouse && s.Number == sbi.Number).Sum(s => s.SelectedQuantity);
                                 Screen.AddBatchNumberItem(sbi);
@@ -254,7 +254,7 @@ namespace PeltaLio.Events
                 
                 Screen.ClearBatchNumberField();
                 Screen.FocusOnBatchNumberField();
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
             }
             catch (Exception exc)
             {
@@ -343,7 +343,7 @@ namespace PeltaLio.Events
                 if (AL.SelectedSerialBatchItem.SelectedQuantity < 0)
                     AL.SelectedSerialBatchItem.SelectedQuantity = 0;
 
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
                 Screen.FocusOnBatchNumberField();
             }
             catch (Exception exc)
@@ -379,7 +379,7 @@ namespace PeltaLio.Events
                 newSerialBatchItem.BinLocationList = AL.SelectedSerialBatchItem.BinLocationList;
 
                 Screen.AddBatchNumberItem(newSerialBatchItem);
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
                 OnSelectBatchNumber(newSerialBatchItem);
             }
         }
@@ -396,7 +396,7 @@ namespace PeltaLio.Events
                 {
                     Screen.RemoveBatchNumberItem(AL.SelectedSerialBatchItem);
                 }
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
             }
             catch (Exception exc)
             {
@@ -408,7 +408,7 @@ namespace PeltaLio.Events
         /// Must run after any change to selections or bin locations, since every row's available
         /// and total figures depend on the others.
         /// </summary>
-        private void RefreshTotalQuantites()
+        private void RefreshTotalQuantities()
         {
             Screen.UpdateQuantityFields(OnSelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
             foreach (var serialBatch in AL.SerialBatchItems)
@@ -463,7 +463,7 @@ namespace PeltaLio.Events
                 if (AL.SelectedSerialBatchItem != null && AL.ValidateWarehouseBinLocation(binLocationObject.BinLocationCode, AL.SelectedSerialBatchItem.Warehouse))
                 {
                     AL.SelectedSerialBatchItem.BinLocation = binLocationObject.BinLocationCode;
-                    RefreshTotalQuantites();
+                    RefreshTotalQuantities();
                 }
             }
         }
