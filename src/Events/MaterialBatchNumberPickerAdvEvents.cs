@@ -72,7 +72,7 @@ namespace PeltaLio.Events
                 {
                     // Selecting less than the booked quantity is always refused; a booked quantity
                     // of zero means nothing is booked yet, so any total is accepted.
-                    if (OnSelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
+                    if (SelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
                     {
                         ShowErrorMessage("SerialBatchQuantityError", AL.SerialBatchPickerCurrentMaterial.ItemCode);
                         return;
@@ -80,7 +80,7 @@ namespace PeltaLio.Events
                     
                     // Overbooking depends on PDCOverbookingPermission: 1 warns and goes on, 0
                     // refuses, and any other value passes without a message.
-                    if (OnSelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
+                    if (SelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
                     {
                         if (AL.Configuration.PDCOverbookingPermission == 1)
                         {
@@ -156,7 +156,7 @@ namespace PeltaLio.Events
                     // With nothing booked, the booked quantity becomes the picked total, e.g.
                     // picks of 3 and 4 book 7.
                     if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
-                        AL.SerialBatchPickerCurrentMaterial.Quantity = OnSelectedBatchItemsQuantity;
+                        AL.SerialBatchPickerCurrentMaterial.Quantity = SelectedBatchItemsQuantity;
 
                     // Replaced only after every check has passed, so an early return leaves the
                     // previous booking as it was.
@@ -265,7 +265,7 @@ namespace PeltaLio.Events
         /// <summary>
         /// Sum of selected quantities over all rows, including split rows.
         /// </summary>
-        private decimal OnSelectedBatchItemsQuantity
+        private decimal SelectedBatchItemsQuantity
         {
             get
             {
@@ -410,7 +410,7 @@ namespace PeltaLio.Events
         /// </summary>
         private void RefreshTotalQuantities()
         {
-            Screen.UpdateQuantityFields(OnSelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
+            Screen.UpdateQuantityFields(SelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
             foreach (var serialBatch in AL.SerialBatchItems)
             {
                 // update base quantity, if bin locations

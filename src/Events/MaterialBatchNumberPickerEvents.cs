@@ -27,7 +27,7 @@ namespace PeltaLio.Events
 			try
 			{
 				base.OnLoad();
-				Screen.UpdateQuantityFields(OnSelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
+				Screen.UpdateQuantityFields(SelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
 				Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
 				Screen.SetListDataSource(AL.SerialBatchItems, AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
 				Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial);
@@ -49,14 +49,14 @@ namespace PeltaLio.Events
 				if (AL.CurrentPDCBookingBookingMode != BookingMode.View)
 				{
 					// Check inputs now
-					if (OnSelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity &&
+					if (SelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity &&
 						AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
 					{
 						ShowErrorMessage("SerialBatchQuantityError", AL.SerialBatchPickerCurrentMaterial.ItemCode);
 						return;
 					}
 
-					if (OnSelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
+					if (SelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
 					{
 						// Overbooking permission 1 only warns and 0 blocks; any other value allows
 						// overbooking silently.
@@ -72,7 +72,7 @@ namespace PeltaLio.Events
 					}
 
 					if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
-						AL.SerialBatchPickerCurrentMaterial.Quantity = OnSelectedBatchItemsQuantity;
+						AL.SerialBatchPickerCurrentMaterial.Quantity = SelectedBatchItemsQuantity;
 
 					// Booked batches without a positive selected quantity stay in this list and
 					// are removed from the material below.
@@ -136,7 +136,7 @@ namespace PeltaLio.Events
 			catch (Exception ex) { UI.HandleException(ex); }
 		}
 
-		private decimal OnSelectedBatchItemsQuantity
+		private decimal SelectedBatchItemsQuantity
 		{
 			get
 			{
@@ -211,7 +211,7 @@ namespace PeltaLio.Events
 				if (AL.SelectedSerialBatchItem.SelectedQuantity < 0)
 					AL.SelectedSerialBatchItem.SelectedQuantity = 0;
 
-				Screen.UpdateQuantityFields(OnSelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
+				Screen.UpdateQuantityFields(SelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
 				Screen.ClearBatchQuantityField();
 				Screen.FocusOnBatchNumberField();
 			}
