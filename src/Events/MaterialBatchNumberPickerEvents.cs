@@ -76,26 +76,26 @@ namespace PeltaLio.Events
 
 					// Booked batches without a positive selected quantity stay in this list and
 					// are removed from the material below.
-					var _itemsProcessed = new List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
-					var _dict = new Dictionary<string, PDCSerialBatch>();
-					foreach (var product in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
+					var deletedBatches = new List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
+					var existingBatches = new Dictionary<string, PDCSerialBatch>();
+					foreach (var existingBatch in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
 					{
-						_dict.Add(product.SerialBatchNumber, product);
+						existingBatches.Add(existingBatch.SerialBatchNumber, existingBatch);
 					}
 					foreach (var batch in AL.SerialBatchItems)
 					{
 						if (batch.SelectedQuantity > 0)
 						{
-							if (_dict.ContainsKey(batch.Number))
+							if (existingBatches.ContainsKey(batch.Number))
 							{
-								_itemsProcessed.Remove(_dict[batch.Number]);
-								_dict[batch.Number].Quantity = batch.SelectedQuantity;
+								deletedBatches.Remove(existingBatches[batch.Number]);
+								existingBatches[batch.Number].Quantity = batch.SelectedQuantity;
 							}
 							else
 								AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Add(new PDCSerialBatch { Code="", Name="", IsNew = true, IsQuantityRejected = false, Quantity = batch.SelectedQuantity, IsSerial = false, SerialBatchNumber = batch.Number });
 						}								
 					}
-					foreach (var item in _itemsProcessed)
+					foreach (var item in deletedBatches)
 					{
 						AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Remove(item);
 					}
@@ -115,13 +115,13 @@ namespace PeltaLio.Events
 				if (string.IsNullOrEmpty(batchNumber))
 					return;
 
-				foreach (var _batch in AL.SerialBatchItems)
+				foreach (var batch in AL.SerialBatchItems)
 				{
 					// Unlike the serial picker, batch numbers match case-sensitively and there is
 					// no database lookup.
-					if (_batch.Number == batchNumber)
+					if (batch.Number == batchNumber)
 					{
-						Screen.SelectSerialBatchItem(_batch);
+						Screen.SelectSerialBatchItem(batch);
 						Screen.ClearBatchNumberField();
 						Screen.ClearBatchQuantityField();
 						Screen.FocusOnBatchQuantityField();
@@ -140,12 +140,12 @@ namespace PeltaLio.Events
 		{
 			get
 			{
-				var _sum = new decimal();
-				foreach(SerialBatchItem _b in AL.SerialBatchItems)
+				var sum = new decimal();
+				foreach(SerialBatchItem batch in AL.SerialBatchItems)
 				{
-					_sum += _b.SelectedQuantity;
+					sum += batch.SelectedQuantity;
 				}
-				return _sum;
+				return sum;
 			}
 		}
 
@@ -187,11 +187,11 @@ namespace PeltaLio.Events
 
 				// Add mode adds the input to the batch's current selection, so 4 on top of 6 gives
 				// 10; update mode replaces it.
-				decimal _quantity = isForUpdate ? quantity : quantity + AL.SelectedSerialBatchItem.SelectedQuantity;
+				decimal newQuantity = isForUpdate ? quantity : quantity + AL.SelectedSerialBatchItem.SelectedQuantity;
 
 				// The same overbooking permission rule applies here, checked against this batch's
 				// available quantity.
-				if (_quantity > AL.SelectedSerialBatchItem.AvailableQuantity)
+				if (newQuantity > AL.SelectedSerialBatchItem.AvailableQuantity)
 				{
 					if (AL.Configuration.PDCOverbookingPermission == 1)
 					{
@@ -204,7 +204,7 @@ namespace PeltaLio.Events
 					}
 				}		
 
-				AL.SelectedSerialBatchItem.SelectedQuantity = _quantity;
+				AL.SelectedSerialBatchItem.SelectedQuantity = newQuantity;
 
 				// A negative input can bring the total below zero; it is clamped to 0 after the
 				// availability check.
