@@ -58,11 +58,11 @@ namespace PeltaLio.Events
 					return;
 
 				// search this item into items selected so it is faster & search insensitive
-				foreach (var _serialBatchItem in AL.SerialBatchItems)
+				foreach (var serialBatchItem in AL.SerialBatchItems)
 				{
-					if (_serialBatchItem.Number.Equals(serialNumber, StringComparison.OrdinalIgnoreCase))
+					if (serialBatchItem.Number.Equals(serialNumber, StringComparison.OrdinalIgnoreCase))
 					{
-						Screen.SelectSerialBatchItem(_serialBatchItem);
+						Screen.SelectSerialBatchItem(serialBatchItem);
 						Screen.ClearSerialNumberField();
 						Screen.FocusOnSerialNumberField();
 						return;
@@ -70,10 +70,10 @@ namespace PeltaLio.Events
 				}
 
 				// if it does not exist, search the item in the database
-				using (var _pdcAdapter = new PDCService())
+				using (var pdcService = new PDCService())
 				{
-					var _item = _pdcAdapter.Instance.GetSerialNumberForItem(BLRequestCtx, AL.SerialBatchPickerCurrentMaterial.ItemCode, serialNumber, AL.SerialBatchPickerCurrentMaterial.WarehouseCode);
-					if (_item == null)
+					var serialItem = pdcService.Instance.GetSerialNumberForItem(BLRequestCtx, AL.SerialBatchPickerCurrentMaterial.ItemCode, serialNumber, AL.SerialBatchPickerCurrentMaterial.WarehouseCode);
+					if (serialItem == null)
 					{
 						ShowErrorMessage("NoSerialNumberFoundForNumber", serialNumber);
 					}
@@ -81,8 +81,8 @@ namespace PeltaLio.Events
 					{
 						// A serial found in the database is added to the list, so the selected
 						// count goes up by one.
-						AL.SerialBatchItems.Add(_item);
-						Screen.SelectSerialBatchItem(_item);
+						AL.SerialBatchItems.Add(serialItem);
+						Screen.SelectSerialBatchItem(serialItem);
 					}
 					Screen.ClearSerialNumberField();
 					Screen.FocusOnSerialNumberField();
@@ -112,22 +112,22 @@ namespace PeltaLio.Events
 					// The list starts as a copy of all booked serials; entries still matched by a
 					// selected item are removed from it, and whatever remains was deselected and
 					// is dropped from the material.
-					var _itemsProcessed = new List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
-					var _dict = new Dictionary<string, PDCSerialBatch>();
-					foreach (var product in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
+					var deletedSerials = new List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
+					var existingSerials = new Dictionary<string, PDCSerialBatch>();
+					foreach (var existingSerial in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
 					{
 						// Dictionary.Add throws on a duplicate serial number, which aborts
 						// processing through the exception handler.
-						_dict.Add(product.SerialBatchNumber, product);
+						existingSerials.Add(existingSerial.SerialBatchNumber, existingSerial);
 					}
 					foreach (var batch in AL.SerialBatchItems)
 					{
-						if (_dict.ContainsKey(batch.Number))
-							_itemsProcessed.Remove(_dict[batch.Number]);
+						if (existingSerials.ContainsKey(batch.Number))
+							deletedSerials.Remove(existingSerials[batch.Number]);
 						else
 							AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Add(new PDCSerialBatch { Code = "", Name = "", IsNew = true, IsQuantityRejected = false, Quantity = 1, IsSerial = true, SerialBatchNumber = batch.Number });
 					}
-					foreach (var item in _itemsProcessed)
+					foreach (var item in deletedSerials)
 					{
 						AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Remove(item);
 					}
