@@ -147,11 +147,11 @@ namespace PeltaLio.Events
                     var deletedSerials = new System.Collections.Generic.List<PDCSerialBatch>(AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers);
                     // Keyed by number with Add, so two existing entries with the same number would
                     // throw here.
-                    var existingNows = new System.Collections.Generic.Dictionary<string, PDCSerialBatch>();
+                    var existingSerials = new System.Collections.Generic.Dictionary<string, PDCSerialBatch>();
 
                     foreach (var nr in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
                     {
-                        existingNows.Add(nr.SerialBatchNumber, nr);
+                        existingSerials.Add(nr.SerialBatchNumber, nr);
                     }
 
                     string warehouse = null;
@@ -163,7 +163,7 @@ namespace PeltaLio.Events
                     {
                         if (warehouse != null && warehouse != sbItem.Warehouse)
                         {
-                            AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.RemoveAll(s => !existingNows.ContainsKey(s.SerialBatchNumber));
+                            AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.RemoveAll(s => !existingSerials.ContainsKey(s.SerialBatchNumber));
                             Screen.SelectSerialBatchItem(sbItem);
                             ShowErrorMessage("SerialBatchNumberMustHaveSameWarehouse", sbItem.Number);
                             return;
@@ -173,9 +173,9 @@ namespace PeltaLio.Events
 
                         // The lookup is case-sensitive, unlike the scan check, so an existing
                         // "SN01" and a scanned "sn01" count as different numbers.
-                        if (existingNows.ContainsKey(sbItem.Number))
+                        if (existingSerials.ContainsKey(sbItem.Number))
                         {
-                            deletedSerials.Remove(existingNows[sbItem.Number]);
+                            deletedSerials.Remove(existingSerials[sbItem.Number]);
                         }
                         else
                         {
