@@ -31,12 +31,12 @@ namespace PeltaLio.Events
 				base.OnLoad();
 				Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
 				if (AL.CurrentPDCBookingBookingMode == BookingMode.View) Screen.DisableControlsInViewMode();
-				var _items = new List<PDCProduct>();
-				if (AL.CurrentPDCBooking.MainProduct != null) _items.Add(AL.CurrentPDCBooking.MainProduct);
+				var products = new List<PDCProduct>();
+				if (AL.CurrentPDCBooking.MainProduct != null) products.Add(AL.CurrentPDCBooking.MainProduct);
 				// The main product is always listed first, followed by the by-products sorted by
 				// code.
-				if (AL.CurrentPDCBooking.ByProducts != null) _items.AddRange(AL.CurrentPDCBooking.ByProducts.OrderBy(o => o.Code).ToList());
-				Screen.SetListDataSource(_items, AL.SelectedBinLocation);
+				if (AL.CurrentPDCBooking.ByProducts != null) products.AddRange(AL.CurrentPDCBooking.ByProducts.OrderBy(o => o.Code).ToList());
+				Screen.SetListDataSource(products, AL.SelectedBinLocation);
 				Screen.SetInformationTextBoxes(AL.CurrentPDCBooking);
 				if (AL.SelectedBinLocation != null) Screen.SetBinLocation(AL.SelectedBinLocation.BinLocationCode);
 				Screen.ShowOrHidePmxFields(AL.IsPMXManagedWarehouse);
@@ -130,11 +130,11 @@ namespace PeltaLio.Events
 				// adjusting blocks the booking and is named in the error.
 				if (AppLogic.Me.Configuration.PDCForceEnterProductSerialBatchQuantities)
 				{
-					foreach (var _product in Screen.GetListDataSource())
+					foreach (var product in Screen.GetListDataSource())
 					{
-						if (AL.CheckProductsNeedSerialBatchAdjusting(_product))
+						if (AL.CheckProductsNeedSerialBatchAdjusting(product))
 						{
-							ShowErrorMessage("SerialBatchQuantityError", _product.ProductCode);
+							ShowErrorMessage("SerialBatchQuantityError", product.ProductCode);
 							return;
 						}
 					}
@@ -158,11 +158,11 @@ namespace PeltaLio.Events
 					}
 
 					// A booking without a by-product list has none to match, as in OnLoad.
-					foreach (PDCProduct _byProduct in AL.CurrentPDCBooking.ByProducts ?? new List<PDCProduct>())
+					foreach (PDCProduct byProduct in AL.CurrentPDCBooking.ByProducts ?? new List<PDCProduct>())
 					{
-						if (_byProduct.ProductCode.ToUpper() == productCode.ToUpper())
+						if (byProduct.ProductCode.ToUpper() == productCode.ToUpper())
 						{
-							Screen.SelectProduct(_byProduct);
+							Screen.SelectProduct(byProduct);
 							return;
 						}
 					}
@@ -262,7 +262,7 @@ namespace PeltaLio.Events
 			// Hold current product
 			AL.SerialBatchPickerCurrentProduct = SelectedProduct;
 
-			using (var _pdcAdapter = new PDCService())
+			using (var pdcService = new PDCService())
 			{
 				// Indications for Serial items here
 				if (AL.SerialBatchPickerCurrentProduct.IsSerial)
@@ -270,16 +270,16 @@ namespace PeltaLio.Events
 					AL.SerialBatchItems = new List<SerialBatchItem>();
 					// Each serial already booked on the product is looked up again; serials the
 					// service no longer returns are left out of the picker list.
-					foreach (var _serial in AL.SerialBatchPickerCurrentProduct.SerialBatchNumbers)
+					foreach (var serial in AL.SerialBatchPickerCurrentProduct.SerialBatchNumbers)
 					{
-						var _item = _pdcAdapter.Instance.GetSerialNumberForItem(BLRequestCtx, AL.SerialBatchPickerCurrentProduct.ProductCode, _serial.SerialBatchNumber, AL.SerialBatchPickerCurrentProduct.Warehouse);
-						if (_item != null)
+						var serialItem = pdcService.Instance.GetSerialNumberForItem(BLRequestCtx, AL.SerialBatchPickerCurrentProduct.ProductCode, serial.SerialBatchNumber, AL.SerialBatchPickerCurrentProduct.Warehouse);
+						if (serialItem != null)
 						{
-							AL.SerialBatchItems.Add(_item);
+							AL.SerialBatchItems.Add(serialItem);
 							// also take bin location
-							var _bin = AL.GetBinLocationByCode(_item.BinLocation);
-							_serial.BinLocation = _bin.InternalNumber;
-							_serial.BinLocationName = _bin.BinLocationCode;
+							var binLocation = AL.GetBinLocationByCode(serialItem.BinLocation);
+							serial.BinLocation = binLocation.InternalNumber;
+							serial.BinLocationName = binLocation.BinLocationCode;
 						}
 					}
 
@@ -291,31 +291,31 @@ namespace PeltaLio.Events
 					// The service can return the same batch number more than once, for example
 					// once per bin; these are merged and their available quantities summed, so 3
 					// and 5 give 8.
-					AL.SerialBatchItems = _pdcAdapter.Instance.GetBatchNumbersForItem(BLRequestCtx, AL.SerialBatchPickerCurrentProduct.ProductCode, AL.SerialBatchPickerCurrentProduct.Warehouse);
-					var _dict = new Dictionary<string, SerialBatchItem>();
+					AL.SerialBatchItems = pdcService.Instance.GetBatchNumbersForItem(BLRequestCtx, AL.SerialBatchPickerCurrentProduct.ProductCode, AL.SerialBatchPickerCurrentProduct.Warehouse);
+					var batchItems = new Dictionary<string, SerialBatchItem>();
 					foreach (var batch in AL.SerialBatchItems)
 					{
-						if (!_dict.ContainsKey(batch.Number))
-							_dict.Add(batch.Number, batch);
-						else _dict[batch.Number].AvailableQuantity += batch.AvailableQuantity;
+						if (!batchItems.ContainsKey(batch.Number))
+							batchItems.Add(batch.Number, batch);
+						else batchItems[batch.Number].AvailableQuantity += batch.AvailableQuantity;
 					}
 
 					// Already booked batches carry their quantity into the merged entry; batches
 					// not returned by the service are not shown.
-					foreach (var product in AL.SerialBatchPickerCurrentProduct.SerialBatchNumbers)
+					foreach (var bookedBatch in AL.SerialBatchPickerCurrentProduct.SerialBatchNumbers)
 					{
-						if (_dict.ContainsKey(product.SerialBatchNumber))
+						if (batchItems.ContainsKey(bookedBatch.SerialBatchNumber))
 						{
-							_dict[product.SerialBatchNumber].SelectedQuantity = product.Quantity;
+							batchItems[bookedBatch.SerialBatchNumber].SelectedQuantity = bookedBatch.Quantity;
 							// also take bin location
-							if (_dict[product.SerialBatchNumber].BinLocationList != null)
+							if (batchItems[bookedBatch.SerialBatchNumber].BinLocationList != null)
 							{
 								// Only the first bin in the batch's bin list is taken over as its
 								// bin location.
-								var _binLocationCode = _dict[product.SerialBatchNumber].BinLocationList.FirstOrDefault().Key;
-								var _bin = AL.GetBinLocationByCode(_binLocationCode);
-								product.BinLocation = _bin.InternalNumber;
-								product.BinLocationName = _dict[product.SerialBatchNumber].BinLocation = _bin.BinLocationCode;
+								var binLocationCode = batchItems[bookedBatch.SerialBatchNumber].BinLocationList.FirstOrDefault().Key;
+								var binLocation = AL.GetBinLocationByCode(binLocationCode);
+								bookedBatch.BinLocation = binLocation.InternalNumber;
+								bookedBatch.BinLocationName = batchItems[bookedBatch.SerialBatchNumber].BinLocation = binLocation.BinLocationCode;
 							}
 						}
 					}
