@@ -60,12 +60,12 @@ namespace PeltaLio.Events
 							// Count and then First both scan the list; the result is null when no
 							// valid value matches the stored string, and the first match is used
 							// when there are several.
-							BatchAttributeValidValue sabavv = AL.SelectedBatchAttribute.ValidValues.Count(x => x.Value == AL.SelectedBatchAttribute.StringValue) == 0 ? null : AL.SelectedBatchAttribute.ValidValues.First(x => x.Value == AL.SelectedBatchAttribute.StringValue);
+							BatchAttributeValidValue selectedValidValue = AL.SelectedBatchAttribute.ValidValues.Count(x => x.Value == AL.SelectedBatchAttribute.StringValue) == 0 ? null : AL.SelectedBatchAttribute.ValidValues.First(x => x.Value == AL.SelectedBatchAttribute.StringValue);
 							// With no match, nothing is selected and no value is shown, so the
 							// list opens with no choice made.
-							if (sabavv != null)
+							if (selectedValidValue != null)
 							{
-								Screen.SetSelectedListItem(sabavv);
+								Screen.SetSelectedListItem(selectedValidValue);
 								Screen.SetAttributeValue(AL.SelectedBatchAttribute.StringValue, AL.SelectedBatchAttribute.WMSAttributeConvertor);
 							}
 						}
