@@ -404,9 +404,9 @@ namespace PeltaLio.Events
             {
                 AL.SelectedBatchAttributes = new System.Collections.Generic.List<BatchAttribute>();
 
-                foreach (var au in AL.SelectedPDCSerialBatch.BatchAttributes)
+                foreach (var attribute in AL.SelectedPDCSerialBatch.BatchAttributes)
                 {
-                    var batchAttribute = AL.CopyBatchAttributes(au);
+                    var batchAttribute = AL.CopyBatchAttributes(attribute);
 
                     AL.SelectedBatchAttributes.Add(batchAttribute);
                 }
