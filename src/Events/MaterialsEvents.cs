@@ -271,21 +271,21 @@ namespace PeltaLio.Events
                     // quantities already assigned.
                     AL.SerialBatchItems = svc.Instance.GetBatchNumbersForItem(BLRequestCtx, AL.SerialBatchPickerCurrentMaterial.ItemCode, AL.SerialBatchPickerCurrentMaterial.WarehouseCode);
 
-                    var dict = new Dictionary<string, SerialBatchItem>();
+                    var batchItems = new Dictionary<string, SerialBatchItem>();
 
                     foreach (SerialBatchItem item in AL.SerialBatchItems)
                     {
                         // Dictionary.Add throws on a duplicate batch number; the exception reaches
                         // the caller's handler and the picker does not open.
-                        dict.Add(item.Number, item);
+                        batchItems.Add(item.Number, item);
                     }
 
-                    foreach (PDCSerialBatch pair in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
+                    foreach (PDCSerialBatch bookedBatch in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
                     {
                         // Assigned batches the service no longer returns are skipped rather than
                         // added.
-                        if (dict.ContainsKey(pair.SerialBatchNumber))
-                            dict[pair.SerialBatchNumber].SelectedQuantity = pair.Quantity;
+                        if (batchItems.ContainsKey(bookedBatch.SerialBatchNumber))
+                            batchItems[bookedBatch.SerialBatchNumber].SelectedQuantity = bookedBatch.Quantity;
                     }
 
                     UI.NewMaterialBatchNumberPickerScreen();
