@@ -149,16 +149,16 @@ namespace PeltaLio.Events
 			// is the material a batch?
 			else if (material.IsBatch)
 			{
-				decimal fSerialBatchNumbersQtyTotal = 0;
+				decimal serialBatchNumbersQtyTotal = 0;
 				foreach (PDCSerialBatch serialBatch in material.SerialBatchNumbers)
 				{
-					fSerialBatchNumbersQtyTotal += serialBatch.Quantity;
+					serialBatchNumbersQtyTotal += serialBatch.Quantity;
 				}
 				
 				// Overbooking permission 1 accepts an excess with a warning, 0 rejects it; any
 				// other value falls through to the equality check, which then also reports the
 				// excess as a mismatch.
-				if(fSerialBatchNumbersQtyTotal > material.Quantity)
+				if(serialBatchNumbersQtyTotal > material.Quantity)
 				{
 					if (AL.Configuration.PDCOverbookingPermission == 1)
 					{
@@ -173,7 +173,7 @@ namespace PeltaLio.Events
 				}
 
 				// the entered quantity must be equal to the sum of the quantities of the serial batch numbers.
-				return fSerialBatchNumbersQtyTotal != material.Quantity;
+				return serialBatchNumbersQtyTotal != material.Quantity;
 			}
 			else
 				return false;
