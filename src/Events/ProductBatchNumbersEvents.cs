@@ -202,17 +202,17 @@ namespace PeltaLio.Events
             {
                 if (AL.CurrentPDCBookingBookingMode != BookingMode.View)
                 {
-                    decimal totalQty = decimal.Zero;
+                    decimal completedQty = decimal.Zero;
                     decimal rejectedQty = decimal.Zero;
 
                     foreach (PDCSerialBatch item in AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers)
                     {
-                        totalQty += item.IsQuantityRejected ? decimal.Zero : item.Quantity;
+                        completedQty += item.IsQuantityRejected ? decimal.Zero : item.Quantity;
                         rejectedQty += item.IsQuantityRejected ? item.Quantity : decimal.Zero;
                     }
                     // Both totals must match the booking exactly; otherwise the booking stops here
                     // with an error.
-                    if (totalQty != AL.CurrentPDCBooking.CompletedQuantity ||
+                    if (completedQty != AL.CurrentPDCBooking.CompletedQuantity ||
                         rejectedQty != AL.CurrentPDCBooking.RejectedQuantity)
                     {
                         ShowErrorMessage("SerialBatchQuantityError",
@@ -221,7 +221,7 @@ namespace PeltaLio.Events
                     }
                     // In view mode the quantities are not checked or copied, and the booking call
                     // runs anyway.
-                    AL.CurrentPDCBooking.MainProduct.CompletedQuantity = totalQty;
+                    AL.CurrentPDCBooking.MainProduct.CompletedQuantity = completedQty;
                     AL.CurrentPDCBooking.MainProduct.RejectedQuantity = rejectedQty;
                 }
 

@@ -202,16 +202,16 @@ namespace PeltaLio.Events
             {
                 if (AL.CurrentPDCBookingBookingMode != BookingMode.View)
                 {
-                    int totalQty = 0;
+                    int completedQty = 0;
 
                     foreach (PDCSerialBatch item in AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers)
                     {
-                        totalQty += item.IsQuantityRejected ? 0 : 1;
+                        completedQty += item.IsQuantityRejected ? 0 : 1;
                     }
                     // The good count must equal CompletedQuantity, and the total count must equal
                     // completed plus rejected. For example, with 8 completed and 2 rejected there
                     // must be exactly 10 serials, 8 of them good.
-                    if (totalQty != AL.CurrentPDCBooking.CompletedQuantity ||
+                    if (completedQty != AL.CurrentPDCBooking.CompletedQuantity ||
                         AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers.Count !=
                         AL.CurrentPDCBooking.CompletedQuantity + AL.CurrentPDCBooking.RejectedQuantity)
                     {
@@ -219,10 +219,10 @@ namespace PeltaLio.Events
                                          AL.CurrentPDCBooking.MainProduct.ProductCode);
                         return;
                     }
-                    AL.CurrentPDCBooking.MainProduct.CompletedQuantity = totalQty;
+                    AL.CurrentPDCBooking.MainProduct.CompletedQuantity = completedQty;
                     // Rejected is derived as count minus good, which the check above already tied
                     // to the booking.
-                    AL.CurrentPDCBooking.MainProduct.RejectedQuantity = AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers.Count - totalQty;
+                    AL.CurrentPDCBooking.MainProduct.RejectedQuantity = AL.CurrentPDCBooking.MainProduct.SerialBatchNumbers.Count - completedQty;
                 }
 
                 AL.PerformPDCBookingForCurrentByProducts();
