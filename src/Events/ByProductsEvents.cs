@@ -149,7 +149,7 @@ namespace PeltaLio.Events
                         //Check for main and by products if they are modified and the serial/batch lines should be created
                         if (AL.CheckProductsNeedSerialBatchAdjusting(product))
                         {
-                            ShowErrorMessage("SerialBatchQuantityError", new object[] { product.ProductCode });
+                            ShowErrorMessage("SerialBatchQuantityError", product.ProductCode);
                             return;
                         }
                     }
@@ -182,7 +182,7 @@ namespace PeltaLio.Events
                             }
                         }
 
-                        ShowErrorMessage("InvalidProductCode", new object [] {productCode});
+                        ShowErrorMessage("InvalidProductCode", productCode);
                         Screen.ClearProductCodeField();
                         Screen.FocusOnProductCodeField();
                     }

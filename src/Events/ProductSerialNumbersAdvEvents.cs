@@ -231,7 +231,7 @@ namespace PeltaLio.Events
                     if (totalNonRejectedProducts != AL.SerialBatchPickerCurrentProduct.CompletedQuantity ||
                         totalRejectedProducts != AL.SerialBatchPickerCurrentProduct.RejectedQuantity)
                     {
-                        ShowErrorMessage("SerialBatchQuantityError", new object[] { AL.SerialBatchPickerCurrentProduct.ProductCode });
+                        ShowErrorMessage("SerialBatchQuantityError", AL.SerialBatchPickerCurrentProduct.ProductCode);
                         return;
                     }
 
@@ -313,7 +313,7 @@ namespace PeltaLio.Events
             // null; the error is shown and nothing is changed.
             if (!string.IsNullOrEmpty(binLocation) && string.IsNullOrEmpty(binLocationObject.BinLocationCode))
             {
-                ShowErrorMessage("BinLocationDoesNotExist", new object[] { binLocation });
+                ShowErrorMessage("BinLocationDoesNotExist", binLocation);
                 return;
             }
             Screen.SetBinLocation(binLocationObject.BinLocationCode);
