@@ -445,8 +445,8 @@ namespace PeltaLio.Events
                             newMaterial.IsSerial = item.IsSerial;
                             newMaterial.ItemCode = item.Code;
                             newMaterial.ItemName = item.Name;
-                            newMaterial.PlannedQuantity = System.Convert.ToDecimal(0);
-                            newMaterial.Quantity = System.Convert.ToDecimal(0);
+                            newMaterial.PlannedQuantity = 0;
+                            newMaterial.Quantity = 0;
                             newMaterial.QuantityBase = 1;
                             newMaterial.SerialBatchNumbers = new List<PDCSerialBatch>();
                             newMaterial.WarehouseCode = item.DefaultWarehouseCode;
