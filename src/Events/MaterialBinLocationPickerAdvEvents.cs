@@ -236,7 +236,7 @@ namespace PeltaLio.Events
 
 		public bool OnBinLocationValidate(string binLocationCode)
 		{
-			return binLocationCode == null ? false : true;
+			return binLocationCode != null;
 		}
 
 		public void OnSelectBinLocation(PDCBinLocation pdcBinLocation)
