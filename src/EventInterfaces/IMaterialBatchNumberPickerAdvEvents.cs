@@ -19,7 +19,7 @@ namespace PeltaLio.EventInterfaces {
 		/// <summary>
 		/// Raised when the bin location or quantity field changes.
 		/// </summary>
-		void OnFieldValueChanged(string text, decimal v);
+		void OnFieldValueChanged(string binLocation, decimal quantity);
 		bool OnBinLocationValidate(string binLocationCode);
 	}
 }
