@@ -14,7 +14,7 @@ namespace PeltaLio.EventInterfaces {
 		void OnBinLocationCFLClicked();
 		BinLocation GetBinLocationByCode(string text);
 		bool OnBinLocationValidate(string binLocationCode);
-		void OnSelectBinLocation(PDCBinLocation pDCBinLocation);
+		void OnSelectBinLocation(PDCBinLocation pdcBinLocation);
 		/// <summary>
 		/// Raised when the quantity of the selected bin location changes.
 		/// </summary>
