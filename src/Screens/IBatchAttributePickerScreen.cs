@@ -23,7 +23,7 @@ namespace PeltaLio.Screens
         /// <summary>
         /// Replaces the list of allowed values shown for the attribute.
         /// </summary>
-        void SetListDataSource(List<BatchAttributeValidValue> validVaules);
+        void SetListDataSource(List<BatchAttributeValidValue> validValues);
         void SetSelectedListItem(BatchAttributeValidValue selectedItem);
         /// <summary>
         /// Returns object because the value type depends on the attribute.
