@@ -33,7 +33,7 @@ namespace PeltaLio.Screens
         /// </summary>
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial serialBatchPickerCurrentMaterial, BXPPSMobilePDCData.PDCBooking currentPDCBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
 
         BXPPSMobilePDCData.BinLocation GetBinLocation();
 

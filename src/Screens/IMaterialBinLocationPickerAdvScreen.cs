@@ -20,7 +20,7 @@ namespace PeltaLio.Screens
 
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
 
         /// <summary>
         /// Takes the code as text, while GetBinLocation returns the resolved object.

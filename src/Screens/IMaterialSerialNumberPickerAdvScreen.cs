@@ -33,6 +33,6 @@ namespace PeltaLio.Screens
 
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
     }
 }

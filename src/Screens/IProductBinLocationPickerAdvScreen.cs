@@ -24,7 +24,7 @@ namespace PeltaLio.Screens
         /// </summary>
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCProduct currentProduct, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
 
         void SetBinLocation(string binLocation);
 
