@@ -16,7 +16,7 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> binLocations);
 
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 

@@ -17,7 +17,7 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> binLocations);
 
         /// <summary>
         /// Needs both the product and the booking to fill the header.
