@@ -36,7 +36,7 @@ namespace PeltaLio.Events
 
                 Screen.ScreenState = AL.GetScreenStateForCurrentPDCbooking();
                 Screen.SetListDataSource(AL.SerialBatchItems);
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
 
                 Screen.SetInformationTextBoxes(AL.SerialBatchPickerCurrentMaterial, AL.CurrentPDCBooking);
                 Screen.SetBinLocation(AL.SerialBatchPickerCurrentMaterial.BinLocationName);
@@ -72,7 +72,7 @@ namespace PeltaLio.Events
                 {
                     // Selecting less than the booked quantity is always refused; a booked quantity
                     // of zero means nothing is booked yet, so any total is accepted.
-                    if (OnSelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
+                    if (SelectedBatchItemsQuantity < AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
                     {
                         ShowErrorMessage("SerialBatchQuantityError", AL.SerialBatchPickerCurrentMaterial.ItemCode);
                         return;
@@ -80,7 +80,7 @@ namespace PeltaLio.Events
                     
                     // Overbooking depends on PDCOverbookingPermission: 1 warns and goes on, 0
                     // refuses, and any other value passes without a message.
-                    if (OnSelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
+                    if (SelectedBatchItemsQuantity > AL.SerialBatchPickerCurrentMaterial.Quantity && AL.SerialBatchPickerCurrentMaterial.Quantity != 0)
                     {
                         if (AL.Configuration.PDCOverbookingPermission == 1)
                         {
@@ -95,7 +95,7 @@ namespace PeltaLio.Events
 
                     // The material's batch list is rebuilt from the current selection, so rows
                     // left at zero quantity drop out of the booking.
-                    var selectedBatchNumeberList = new List<PDCSerialBatch>();
+                    var selectedBatchNumberList = new List<PDCSerialBatch>();
                     string selectedWarehouse = null;
                     foreach (var serialBatchItem in AL.SerialBatchItems)
                     {
@@ -129,10 +129,10 @@ namespace PeltaLio.Events
                             // Split rows with the same batch number and bin location are merged
                             // into one entry whose quantity is their sum, e.g. 2 + 5 gives one
                             // entry of 5 + 2 = 7.
-                            if (selectedBatchNumeberList.Count(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number) == 0)
+                            if (selectedBatchNumberList.Count(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number) == 0)
                             {
                                 var binLocation = AL.GetBinLocationByCode(serialBatchItem.BinLocation);
-                                selectedBatchNumeberList.Add(new PDCSerialBatch
+                                selectedBatchNumberList.Add(new PDCSerialBatch
                                                                  {
                                                                      Code = "",
                                                                      Name = "",
@@ -147,7 +147,7 @@ namespace PeltaLio.Events
                             }
                             else
                             {
-                                var serialBatchNumber = selectedBatchNumeberList.FirstOrDefault(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number);
+                                var serialBatchNumber = selectedBatchNumberList.FirstOrDefault(w => w.BinLocationName == serialBatchItem.BinLocation && w.SerialBatchNumber == serialBatchItem.Number);
                                 serialBatchNumber.Quantity += serialBatchItem.SelectedQuantity;
                             }
                         }
@@ -156,12 +156,12 @@ namespace PeltaLio.Events
                     // With nothing booked, the booked quantity becomes the picked total, e.g.
                     // picks of 3 and 4 book 7.
                     if (AL.SerialBatchPickerCurrentMaterial.Quantity == 0)
-                        AL.SerialBatchPickerCurrentMaterial.Quantity = OnSelectedBatchItemsQuantity;
+                        AL.SerialBatchPickerCurrentMaterial.Quantity = SelectedBatchItemsQuantity;
 
                     // Replaced only after every check has passed, so an early return leaves the
                     // previous booking as it was.
                     AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.Clear();
-                    AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.AddRange(selectedBatchNumeberList);
+                    AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers.AddRange(selectedBatchNumberList);
                 }
 
                 // Runs in view mode too, so closing the screen always collects bin locations for
@@ -241,7 +241,7 @@ namespace PeltaLio.Events
                                 sbi.UI_AvailableQuantity = availableQuantity;
                                 sbi.UI_WholeQuantity = sbi.AvailableQuantity;
                                 // Total of this batch number in this warehouse over the rows just
-                                // fetched; RefreshTotalQuantites below recomputes it over the
+                                // fetched; RefreshTotalQuantities below recomputes it over the
                                 // whole list.
                                 sbi.UI_TotalQuantity = serialBatchItemList.Where(s => s.Warehouse == sbi.Warehouse && s.Number == sbi.Number).Sum(s => s.SelectedQuantity);
                                 Screen.AddBatchNumberItem(sbi);
@@ -254,7 +254,7 @@ namespace PeltaLio.Events
                 
                 Screen.ClearBatchNumberField();
                 Screen.FocusOnBatchNumberField();
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
             }
             catch (Exception exc)
             {
@@ -265,7 +265,7 @@ namespace PeltaLio.Events
         /// <summary>
         /// Sum of selected quantities over all rows, including split rows.
         /// </summary>
-        private decimal OnSelectedBatchItemsQuantity
+        private decimal SelectedBatchItemsQuantity
         {
             get
             {
@@ -343,7 +343,7 @@ namespace PeltaLio.Events
                 if (AL.SelectedSerialBatchItem.SelectedQuantity < 0)
                     AL.SelectedSerialBatchItem.SelectedQuantity = 0;
 
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
                 Screen.FocusOnBatchNumberField();
             }
             catch (Exception exc)
@@ -379,7 +379,7 @@ namespace PeltaLio.Events
                 newSerialBatchItem.BinLocationList = AL.SelectedSerialBatchItem.BinLocationList;
 
                 Screen.AddBatchNumberItem(newSerialBatchItem);
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
                 OnSelectBatchNumber(newSerialBatchItem);
             }
         }
@@ -396,7 +396,7 @@ namespace PeltaLio.Events
                 {
                     Screen.RemoveBatchNumberItem(AL.SelectedSerialBatchItem);
                 }
-                RefreshTotalQuantites();
+                RefreshTotalQuantities();
             }
             catch (Exception exc)
             {
@@ -408,9 +408,9 @@ namespace PeltaLio.Events
         /// Must run after any change to selections or bin locations, since every row's available
         /// and total figures depend on the others.
         /// </summary>
-        private void RefreshTotalQuantites()
+        private void RefreshTotalQuantities()
         {
-            Screen.UpdateQuantityFields(OnSelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
+            Screen.UpdateQuantityFields(SelectedBatchItemsQuantity, AL.SerialBatchPickerCurrentMaterial.Quantity, AL.SerialBatchPickerCurrentMaterial.InventoryUoM);
             foreach (var serialBatch in AL.SerialBatchItems)
             {
                 // update base quantity, if bin locations
@@ -463,7 +463,7 @@ namespace PeltaLio.Events
                 if (AL.SelectedSerialBatchItem != null && AL.ValidateWarehouseBinLocation(binLocationObject.BinLocationCode, AL.SelectedSerialBatchItem.Warehouse))
                 {
                     AL.SelectedSerialBatchItem.BinLocation = binLocationObject.BinLocationCode;
-                    RefreshTotalQuantites();
+                    RefreshTotalQuantities();
                 }
             }
         }

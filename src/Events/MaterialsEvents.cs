@@ -271,21 +271,21 @@ namespace PeltaLio.Events
                     // quantities already assigned.
                     AL.SerialBatchItems = svc.Instance.GetBatchNumbersForItem(BLRequestCtx, AL.SerialBatchPickerCurrentMaterial.ItemCode, AL.SerialBatchPickerCurrentMaterial.WarehouseCode);
 
-                    var dict = new Dictionary<string, SerialBatchItem>();
+                    var batchItems = new Dictionary<string, SerialBatchItem>();
 
                     foreach (SerialBatchItem item in AL.SerialBatchItems)
                     {
                         // Dictionary.Add throws on a duplicate batch number; the exception reaches
                         // the caller's handler and the picker does not open.
-                        dict.Add(item.Number, item);
+                        batchItems.Add(item.Number, item);
                     }
 
-                    foreach (PDCSerialBatch pair in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
+                    foreach (PDCSerialBatch bookedBatch in AL.SerialBatchPickerCurrentMaterial.SerialBatchNumbers)
                     {
                         // Assigned batches the service no longer returns are skipped rather than
                         // added.
-                        if (dict.ContainsKey(pair.SerialBatchNumber))
-                            dict[pair.SerialBatchNumber].SelectedQuantity = pair.Quantity;
+                        if (batchItems.ContainsKey(bookedBatch.SerialBatchNumber))
+                            batchItems[bookedBatch.SerialBatchNumber].SelectedQuantity = bookedBatch.Quantity;
                     }
 
                     UI.NewMaterialBatchNumberPickerScreen();
@@ -445,8 +445,8 @@ namespace PeltaLio.Events
                             newMaterial.IsSerial = item.IsSerial;
                             newMaterial.ItemCode = item.Code;
                             newMaterial.ItemName = item.Name;
-                            newMaterial.PlannedQuantity = System.Convert.ToDecimal(0);
-                            newMaterial.Quantity = System.Convert.ToDecimal(0);
+                            newMaterial.PlannedQuantity = 0;
+                            newMaterial.Quantity = 0;
                             newMaterial.QuantityBase = 1;
                             newMaterial.SerialBatchNumbers = new List<PDCSerialBatch>();
                             newMaterial.WarehouseCode = item.DefaultWarehouseCode;

@@ -16,11 +16,11 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> binLocations);
 
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCMaterial currentMaterial, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
 
         /// <summary>
         /// Takes the code as text, while GetBinLocation returns the resolved object.

@@ -17,14 +17,14 @@ namespace PeltaLio.Screens
 
         void DisableControlsInViewMode();
 
-        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> serialItems);
+        void SetListDataSource(List<BXPPSMobilePDCData.PDCBinLocation> binLocations);
 
         /// <summary>
         /// Needs both the product and the booking to fill the header.
         /// </summary>
         void SetInformationTextBoxes(BXPPSMobilePDCData.PDCProduct currentProduct, BXPPSMobilePDCData.PDCBooking pdcBooking);
 
-        void SetUoMText(string mainProductUoM);
+        void SetUoMText(string uom);
 
         void SetBinLocation(string binLocation);
 
