@@ -133,13 +133,13 @@ namespace PeltaLio.Events
                             // True here means the operation exists but is not enabled for data
                             // collection, so a "not allowed" message is shown; false means no
                             // operation came back.
-                            bool noOperationFound = (ScannedOperation != null);
+                            bool operationNotEnabled = (ScannedOperation != null);
                             ScannedOperation = null;
                             AvailableWorkCenters = null;
                             SelectedWorkCenter = null;
                             Screen.ClearOperationWorkCenterAndDetailsFields();
                             Screen.FocusOnOperationField();
-                            if (noOperationFound)
+                            if (operationNotEnabled)
                             {
                                 // With a terminal work centre configured, the message names that
                                 // work centre; otherwise a general "not allowed" key is used.
