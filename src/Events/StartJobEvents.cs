@@ -208,7 +208,7 @@ namespace PeltaLio.Events
                                 // user.
                                 if (AvailableWorkCenters.Count == 1)
                                 {
-                                    Screen.FillWorkCenterCode((WorkCenter)AvailableWorkCenters[0]);
+                                    Screen.FillWorkCenterCode(AvailableWorkCenters[0]);
                                     SelectedWorkCenter = AvailableWorkCenters[0];
                                 }
                                 else
