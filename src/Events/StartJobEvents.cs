@@ -110,9 +110,6 @@ namespace PeltaLio.Events
         {
             try
             {
-                // The previous ID is captured here but not read later in this method.
-                string oldScannedOperationID = ScannedOperation == null ? "" : ScannedOperation.ScannedOperationID;
-
                 // An empty scan clears all three pieces of state and the screen fields, so later
                 // checks see no operation.
                 if (string.IsNullOrEmpty(operationID))
