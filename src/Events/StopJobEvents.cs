@@ -548,7 +548,7 @@ namespace PeltaLio.Events
                 if (key.StartsWith("U_"))
                 {
                     this.AL.CurrentPDCBooking.UserFields.Names.Add(key);
-                    ((List<object>)this.AL.CurrentPDCBooking.UserFields.Values).Add(customFieldValues[key]);
+                    this.AL.CurrentPDCBooking.UserFields.Values.Add(customFieldValues[key]);
                 }
             }
         }
