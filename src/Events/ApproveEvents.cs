@@ -336,7 +336,7 @@ namespace PeltaLio.Events
 
                     // Customization field values are collected into parallel name and value lists;
                     // a null result leaves both lists empty.
-                    var fieldValues = ((IMScreenCustomizationServices)this.Screen).Customization_GetFieldValues();
+                    var fieldValues = this.Screen.Customization_GetFieldValues();
 
                     if (fieldValues != null)
                     {
