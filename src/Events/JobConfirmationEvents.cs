@@ -94,7 +94,7 @@ namespace PeltaLio.Events
                     Screen.DisableControlsInViewMode();
                 }
 
-                bool isJobPartial =
+                bool completionReported =
                     !AL.CurrentPDCBooking.PDCBookingCode.ToString().Contains("Setup") &&
                     AL.CurrentPDCBooking.IsJobCompleted;
 
@@ -106,7 +106,7 @@ namespace PeltaLio.Events
                     BatchNumbersCount,
                     ByProductsCount,
                     MaterialsCount,
-                    isJobPartial);
+                    completionReported);
             }
             catch (Exception exc)
             {
