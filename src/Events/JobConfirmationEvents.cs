@@ -204,7 +204,7 @@ namespace PeltaLio.Events
                 {
                     AL.CreatedPDCBookings.Add(AL.CurrentPDCBooking);
                     // In Start mode the booking is sent at once rather than batched.
-                    CreateStartDCBooking();
+                    CreateStartPDCBooking();
                     OnBookingCreated();
                     ShowInformationMessage("PDCBookingHasBeenCreated", 1);
                     UI.GoBackToScreen(CallerScreen);
@@ -363,7 +363,7 @@ namespace PeltaLio.Events
                     AL.CurrentPDCBooking);
             }
         }
-        private void CreateStartDCBooking()
+        private void CreateStartPDCBooking()
         {
             using (PDCService context = new PDCService())
             {
