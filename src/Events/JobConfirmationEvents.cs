@@ -495,11 +495,11 @@ namespace PeltaLio.Events
                 try
                 {
                     int cntByProducts = 0;
-                    foreach (PDCProduct byProducts in AL.CurrentPDCBooking.ByProducts)
+                    foreach (PDCProduct byProduct in AL.CurrentPDCBooking.ByProducts)
                     {
                         // A by-product counts once if completed plus rejected is above zero. For
                         // example, 0 + 2 counts, and 0 + 0 does not.
-                        if (byProducts.CompletedQuantity + byProducts.RejectedQuantity > Decimal.Zero)
+                        if (byProduct.CompletedQuantity + byProduct.RejectedQuantity > Decimal.Zero)
                             cntByProducts++;
                     }
                     return cntByProducts;
