@@ -187,7 +187,7 @@ namespace PeltaLio.Events
                 }
                 // The requested booking is always written, even when it is double. isDouble only
                 // changes the wording and severity of the message.
-                PTMRecord x = new PTMRecord
+                PTMRecord ptmRecord = new PTMRecord
                 {
                     Action = action,
                     EmployeeID = AL.PTMEmployee.EmpNumber,
@@ -196,7 +196,7 @@ namespace PeltaLio.Events
                     ReasonCode = PTMReason == null ? null : PTMReason.Code,
                     ReasonName = PTMReason == null ? null : PTMReason.Name,
                 };
-                service.Instance.PerfomLoginOrLogout(BLRequestCtx, x);
+                service.Instance.PerfomLoginOrLogout(BLRequestCtx, ptmRecord);
                 // Active job operations are broken after every booking, clock-in included, and
                 // their count is appended to the message.
                 var response = service.Instance.BreakActiveOperations(BLRequestCtx, AL.PTMEmployee.EmpNumber);
