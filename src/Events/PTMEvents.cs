@@ -170,14 +170,14 @@ namespace PeltaLio.Events
                                 // stored as Date plus time-of-day in the same way as the real
                                 // record.
                                 recordtimeplusinterval = (last.Date + last.Time).AddMinutes(AL.Configuration.PTMAutomaticEntryCorrectionDuration);
-                                PTMRecord pr = new PTMRecord
+                                PTMRecord correctionRecord = new PTMRecord
                                 {
                                     Action = !action,
                                     EmployeeID = AL.PTMEmployee.EmpNumber,
                                     Date = recordtimeplusinterval.Date,
                                     Time = recordtimeplusinterval - recordtimeplusinterval.Date,
                                 };
-                                service.Instance.PerfomLoginOrLogout(BLRequestCtx, pr);
+                                service.Instance.PerfomLoginOrLogout(BLRequestCtx, correctionRecord);
                             }
                         }
                         else 
