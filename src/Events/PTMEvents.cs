@@ -217,7 +217,6 @@ namespace PeltaLio.Events
                 // The employee is cleared before closing so the next employee has to scan again.
                 AL.PTMEmployee = null;
                 PTMReason = null;
-                PTMReason = null;
                 Screen.CloseScreen();
             }
 
