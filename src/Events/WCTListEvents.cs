@@ -170,7 +170,7 @@ namespace PeltaLio.Events
                             WorkCenterCode = SelectedEntry.WorkCenterCode
                         };
 
-                    var saved = service.Instance.CreateOrUpdateWCTItem(BLRequestCtx, update);
+                    service.Instance.CreateOrUpdateWCTItem(BLRequestCtx, update);
                 }
 
                 ShowInformationMessage("EntryIsClosed");
