@@ -124,7 +124,7 @@ namespace PeltaLio.Events
                     {
                         Screen.ClearWorkCenterField();
                         Screen.FocusOnWorkCenterField();
-                        ShowErrorMessage("NoWorkCenterFoundForCode", new object [] {workCenterCode});
+                        ShowErrorMessage("NoWorkCenterFoundForCode", workCenterCode);
                         return;
                     }
                     Screen.FillWorkCenter(ScannedWorkCenter);
