@@ -47,11 +47,11 @@ namespace PeltaLio.Events {
 				List<Operation> data = service.Instance.QueryOperationsForProductionMonitor(BLRequestCtx);
 				// Server time is split into date and time of day, e.g. 14:30 gives that date and
 				// 14:30:00.
-				DateTime serverDate = AL.ServerTime;
+				DateTime serverTime = AL.ServerTime;
 				Screen.SetDataSource(
 					data, 
-					serverDate.Date, 
-					serverDate - serverDate.Date);
+					serverTime.Date, 
+					serverTime - serverTime.Date);
 			}
 		}
 		public void OnLogoutPressed() {
