@@ -94,7 +94,7 @@ namespace PeltaLio.Events
                     Screen.DisableControlsInViewMode();
                 }
 
-                bool isJobPartial =
+                bool completionReported =
                     !AL.CurrentPDCBooking.PDCBookingCode.ToString().Contains("Setup") &&
                     AL.CurrentPDCBooking.IsJobCompleted;
 
@@ -106,7 +106,7 @@ namespace PeltaLio.Events
                     BatchNumbersCount,
                     ByProductsCount,
                     MaterialsCount,
-                    isJobPartial);
+                    completionReported);
             }
             catch (Exception exc)
             {
@@ -204,7 +204,7 @@ namespace PeltaLio.Events
                 {
                     AL.CreatedPDCBookings.Add(AL.CurrentPDCBooking);
                     // In Start mode the booking is sent at once rather than batched.
-                    CreateStartDCBooking();
+                    CreateStartPDCBooking();
                     OnBookingCreated();
                     ShowInformationMessage("PDCBookingHasBeenCreated", 1);
                     UI.GoBackToScreen(CallerScreen);
@@ -363,7 +363,7 @@ namespace PeltaLio.Events
                     AL.CurrentPDCBooking);
             }
         }
-        private void CreateStartDCBooking()
+        private void CreateStartPDCBooking()
         {
             using (PDCService context = new PDCService())
             {
@@ -495,11 +495,11 @@ namespace PeltaLio.Events
                 try
                 {
                     int cntByProducts = 0;
-                    foreach (PDCProduct byProducts in AL.CurrentPDCBooking.ByProducts)
+                    foreach (PDCProduct byProduct in AL.CurrentPDCBooking.ByProducts)
                     {
                         // A by-product counts once if completed plus rejected is above zero. For
                         // example, 0 + 2 counts, and 0 + 0 does not.
-                        if (byProducts.CompletedQuantity + byProducts.RejectedQuantity > Decimal.Zero)
+                        if (byProduct.CompletedQuantity + byProduct.RejectedQuantity > Decimal.Zero)
                             cntByProducts++;
                     }
                     return cntByProducts;

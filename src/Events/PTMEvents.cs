@@ -170,14 +170,14 @@ namespace PeltaLio.Events
                                 // stored as Date plus time-of-day in the same way as the real
                                 // record.
                                 recordtimeplusinterval = (last.Date + last.Time).AddMinutes(AL.Configuration.PTMAutomaticEntryCorrectionDuration);
-                                PTMRecord pr = new PTMRecord
+                                PTMRecord correctionRecord = new PTMRecord
                                 {
                                     Action = !action,
                                     EmployeeID = AL.PTMEmployee.EmpNumber,
                                     Date = recordtimeplusinterval.Date,
                                     Time = recordtimeplusinterval - recordtimeplusinterval.Date,
                                 };
-                                service.Instance.PerfomLoginOrLogout(BLRequestCtx, pr);
+                                service.Instance.PerfomLoginOrLogout(BLRequestCtx, correctionRecord);
                             }
                         }
                         else 
@@ -187,7 +187,7 @@ namespace PeltaLio.Events
                 }
                 // The requested booking is always written, even when it is double. isDouble only
                 // changes the wording and severity of the message.
-                PTMRecord x = new PTMRecord
+                PTMRecord ptmRecord = new PTMRecord
                 {
                     Action = action,
                     EmployeeID = AL.PTMEmployee.EmpNumber,
@@ -196,7 +196,7 @@ namespace PeltaLio.Events
                     ReasonCode = PTMReason == null ? null : PTMReason.Code,
                     ReasonName = PTMReason == null ? null : PTMReason.Name,
                 };
-                service.Instance.PerfomLoginOrLogout(BLRequestCtx, x);
+                service.Instance.PerfomLoginOrLogout(BLRequestCtx, ptmRecord);
                 // Active job operations are broken after every booking, clock-in included, and
                 // their count is appended to the message.
                 var response = service.Instance.BreakActiveOperations(BLRequestCtx, AL.PTMEmployee.EmpNumber);
@@ -216,7 +216,6 @@ namespace PeltaLio.Events
                     UI.ShowInformationMessage(message);
                 // The employee is cleared before closing so the next employee has to scan again.
                 AL.PTMEmployee = null;
-                PTMReason = null;
                 PTMReason = null;
                 Screen.CloseScreen();
             }

@@ -110,9 +110,6 @@ namespace PeltaLio.Events
         {
             try
             {
-                // The previous ID is captured here but not read later in this method.
-                string oldScannedOperationID = ScannedOperation == null ? "" : ScannedOperation.ScannedOperationID;
-
                 // An empty scan clears all three pieces of state and the screen fields, so later
                 // checks see no operation.
                 if (string.IsNullOrEmpty(operationID))
@@ -133,13 +130,13 @@ namespace PeltaLio.Events
                             // True here means the operation exists but is not enabled for data
                             // collection, so a "not allowed" message is shown; false means no
                             // operation came back.
-                            bool noOperationFound = (ScannedOperation != null);
+                            bool operationNotEnabled = (ScannedOperation != null);
                             ScannedOperation = null;
                             AvailableWorkCenters = null;
                             SelectedWorkCenter = null;
                             Screen.ClearOperationWorkCenterAndDetailsFields();
                             Screen.FocusOnOperationField();
-                            if (noOperationFound)
+                            if (operationNotEnabled)
                             {
                                 // With a terminal work centre configured, the message names that
                                 // work centre; otherwise a general "not allowed" key is used.
@@ -208,7 +205,7 @@ namespace PeltaLio.Events
                                 // user.
                                 if (AvailableWorkCenters.Count == 1)
                                 {
-                                    Screen.FillWorkCenterCode((WorkCenter)AvailableWorkCenters[0]);
+                                    Screen.FillWorkCenterCode(AvailableWorkCenters[0]);
                                     SelectedWorkCenter = AvailableWorkCenters[0];
                                 }
                                 else
