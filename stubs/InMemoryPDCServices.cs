@@ -100,18 +100,18 @@ namespace PeltaLio.Stubs
 
 		public Configuration GetConfiguration(BLRequestContext ctx) { return Copy(Configuration); }
 		public AdminInfo GetStartUpConfiguration(BLRequestContext ctx) { return Copy(AdminInfo); }
-		public ExtendedTerminalConfiguration GetExtendedTerminalConfiguration(BLRequestContext ctx, int p1, string getTerminalID) { return Copy(ExtendedTerminalConfiguration); }
+		public ExtendedTerminalConfiguration GetExtendedTerminalConfiguration(BLRequestContext ctx, int empNumber, string terminalID) { return Copy(ExtendedTerminalConfiguration); }
 		public CustomizationData GetCustomizationData(BLRequestContext ctx) { return CustomizationData; }
 		public UserQueryResults Customization_ExecuteUserQuery(BLRequestContext ctx, UserQueryRequest uqparams) { return new UserQueryResults(); }
 		public UserPrintingResults UserPrinting(BLRequestContext ctx, UserPrintingRequest printData) { return new UserPrintingResults(); }
 		public DateTime? GetServerTime(BLRequestContext ctx) { return DateTime.Now; }
 		public object Quit(BLRequestContext ctx) { return null; }
 
-		public Response ExecuteUserIdentificationUserQuery(BLRequestContext ctx, int p1, int empNumber, string getTerminalID) { return Check("ExecuteUserIdentificationUserQuery"); }
-		public Response ExecuteProductionOrderOperationSelectionUserQuery(BLRequestContext ctx, int p1, int empNumber, string p3, string p4, string getTerminalID) { return Check("ExecuteProductionOrderOperationSelectionUserQuery"); }
-		public Response ExecuteJobCompletionDefaultValueUserQuery(BLRequestContext ctx, int empNumber, string getTerminalID) { return Check("ExecuteJobCompletionDefaultValueUserQuery"); }
-		public Response StartNewOperationUserQuery(BLRequestContext ctx, int p1, int empNumber, string scannedOperationID, bool signal, string terminalID) { return Check("StartNewOperationUserQuery"); }
-		public Response JobQuantitiesUserQuery(BLRequestContext ctx, int p1, int empNumber, string productionOrderOperationID, decimal quantity, decimal rejectedQuantity, PDCPostingCodes pDCBookingCode, int p7, string workCenterCode, string getTerminalID) { return Check("JobQuantitiesUserQuery"); }
+		public Response ExecuteUserIdentificationUserQuery(BLRequestContext ctx, int queryType, int empNumber, string terminalID) { return Check("ExecuteUserIdentificationUserQuery"); }
+		public Response ExecuteProductionOrderOperationSelectionUserQuery(BLRequestContext ctx, int queryType, int empNumber, string user1TextOperation, string user1TextPDC, string terminalID) { return Check("ExecuteProductionOrderOperationSelectionUserQuery"); }
+		public Response ExecuteJobCompletionDefaultValueUserQuery(BLRequestContext ctx, int empNumber, string terminalID) { return Check("ExecuteJobCompletionDefaultValueUserQuery"); }
+		public Response StartNewOperationUserQuery(BLRequestContext ctx, int queryType, int empNumber, string scannedOperationID, bool signal, string terminalID) { return Check("StartNewOperationUserQuery"); }
+		public Response JobQuantitiesUserQuery(BLRequestContext ctx, int queryType, int empNumber, string productionOrderOperationID, decimal quantity, decimal rejectedQuantity, PDCPostingCodes postingCode, int p7, string workCenterCode, string terminalID) { return Check("JobQuantitiesUserQuery"); }
 
 		public Employee GetEmployeeDetails(BLRequestContext ctx, string employeeID)
 		{
@@ -120,11 +120,11 @@ namespace PeltaLio.Stubs
 
 		public List<Employee> GetAllPDCemployees(BLRequestContext ctx) { return Copy(Employees.Where(e => e.CanUsePDCTerminal).ToList()); }
 
-		public List<Employee> QueryAllEmployeesForOperation(BLRequestContext ctx, string code) { return Get(OperationEmployees, code); }
+		public List<Employee> QueryAllEmployeesForOperation(BLRequestContext ctx, string operationID) { return Get(OperationEmployees, operationID); }
 
-		public Employee GetEmployeeDetailsForOperation(BLRequestContext ctx, string toString, string code)
+		public Employee GetEmployeeDetailsForOperation(BLRequestContext ctx, string employeeID, string operationID)
 		{
-			return QueryAllEmployeesForOperation(ctx, code).FirstOrDefault(e => e.EmpNumber.ToString() == toString);
+			return QueryAllEmployeesForOperation(ctx, operationID).FirstOrDefault(e => e.EmpNumber.ToString() == employeeID);
 		}
 
 		public List<WorkCenter> GetAllWorkCenters(BLRequestContext ctx) { return Copy(WorkCenters); }
@@ -154,7 +154,7 @@ namespace PeltaLio.Stubs
 			return Copy(Operations.FirstOrDefault(o => o.ScannedOperationID == operationID || o.Code == operationID));
 		}
 
-		public Operation GetOperationByIDQC(BLRequestContext ctx, string productionOrderOperationLineNum) { return GetOperationByID(ctx, productionOrderOperationLineNum); }
+		public Operation GetOperationByIDQC(BLRequestContext ctx, string operationID) { return GetOperationByID(ctx, operationID); }
 
 		public bool? CheckOperationWasClosedAndFinished(BLRequestContext ctx, string scannedOperationID)
 		{
@@ -188,19 +188,19 @@ namespace PeltaLio.Stubs
 			return setups.Count > 0 && setups.Last().PDCBookingCode == PDCPostingCodes.StartSetup;
 		}
 
-		public List<PDCMaterial> GetMaterialsForOperation(BLRequestContext ctx, string code, string workCenterCode, PDCPostingCodes currentPDCBookingPostingCode, decimal completedQuantity, decimal rejectedQuantity)
+		public List<PDCMaterial> GetMaterialsForOperation(BLRequestContext ctx, string operationID, string workCenterCode, PDCPostingCodes postingCode, decimal completedQuantity, decimal rejectedQuantity)
 		{
-			return Get(PlannedMaterials, code);
+			return Get(PlannedMaterials, operationID);
 		}
 
-		public List<PDCProduct> GetProductsForOperation(BLRequestContext ctx, string code, string workCenterCode, PDCPostingCodes currentPDCBookingPostingCode, decimal completedQuantity, decimal rejectedQuantity)
+		public List<PDCProduct> GetProductsForOperation(BLRequestContext ctx, string operationID, string workCenterCode, PDCPostingCodes postingCode, decimal completedQuantity, decimal rejectedQuantity)
 		{
-			return Get(PlannedProducts, code);
+			return Get(PlannedProducts, operationID);
 		}
 
-		public List<KeyValuePair<string, decimal>> QueryPersonalDurationFactors(BLRequestContext ctx, int p1, int empNumber, string productionorderdocentries, string workcentercodes, string completedquantities, string rejectedquantities, string getTerminalID)
+		public List<KeyValuePair<string, decimal>> QueryPersonalDurationFactors(BLRequestContext ctx, int p1, int empNumber, string productionOrderOperationIDs, string workCenterCodes, string completedQuantities, string rejectedQuantities, string terminalID)
 		{
-			return productionorderdocentries.Split(',').Where(id => PersonalDurationFactors.ContainsKey(id))
+			return productionOrderOperationIDs.Split(',').Where(id => PersonalDurationFactors.ContainsKey(id))
 				.Select(id => new KeyValuePair<string, decimal>(id, PersonalDurationFactors[id])).ToList();
 		}
 
@@ -218,26 +218,26 @@ namespace PeltaLio.Stubs
 			return new StringValueResult { Value = string.Join(",", codes) };
 		}
 
-		public void ApproveOrRejectPDCbooking(BLRequestContext ctx, PDCBooking currentPDCBooking)
+		public void ApproveOrRejectPDCbooking(BLRequestContext ctx, PDCBooking pdcBooking)
 		{
-			PDCBooking kept = Copy(currentPDCBooking);
+			PDCBooking kept = Copy(pdcBooking);
 			Approvals.Add(kept);
 			int i = PDCBookings.FindIndex(b => b.Code == kept.Code);
 			if (i >= 0)
 				PDCBookings[i] = kept;
 		}
 
-		public List<PDCBooking> QueryPDCBookingsByManyParameters(BLRequestContext ctx, string code, string code2, int empNumber, DateTime screenDateFrom, DateTime screenDateTo, bool screenUnapproved, bool screenApproved, bool screenRejected, bool screenProcessed, bool screenError, int screenProductionOrder)
+		public List<PDCBooking> QueryPDCBookingsByManyParameters(BLRequestContext ctx, string operationID, string workCenterCode, int empNumber, DateTime dateFrom, DateTime dateTo, bool unapproved, bool approved, bool rejected, bool processed, bool error, int productionOrder)
 		{
 			return Copy(PDCBookings.Where(b =>
-				(string.IsNullOrEmpty(code) || b.ProductionOrderOperationID == code)
-				&& (string.IsNullOrEmpty(code2) || b.WorkCenterCode == code2)
+				(string.IsNullOrEmpty(operationID) || b.ProductionOrderOperationID == operationID)
+				&& (string.IsNullOrEmpty(workCenterCode) || b.WorkCenterCode == workCenterCode)
 				&& (empNumber == 0 || b.EmployeeID == empNumber)
-				&& b.Date.Date >= screenDateFrom.Date && b.Date.Date <= screenDateTo.Date
-				&& (screenProductionOrder == 0 || b.ProductionOrderDocEntry == screenProductionOrder)
-				&& ((screenProcessed && b.Processed)
-					|| (!b.Processed && ((screenApproved && b.ApprovalAccepted) || (screenRejected && b.ApprovalRejected)
-						|| (screenUnapproved && !b.ApprovalAccepted && !b.ApprovalRejected))))).ToList());
+				&& b.Date.Date >= dateFrom.Date && b.Date.Date <= dateTo.Date
+				&& (productionOrder == 0 || b.ProductionOrderDocEntry == productionOrder)
+				&& ((processed && b.Processed)
+					|| (!b.Processed && ((approved && b.ApprovalAccepted) || (rejected && b.ApprovalRejected)
+						|| (unapproved && !b.ApprovalAccepted && !b.ApprovalRejected))))).ToList());
 		}
 
 		public Item GetItemByItemCode(BLRequestContext ctx, string itemCode) { return Copy(Items.FirstOrDefault(i => i.Code == itemCode)); }
@@ -257,9 +257,9 @@ namespace PeltaLio.Stubs
 			return GetBatchNumbersForItem(ctx, itemCode, warehouseCode).FirstOrDefault(s => s.Number == serialBatchNumber);
 		}
 
-		public List<BatchAttribute> QueryBatchAttributesForItemAndBatch(BLRequestContext ctx, string productCode, string serialBatchNumber)
+		public List<BatchAttribute> QueryBatchAttributesForItemAndBatch(BLRequestContext ctx, string itemCode, string serialBatchNumber)
 		{
-			return Get(BatchAttributes, productCode + "|" + serialBatchNumber);
+			return Get(BatchAttributes, itemCode + "|" + serialBatchNumber);
 		}
 
 		public List<BinLocation> GetBinLocationsByWareHouseCode(BLRequestContext ctx, string warehouseCode)
@@ -273,9 +273,9 @@ namespace PeltaLio.Stubs
 			return BinQuantities.TryGetValue(itemCode + "|" + warehouseCode + "|" + binLocation, out quantity) ? quantity : 0m;
 		}
 
-		public List<SerialShippingContainer> GetSSCCByStorageLocationCode(BLRequestContext ctx, string p1)
+		public List<SerialShippingContainer> GetSSCCByStorageLocationCode(BLRequestContext ctx, string storageLocationCode)
 		{
-			return p1 == null ? Copy(SSCCs.Values.SelectMany(s => s).ToList()) : Get(SSCCs, p1);
+			return storageLocationCode == null ? Copy(SSCCs.Values.SelectMany(s => s).ToList()) : Get(SSCCs, storageLocationCode);
 		}
 
 		public SerialShippingContainer GenerateSSCC(BLRequestContext ctx)
@@ -302,7 +302,7 @@ namespace PeltaLio.Stubs
 			return Copy(PTMRecords.Where(r => r.EmployeeID == empNumber).OrderBy(r => r.Date + r.Time).LastOrDefault());
 		}
 
-		public void PerfomLoginOrLogout(BLRequestContext ctx, PTMRecord pr) { PTMRecords.Add(Copy(pr)); }
+		public void PerfomLoginOrLogout(BLRequestContext ctx, PTMRecord ptmRecord) { PTMRecords.Add(Copy(ptmRecord)); }
 
 		public BreakActiveOperationsResult BreakActiveOperations(BLRequestContext ctx, int empNumber)
 		{
@@ -322,20 +322,20 @@ namespace PeltaLio.Stubs
 
 		public List<OperationToQC> QueryOperationsToQC(BLRequestContext ctx) { return Copy(OperationsToQC); }
 
-		public List<OperationParameter> QueryOperationParameters(BLRequestContext ctx, string code) { return Get(OperationParameters, code); }
+		public List<OperationParameter> QueryOperationParameters(BLRequestContext ctx, string operationID) { return Get(OperationParameters, operationID); }
 
-		public List<BusinessPartner> QueryAllSuppliersForOperation(BLRequestContext ctx, string code) { return Get(OperationSuppliers, code); }
+		public List<BusinessPartner> QueryAllSuppliersForOperation(BLRequestContext ctx, string operationID) { return Get(OperationSuppliers, operationID); }
 
-		public BusinessPartner GetSupplierBySupplierCodeAndOperationID(BLRequestContext ctx, string supplierCode, string code)
+		public BusinessPartner GetSupplierBySupplierCodeAndOperationID(BLRequestContext ctx, string supplierCode, string operationID)
 		{
-			return QueryAllSuppliersForOperation(ctx, code).FirstOrDefault(s => s.Code == supplierCode);
+			return QueryAllSuppliersForOperation(ctx, operationID).FirstOrDefault(s => s.Code == supplierCode);
 		}
 
-		public List<Delivery> QueryAllDeliveriesForOperationAndSupplier(BLRequestContext ctx, string code, string code2) { return Get(Deliveries, code + "|" + code2); }
+		public List<Delivery> QueryAllDeliveriesForOperationAndSupplier(BLRequestContext ctx, string operationID, string supplierCode) { return Get(Deliveries, operationID + "|" + supplierCode); }
 
-		public Delivery GetDeliveryByNumberSupplierCodeAndOperationID(BLRequestContext ctx, int deliveryDocNum, string code, string code2)
+		public Delivery GetDeliveryByNumberSupplierCodeAndOperationID(BLRequestContext ctx, int deliveryDocNum, string operationID, string supplierCode)
 		{
-			return QueryAllDeliveriesForOperationAndSupplier(ctx, code, code2).FirstOrDefault(d => d.DocEntry == deliveryDocNum);
+			return QueryAllDeliveriesForOperationAndSupplier(ctx, operationID, supplierCode).FirstOrDefault(d => d.DocEntry == deliveryDocNum);
 		}
 
 		public void PostQCParameterJournals(BLRequestContext ctx, QCJournalHead qcJournal) { QCJournals.Add(Copy(qcJournal)); }
@@ -350,9 +350,9 @@ namespace PeltaLio.Stubs
 		public List<WCTItem> QueryWCTItems(BLRequestContext ctx) { return Copy(WCTItems); }
 		public List<WCTTicketType> QueryWCTTickets(BLRequestContext ctx, string p1) { return Copy(WCTTicketTypes); }
 
-		public void CreateOrUpdateWCJItem(BLRequestContext ctx, WCJItem selectedWorkCenterJournalEntry)
+		public void CreateOrUpdateWCJItem(BLRequestContext ctx, WCJItem wcjItem)
 		{
-			WCJItem kept = Copy(selectedWorkCenterJournalEntry);
+			WCJItem kept = Copy(wcjItem);
 			int i = kept.Code == null ? -1 : WCJItems.FindIndex(w => w.Code == kept.Code);
 			if (i >= 0)
 				WCJItems[i] = kept;
@@ -363,9 +363,9 @@ namespace PeltaLio.Stubs
 			}
 		}
 
-		public object CreateOrUpdateWCTItem(BLRequestContext ctx, WCTItem selectedWorkCenterTicket)
+		public object CreateOrUpdateWCTItem(BLRequestContext ctx, WCTItem wctItem)
 		{
-			WCTItem kept = Copy(selectedWorkCenterTicket);
+			WCTItem kept = Copy(wctItem);
 			int i = kept.Code == null ? -1 : WCTItems.FindIndex(w => w.Code == kept.Code);
 			if (i >= 0)
 				WCTItems[i] = kept;
