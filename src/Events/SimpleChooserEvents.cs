@@ -82,7 +82,7 @@ namespace PeltaLio.Events
                 // still under the chooser.
                 ParentScreen.OnItemReceivedFromChooser(ChooserID, item);
 
-                ((IBXPPSMobilePDCScreenBase)Screen).Close();
+                Screen.Close();
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace PeltaLio.Events
         }
         public void OnCancelPressed()
         {
-            ((IBXPPSMobilePDCScreenBase)Screen).Close();
+            Screen.Close();
         }
 
         /// <summary>
