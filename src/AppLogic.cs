@@ -165,8 +165,7 @@ namespace PeltaLio
             // get admin info, mainly to check version compatiblity
             using (PDCService ms = new PDCService())
             {
-                BxServiceCommon.Data.AdminInfo ai = ms.Instance.GetStartUpConfiguration(BLRequestCtx);
-                AdminInfo = ai;
+                AdminInfo = ms.Instance.GetStartUpConfiguration(BLRequestCtx);
                 ServerVersion = new Version(AdminInfo.ServerVersionMajor,
                     AdminInfo.ServerVersionMinor,
                     AdminInfo.ServerVersionBuild,
