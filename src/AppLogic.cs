@@ -1187,7 +1187,7 @@ namespace PeltaLio
             using (PDCService ms = new PDCService())
             {
                 // The service result is not used.
-                var resultSql = ms.Instance.Quit(BLRequestCtx);
+                ms.Instance.Quit(BLRequestCtx);
             }
         }
 
