@@ -909,7 +909,7 @@ namespace PeltaLio
 
                 Dictionary<string, BXPPSMobilePDCData.PDCBooking> bookings = new Dictionary<string, BXPPSMobilePDCData.PDCBooking>();
 
-                String anoper = "";
+                String separator = "";
 
                 // In simple job mode no duration factors are queried, so PersonDuration keeps the
                 // value FinishPDCBooking set.
@@ -932,14 +932,14 @@ namespace PeltaLio
                             // The four strings are parallel comma-separated lists: position n in
                             // each belongs to the same booking. The separator starts empty, so two
                             // bookings give "101,102" with no leading comma.
-                            productionorderdocentries += anoper + b.ProductionOrderOperationID;
-                            workcentercodes += anoper + b.WorkCenterCode;
+                            productionorderdocentries += separator + b.ProductionOrderOperationID;
+                            workcentercodes += separator + b.WorkCenterCode;
                             // XmlConvert formats decimals culture-invariantly, so 2.5 is sent as
                             // "2.5" and never "2,5". A comma decimal would split into two list
                             // entries.
-                            completedquantities += anoper + XmlConvert.ToString(b.CompletedQuantity);
-                            rejectedquantities += anoper + XmlConvert.ToString(b.RejectedQuantity);
-                            anoper = ",";
+                            completedquantities += separator + XmlConvert.ToString(b.CompletedQuantity);
+                            rejectedquantities += separator + XmlConvert.ToString(b.RejectedQuantity);
+                            separator = ",";
                         }
                     }
                     // call the service function to get the durations
