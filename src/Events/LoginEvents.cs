@@ -3,8 +3,6 @@ using System;
 using BXPPSMobilePDCData;
 using BLServicesBaseInterfaces;
 
-using AL = PeltaLio.AppLogic;
-
 namespace PeltaLio.Events
 {
     /// <summary>

@@ -2,8 +2,6 @@ using System;
 
 using BXPPSMobilePDCData;
 
-using AL = PeltaLio.AppLogic;
-
 namespace PeltaLio.Events
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using BXPPSMobilePDCData;
 
-using AL = PeltaLio.AppLogic;
-
 namespace PeltaLio.Events
 {
     /// <summary>

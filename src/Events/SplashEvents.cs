@@ -4,7 +4,6 @@ using System;
 
 using PeltaLio.Screens;
 using BXPPSMobilePDCData;
-using AL = PeltaLio.AppLogic;
 
 namespace PeltaLio.Events
 {
